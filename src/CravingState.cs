@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// States of the craving flow.
+/// </summary>
+public enum CravingState
+{
+    IDLE,
+    CRAVING,
+    QUESTIONNAIRE
+}

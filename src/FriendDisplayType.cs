@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// State of a friend entry shown in the list.
+/// </summary>
+public enum FriendDisplayType
+{
+    INVITED,
+    PENDING_INVITATION,
+    FRIEND
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public enum Lang {
+    DEFAULT,
+    FR,
+    EN
+}

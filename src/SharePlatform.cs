@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// NONE is the first member, meaning no platform.
+/// </summary>
+public enum SharePlatform
+{
+    NONE,
+    FACEBOOK,
+    TWITTER
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public enum SmoothieMachineState {
+    IDLE,
+    PUMP,
+    EXPLOSION,
+    CATCH,
+    RESET
+}

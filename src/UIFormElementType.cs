@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Kinds of element a UI form can hold.
+/// </summary>
+public enum UIFormElementType
+{
+    Input,
+    Label,
+    Checkbox,
+}

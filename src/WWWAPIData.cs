@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Data request names.
+/// </summary>
+public enum WWWAPIData {
+    getLastChangedTimestamp,
+    getData
+}

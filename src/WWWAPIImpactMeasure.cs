@@ -1,0 +1,7 @@
+/// <summary>
+/// Impact-measure request names.
+/// </summary>
+public enum WWWAPIImpactMeasure
+{
+    addAnswer
+}

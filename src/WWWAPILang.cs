@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Localization request names.
+/// </summary>
+public enum WWWAPILang {
+    getLocalizationData
+}
