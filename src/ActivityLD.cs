@@ -28,7 +28,7 @@ public class ActivityLD : ScriptableObject {
 	[SaveableProperty(null, false, SaveablePropertyDestination.ALL)]
 	public bool hasStartedOnce = false;
 
-	protected System.Random mq;
+	protected System.Random random;
 
 	[Header("Message quand l'activité se débloque (sera traduit)")]
 	public string activityUnlockMessage = "pop.activity.unlock.message";
@@ -116,7 +116,7 @@ public class ActivityLD : ScriptableObject {
 	/// static, and the Contains check keeps repeated calls from adding duplicates.
 	/// </summary>
 	public virtual void Initialize() {
-		mq = new System.Random();
+		random = new System.Random();
 		var gc = GameController.instance;
 		globalGameSettings = gc.gameSettings;
 		activitySettings = gc.gameSettings.GetActivitySettingByName(activityName);

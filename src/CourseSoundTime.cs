@@ -6,4 +6,5 @@ public class CourseSoundTime {
 	/// Entries are read in ascending order.
 	/// </summary>
 	public double maxDayPercent;
+	public bool playedBeforeInTheDay;
 }

@@ -139,7 +139,7 @@ public static class DataBaseWeblink
 
         switch (apiCall)
         {
-            case WWWAPILang.getLanguage:
+            case WWWAPILang.getLocalizationData:
                 builder.Append("localization/getLocalizationData");
                 break;
         }
@@ -158,7 +158,7 @@ public static class DataBaseWeblink
         builder.Append(domain);
 
         switch (apiCall) {
-            case WWWAPIImpactMeasure.addImpactMeasureAnswer:
+            case WWWAPIImpactMeasure.addAnswer:
                 builder.Append("impactmeasurement/addAnswer");
             break;
         }

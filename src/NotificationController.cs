@@ -231,7 +231,7 @@ public class NotificationController : MonoBehaviour
         }
         else
         {
-            if (GameController.instance.gameSettings.releaseType == GameSettings.ReleaseType.DEV)
+            if (GameController.instance.gameSettings.releaseType == ReleaseType.DEBUG)
             {
                 Debug.Log("[NotificationController] " + str);
             }
@@ -355,7 +355,7 @@ public class NotificationController : MonoBehaviour
 
                     // This return leaves the whole handler, so later items in the same batch are
                     // not processed.
-                    if (pd.action == PushAction.Unknown)
+                    if (pd.action == PushNotificationAction.UNKNOWN)
                     {
                         return;
                     }
@@ -404,7 +404,7 @@ public class NotificationController : MonoBehaviour
                 PushNotificationData pd = PushNotificationData.DeserializeFromData(notification);
                 pd.source = NotificationSource.CLICKED;
 
-                if (pd.action == PushAction.Unknown)
+                if (pd.action == PushNotificationAction.UNKNOWN)
                 {
                     Log("Unknown action " + pd.action + " for " + pd);
                     return;

@@ -79,7 +79,7 @@ static class NumberFormat {
 	public static string formatBigNumber(BigInteger num, int precision = 2, int maxPotenToNext = 3) {
 		return formatPositiveStringNum(num.ToString());
     }
-    public static string formatBigNumber(double num, int precision = 2, int maxPotenToNext = 3) {
+    public static string formatBigNumber(this double num, int precision = 2, int maxPotenToNext = 3) {
         // Values up to 999 999, and all negative values, are shown whole with space-grouped
         // thousands and no suffix.
         if (num <= 999999) {

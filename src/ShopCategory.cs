@@ -7,5 +7,6 @@ public enum ShopCategory {
 	Uncategorized,
 	Petites_Plantes,
 	Grande_Plantes,
-	Objets
+	Objets,
+	OUTFIT
 }

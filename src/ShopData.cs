@@ -3,6 +3,14 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
+/// The shop's catalogue, loaded from Resources "shop/ShopData".
+/// </summary>
+public class ShopData : ScriptableObject
+{
+    public List<ShopItemDescription> items = new List<ShopItemDescription>();
+}
+
+/// <summary>
 /// Static, designer-authored description of a shop item. Purchase state lives in ShopStockItem.
 /// </summary>
 [Serializable]

@@ -169,4 +169,11 @@ public enum SoundName
     WONDERING_THINKING_3 = 148,
     YOGA_BOLTHIBETAIN = 149,
     YOGA_OM = 150,
+    NONE = UNDEFINED,
+    // Music of the day: GameSettings picks MORNING_TRACK_A plus the index of the time slot.
+    MORNING_TRACK_A = 151,
+    MORNING_TRACK_B = 152,
+    MORNING_TRACK_C = 153,
+    MORNING_TRACK_D = 154,
+    MORNING_TRACK_E = 155,
 }

@@ -68,6 +68,8 @@ namespace Drarelin {
         FORCE_UPDATE = 2,//data while he was offline had refreshed -> force count, no increment
         REMOVE = 3, //remove count
         GLOBAL_AUTO_UPDATE = 4,//on authentication -> query counts in remove
+        ON_CLICK = MANUAL_ADD,
+        AUTO_ADD_OFFLINE = AUTO_ADD,
     }
 
     public enum DateChangeTimerUnit {

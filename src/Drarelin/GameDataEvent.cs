@@ -137,7 +137,7 @@ namespace Drarelin
                     newCondition.CopyFrom(condition);
                 }
                 condition = newCondition;
-                if (GameController.instance.gameSettings.releaseType == ReleaseType.TESTING)
+                if (GameController.instance.gameSettings.releaseType == ReleaseType.DEBUG)
                 {
                     condition.expression.setVerboseMode();
                 }

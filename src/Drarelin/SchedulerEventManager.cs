@@ -245,9 +245,9 @@ namespace Drarelin
 		{
 			//update cached condition arguments here
 			ConditionArgument.startDate = game.playerProfileService.profileData.startSevrageDate.ToLocalTime();
-			ConditionArgument.currentVirtualDate= game.scheduleService.GetVirtualDate(useExactDateInDebug:true);
+			ConditionArgument.currentVirtualDate= game.scheduleService.GetVirtualDate(true);
 			// Example: 7.5 saved per day × 10 real days gives economy = 75.
-			ConditionArgument.economy = game.playerProfileService.profileData.moneySavedPerDay * game.scheduleService.GetRealDaysPassed(useExactDateInDebug:true);
+			ConditionArgument.economy = game.playerProfileService.profileData.moneySavedPerDay * game.scheduleService.GetRealDaysPassed(true);
 			ConditionArgument.playerAge = game.playerProfileService.profileData.GetAge();
 			// Offset by one so the first smokerProfile value becomes 1.
 			ConditionArgument.smokerProfile = (int)game.playerProfileService.profileData.smokerProfile+1;
@@ -268,7 +268,7 @@ namespace Drarelin
 
 			SchedulerService scheduler =game.services.GetService<SchedulerService>(true); 
 			double euro =scheduler.GetEconomy(); 
-			double day = scheduler.GetVirtualDaysPassed(useExactDateInDebug:true);
+			double day = scheduler.GetVirtualDaysPassed(true);
 
 			//economic special (not going through matrix, one by one, most recent step only)
 			PopupEventData eventToTrigger = null;
@@ -286,7 +286,7 @@ namespace Drarelin
 				{
 					validSuccessEvents.Add(p);
 				}else{
-					if(p.EvaluateCondition(useCachedValues, useExactDateInDebug:false))
+					if(p.EvaluateCondition(useCachedValues, false))
 					{
 						craquableSuccess.Add(p);
 					}
@@ -330,7 +330,7 @@ namespace Drarelin
 				{
 					continue;
 				}
-				if(p.EvaluateCondition(useCachedValues, useExactDateInDebug:false))
+				if(p.EvaluateCondition(useCachedValues, false))
 				{
 					craquableEventsF.Add(p);
 				}
@@ -349,7 +349,7 @@ namespace Drarelin
 				{
 					continue;
 				}
-				if(triggerPopups && p.EvaluateCondition(useCachedValues, useExactDateInDebug:false))
+				if(triggerPopups && p.EvaluateCondition(useCachedValues, false))
 				{
 					TriggerGameEventPopups( p );	
 				}	
@@ -362,7 +362,7 @@ namespace Drarelin
 				if(p.seen == true)
 					continue;
 
-				if(p.EvaluateCondition(useCachedValues, useExactDateInDebug:false))
+				if(p.EvaluateCondition(useCachedValues, false))
 				{
 					economyCraquablEvents.Add(p);
 				}
@@ -395,7 +395,7 @@ namespace Drarelin
 			{
 				if(p.seen==true)
 					continue;
-				if(p.EvaluateCondition(useCachedValues, useExactDateInDebug:false))
+				if(p.EvaluateCondition(useCachedValues, false))
 				{
 					failCigSuccessEvents.Add(p);
 				}
@@ -428,7 +428,7 @@ namespace Drarelin
 			// seen events, and at most one date event shows per evaluation.
 			foreach(PopupEventData e in realDateEvents)
 			{
-				if(e.EvaluateCondition (useCachedValues, useExactDateInDebug:false))
+				if(e.EvaluateCondition (useCachedValues, false))
 				{
 						validRealDateEvents.Add(e);
 				}
@@ -448,7 +448,7 @@ namespace Drarelin
 				List<PopupEventData> validRandomEvents = new List<PopupEventData>();
 				foreach(PopupEventData e in randomEvents)
 				{
-					if(e.EvaluateCondition (useCachedValues, useExactDateInDebug:false))
+					if(e.EvaluateCondition (useCachedValues, false))
 					{
 						if(e.eventType==SchedulerEventType.Conseil)
 							validRandomEvents.Add(e);
@@ -499,7 +499,7 @@ namespace Drarelin
 						// happened.
 						randomEvent.SetArgumentValue(argName, 1);
 
-						if(randomEvent.EvaluateCondition(false, useExactDateInDebug:false))
+						if(randomEvent.EvaluateCondition(false, false))
 						{
 							switch(randomEvent.eventType)
 							{

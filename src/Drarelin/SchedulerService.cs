@@ -277,7 +277,7 @@ namespace Drarelin
 
 		private void Log (string str)
 		{
-			if (game != null && game.gameSettings.releaseType == ReleaseType.Debug) {
+			if (game != null && game.gameSettings.releaseType == ReleaseType.DEBUG) {
 				Debug.Log ("[SchedulerService] " + str);
 			}
 		}

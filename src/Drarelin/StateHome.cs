@@ -46,7 +46,7 @@ namespace Drarelin
 				coinService.COINS = 0;
 
 				game.scheduleService.blockMinutePassed = true;
-				game.gameDataManager.SyncGameData(DoHome);
+				game.gameDataManager.SyncGameData(DoHome, null);
 				return;
 			}
 
@@ -479,7 +479,7 @@ namespace Drarelin
 				game.analytics.SendPlayerStart();
 
 				// great time to collate rewards
-				game.scheduleService.OnMinutePassed();
+				game.scheduleService.OnMinutePassed(0);
 				System.GC.Collect();
 			}
 

@@ -86,7 +86,7 @@ public class MusicPattern : ScriptableObject, IMusicPattern {
 	}
 
 	public static double GetCurrentSampleTime() {
-		double t = AudioSettings.dspTime;
+		double t = UnityEngine.AudioSettings.dspTime;
 		double st = t * MusicPattern.sampleRate;
 		return st;
 	}
@@ -219,11 +219,11 @@ namespace Drarelin {
 		#endregion
 
 		void Update(){
-			currentSample = (float)AudioSettings.dspTime * sampleFreq;
+			currentSample = (float)UnityEngine.AudioSettings.dspTime * sampleFreq;
 		}
 
 		IEnumerator TimedEvent(SynchronizerData.BeatValue beat,System.Action onBeat){
-			float nextTick = (float)AudioSettings.dspTime * sampleFreq;
+			float nextTick = (float)UnityEngine.AudioSettings.dspTime * sampleFreq;
 			while (true) {
 				// Events can only fire on a frame, so timing can lag by up to one frame. Adding to
 				// nextTick keeps that lag from adding up.
@@ -237,7 +237,7 @@ namespace Drarelin {
 		}
 
 		IEnumerator PlayTick(){
-			float nextTick = (float)AudioSettings.dspTime * sampleFreq + CalcSamplePeriod(SynchronizerData.BeatValue.WholeBeat);
+			float nextTick = (float)UnityEngine.AudioSettings.dspTime * sampleFreq + CalcSamplePeriod(SynchronizerData.BeatValue.WholeBeat);
 			while (true) {
 				if (currentSample >= nextTick) {
 					source.PlayOneShot (click);
@@ -248,7 +248,7 @@ namespace Drarelin {
 		}
 
 		IEnumerator PlayLine(SOUND s, int octMin, int octMax,TimeParams timeParams){
-			float nextBeat = (float)AudioSettings.dspTime * sampleFreq + CalcSamplePeriod(SynchronizerData.BeatValue.WholeBeat); 
+			float nextBeat = (float)UnityEngine.AudioSettings.dspTime * sampleFreq + CalcSamplePeriod(SynchronizerData.BeatValue.WholeBeat); 
 			while (true) {
 				if (currentSample >= nextBeat) {
 					AudioClip c = GetSound (s,UnityEngine.Random.Range (octMin, octMax), scale [UnityEngine.Random.Range (0, scale.Count)]);

@@ -1,0 +1,174 @@
+// The start: plays Unity's part on a phone. It builds the scene through the game's scene builder,
+// runs the engine stand-in's player loop, and reads the player's actions from standard input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Drarelin;
+using HedgehogTeam.EasyTouch;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        string data = Path.GetFullPath("data"), server = null, scene = "Main";
+        for (int i = 0; i + 1 < args.Length; i++)
+        {
+            if (args[i] == "--data") data = args[++i];
+            else if (args[i] == "--server") server = args[++i];
+            else if (args[i] == "--scene") scene = args[++i];
+        }
+        Start(data, server, scene);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            if (!Run(line)) break;
+        }
+        Engine.Quit();
+        return 0;
+    }
+
+    /// <summary>Builds the scene as Unity would at launch. The server setting points the game at the back office.</summary>
+    public static void Start(string dataFolder, string server, string scene = "Main")
+    {
+        Directory.CreateDirectory(dataFolder);
+        Engine.Reset(dataFolder, typeof(GameController).Assembly);
+        if (server != null)
+            Resources.Load<GameSettings>("GameSettings").server = server.EndsWith("/") ? server : server + "/";
+        SceneManager.LoadScene(scene);
+        Engine.Step();
+    }
+
+    /// <summary>Runs one action line; false on quit.</summary>
+    public static bool Run(string line)
+    {
+        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return true;
+        string rest = words.Length > 1 ? words[1] : "";
+        switch (words[0])
+        {
+            case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); return true;
+            case "screen": Console.Write(Screen()); return true;
+            case "click": Report(Click(rest), "click", rest); break;
+            case "set":
+                string[] nv = rest.Split(' ', 2);
+                Report(Set(nv[0], nv.Length > 1 ? nv[1] : ""), "set", nv[0]);
+                break;
+            case "tap": Touch(rest, true, true); break;
+            case "down": Touch(rest, true, false); break;
+            case "up": EasyTouch.FeedTouchUp(); break;
+            case "pause": Engine.SetApplicationPause(true); break;
+            case "resume": Engine.SetApplicationPause(false); break;
+            case "debug": DebugCommands.Instance.Execute(rest); break;
+            case "quit": return false;
+            default: Console.WriteLine("? unknown action: " + words[0]); return true;
+        }
+        Engine.Step();
+        return true;
+    }
+
+    static void Report(bool done, string action, string name)
+    {
+        if (!done) Console.WriteLine("? nothing to " + action + " named " + name);
+    }
+
+    static bool OnCanvas(Component c)
+    {
+        return c.gameObject.activeInHierarchy && c.GetComponentInParent<Canvas>() != null;
+    }
+
+    static string Label(Component c)
+    {
+        var text = c.GetComponentInChildren<Text>();
+        if (text != null) return text.text;
+        var tmp = c.GetComponentInChildren<TMPro.TMP_Text>();
+        return tmp != null ? tmp.text : "";
+    }
+
+    /// <summary>The current game state, then every active text, button, input and toggle on the canvases.</summary>
+    public static string Screen()
+    {
+        var w = new StringWriter();
+        var game = GameController.instance;
+        w.WriteLine("state: " + (game != null && game.GetCurrentState() != null ? game.GetCurrentState().GetType().Name : "none"));
+        foreach (var c in UnityEngine.Object.FindObjectsOfType<Component>().Where(OnCanvas))
+        {
+            if (c is Text t && t.GetComponentInParent<Selectable>() == null) w.WriteLine("text " + c.name + ": " + t.text);
+            else if (c is TMPro.TMP_Text m && m.GetComponentInParent<Selectable>() == null) w.WriteLine("text " + c.name + ": " + m.text);
+            else if (c is Button b) w.WriteLine("button " + c.name + (b.interactable ? "" : " (off)") + ": " + Label(b));
+            else if (c is InputField f) w.WriteLine("input " + c.name + ": " + f.text);
+            else if (c is Toggle g) w.WriteLine("toggle " + c.name + ": " + (g.isOn ? "on" : "off") + " " + Label(g));
+            else if (c is Dropdown d) w.WriteLine("dropdown " + c.name + ": " + (d.options.Count > d.value ? d.options[d.value].text : "") + " [" + string.Join("|", d.options.Select(o => o.text)) + "]");
+            else if (c is Slider s) w.WriteLine("slider " + c.name + ": " + s.value.ToString(CultureInfo.InvariantCulture));
+            else if (c is IPointerClickHandler && !(c is Selectable)) w.WriteLine("item " + c.name + ": " + Label(c));
+        }
+        return w.ToString();
+    }
+
+    static T Find<T>(string name) where T : Component
+    {
+        var all = UnityEngine.Object.FindObjectsOfType<T>().Where(OnCanvas).ToList();
+        return all.FirstOrDefault(c => c.name == name) ?? all.FirstOrDefault(c => Label(c) == name);
+    }
+
+    /// <summary>Clicks the active button, toggle or clickable item named or labelled NAME.</summary>
+    public static bool Click(string name)
+    {
+        var target = (Component)Find<Selectable>(name)
+            ?? UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(OnCanvas)
+                .FirstOrDefault(c => c is IPointerClickHandler && (c.name == name || Label(c) == name));
+        if (target == null) return false;
+        var click = new PointerEventData(EventSystem.current) { position = Vector2.zero };
+        foreach (var handler in target.GetComponents<MonoBehaviour>().OfType<IPointerClickHandler>())
+            handler.OnPointerClick(click);
+        return true;
+    }
+
+    /// <summary>Enters a value into the input field, dropdown, slider or toggle named NAME.</summary>
+    public static bool Set(string name, string value)
+    {
+        var target = Find<Selectable>(name);
+        switch (target)
+        {
+            case InputField f:
+                f.text = value;
+                f.onEndEdit.Invoke(value);
+                return true;
+            case Dropdown d:
+                int index = d.options.FindIndex(o => o.text == value);
+                d.value = index >= 0 ? index : int.Parse(value);
+                return true;
+            case Slider s: s.value = float.Parse(value, CultureInfo.InvariantCulture); return true;
+            case Toggle g: g.isOn = value == "on" || value == "true" || value == "1"; return true;
+        }
+        return false;
+    }
+
+    /// <summary>A touch at a world object's place on the screen, or at a point.</summary>
+    static void Touch(string where, bool down, bool up)
+    {
+        string[] xy = where.Split(' ');
+        Vector2 point;
+        if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x))
+            point = new Vector2(x, float.Parse(xy[1], CultureInfo.InvariantCulture));
+        else
+        {
+            var target = GameObject.Find(where);
+            if (target == null || Camera.main == null) { Console.WriteLine("? nothing to touch named " + where); return; }
+            var collider = target.GetComponentInChildren<Collider>();
+            Vector3 world = collider != null ? collider.bounds.center : target.transform.position;
+            point = Camera.main.WorldToScreenPoint(world);
+        }
+        if (down) EasyTouch.FeedTouchDown(point);
+        if (up)
+        {
+            Engine.Step();
+            EasyTouch.FeedTouchUp();
+        }
+    }
+}

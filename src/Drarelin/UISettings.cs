@@ -1,0 +1,21 @@
+namespace Drarelin {
+	/// <summary>
+	/// Settings: music and sound effects on or off.
+	/// </summary>
+	public class UISettings : UIScreenDecorator {
+		UIElementToggle music;
+		UIElementToggle sfx;
+
+		public override void Init() {
+			base.Init();
+			screen.factory.setLayout(30f);
+			screen.title.text = "settings.title".Translate(TranslationFailDefault.KEY);
+			music = screen.factory.createToggle("settings.music", !game.audioManager.isBGMmuted());
+			music.setName("music");
+			music.toggle.onValueChanged.AddListener(on => game.audioManager.MuteBGM(!on));
+			sfx = screen.factory.createToggle("settings.sfx", !game.audioManager.isSFXmuted());
+			sfx.setName("sfx");
+			sfx.toggle.onValueChanged.AddListener(on => game.audioManager.MuteSFX(!on));
+		}
+	}
+}

@@ -1,0 +1,70 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Drarelin {
+	/// <summary>
+	/// The shop popup (ui/popup/ShopPop): one row per stock entry not bought yet, with its price and
+	/// a buy button (off when the coins don't cover it). Buying goes through ShopStock.TryBuy and
+	/// tells StateShop; the close button leaves the shop.
+	/// </summary>
+	public class UIShop : MonoBehaviour {
+		public RectTransform list;
+		public UIShopItem itemPrefab;
+		public Button closeButton;
+		public Text coinsText;
+
+		readonly List<UIShopItem> rows = new List<UIShopItem>();
+
+		void Start() {
+			if (closeButton != null) closeButton.onClick.AddListener(OnClose);
+			Redraw();
+		}
+
+		public void Redraw() {
+			foreach (UIShopItem r in rows) {
+				if (r != null) Destroy(r.gameObject);
+			}
+			rows.Clear();
+			if (ShopStock.instance == null) return;
+			double coins = GameController.instance.services.GetService<CoinService>(true).COINS;
+			if (coinsText != null) coinsText.text = NumberFormat.formatBigNumber(coins, 3, 3) + "$";
+			HashSet<ShopItemNames> listed = new HashSet<ShopItemNames>();
+			foreach (ShopStockItem ssi in ShopStock.instance.stock) {
+				ShopItemDescription desc = ssi.staticData;
+				// identical objects are sold one at a time: one row per name still for sale
+				if (desc == null || ssi.IsBought() || listed.Contains(desc.name)) continue;
+				listed.Add(desc.name);
+				GameObject go = Instantiate(itemPrefab.gameObject, list, false) as GameObject;
+				go.name = desc.name.ToString();
+				go.SetActive(true);
+				UIShopItem row = go.GetComponent<UIShopItem>();
+				row.title.text = ("key." + desc.name).Translate(TranslationFailDefault.WARNING);
+				row.price.text = NumberFormat.formatBigNumber(ssi.price, 2, 3);
+				if (row.icon != null) row.icon.overrideSprite = desc.icon;
+				row.buyButton.interactable = coins >= ssi.price;
+				row.buyButton.onClick.AddListener(() => OnBuy(desc));
+				rows.Add(row);
+			}
+		}
+
+		void OnBuy(ShopItemDescription desc) {
+			if (!ShopStock.instance.TryBuy(desc)) {
+				Redraw();
+				return;
+			}
+			StateShop state = GameController.instance.GetCurrentState<StateShop>();
+			if (state != null) state.OnBoughtShopItem(desc);
+			Redraw();
+		}
+
+		void OnClose() {
+			StateShop state = GameController.instance.GetCurrentState<StateShop>();
+			if (state != null) state.ExitShop();
+		}
+
+		void OnDestroy() {
+			if (closeButton != null) closeButton.onClick.RemoveAllListeners();
+		}
+	}
+}

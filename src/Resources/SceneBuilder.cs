@@ -1,0 +1,58 @@
+using Drarelin;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// The scene's root objects, as the editor held them: the GameController with what its fields
+/// point at, the camera, the audio and the UI canvas. SceneManager.LoadScene runs it, and the
+/// objects' Awake follows once all are wired.
+/// </summary>
+[SceneBuilder("Main")]
+public static class SceneBuilder
+{
+	public static void Build(string sceneName)
+	{
+		GameObject root = new GameObject("GameController");
+		GameController game = root.AddComponent<GameController>();
+		game.gameSettings = Resources.Load<GameSettings>("GameSettings");
+		game.services = root.AddComponent<ServiceManager>();
+		game.services.game = game;
+
+		game.audioManager = new GameObject("AudioManager").AddComponent<AudioManager>();
+
+		GameObject cameraObject = new GameObject("Main Camera");
+		cameraObject.tag = "MainCamera";
+		cameraObject.transform.position = new Vector3(0f, 20f, -20f);
+		cameraObject.transform.LookAt(Vector3.zero);
+		Camera camera = cameraObject.AddComponent<Camera>();
+		CameraController cameraControl = cameraObject.AddComponent<CameraController>();
+		cameraControl.cam = camera;
+		cameraControl.orbitCenter = new GameObject("OrbitCenter").transform;
+		cameraControl.activityHitBoxesMask = LayerMask.GetMask("ActivityHitBox");
+		game.camera = camera;
+		game.cameraControl = cameraControl;
+		game.povs = new GameObject("POVs").AddComponent<POVCollection>();
+		game.povs.items = new System.Collections.Generic.List<POVCollectionItem>();
+
+		GameObject ui = Object.Instantiate(Resources.Load<GameObject>("ui/UIRoot"));
+		game.uiManager = ui.GetComponent<UIManager>();
+		BuildScenarioBubble(ui.transform);
+	}
+
+	/// <summary>
+	/// The bubble that the cat shows when a scenario waits for a tap.
+	/// </summary>
+	static void BuildScenarioBubble(Transform canvas)
+	{
+		GameObject bubble = new GameObject("ScenarioBubble");
+		bubble.AddComponent<RectTransform>();
+		bubble.transform.SetParent(canvas, false);
+		ScenarioBubble scenario = bubble.AddComponent<ScenarioBubble>();
+		scenario.group = bubble.AddComponent<CanvasGroup>();
+		GameObject text = new GameObject("ScenarioBubbleText");
+		text.AddComponent<RectTransform>();
+		text.transform.SetParent(bubble.transform, false);
+		scenario.text = text.AddComponent<TextMeshProUGUI>();
+	}
+}

@@ -1,0 +1,166 @@
+// Stand-in for EasyTouch (HedgehogTeam.EasyTouch): turns the touches the host or a test feeds in into
+// On_TouchDown (every frame while a finger is down), On_TouchUp (once) and On_SimpleTap (a short release).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace HedgehogTeam.EasyTouch
+{
+	public class EasyTouch : MonoBehaviour
+	{
+		public delegate void TouchDownHandler(Gesture gesture);
+		public delegate void TouchUpHandler(Gesture gesture);
+		public delegate void SimpleTapHandler(Gesture gesture);
+
+		public static event TouchDownHandler On_TouchDown;
+		public static event TouchUpHandler On_TouchUp;
+		public static event SimpleTapHandler On_SimpleTap;
+
+		/// <summary>A release within this many real seconds of the press is a simple tap.</summary>
+		public static float longTapTime = 1f;
+		/// <summary>A finger that moved farther than this (pixels) is no longer a tap.</summary>
+		public static float stationaryTolerance = 15f;
+
+		/// <summary>Stand-in only: tells whether a screen point is over a UI element (null: never).</summary>
+		public static Func<Vector2, bool> uiHitTest;
+
+		private class Finger
+		{
+			public int index;
+			public Vector2 startPosition, position, lastPosition;
+			public float startTime;
+			public bool started, released;
+		}
+
+		private static EasyTouch driver;
+		private static readonly Dictionary<int, Finger> fingers = new Dictionary<int, Finger>();
+
+		// ---- Stand-in-only feed: events are raised from the next frames' Update. ----
+
+		/// <summary>Puts a finger down at a screen point (or moves it if already down).</summary>
+		public static void FeedTouchDown(Vector2 screenPos, int fingerIndex = 0)
+		{
+			EnsureDriver();
+			Finger f;
+			if (!fingers.TryGetValue(fingerIndex, out f) || f.released)
+			{
+				f = new Finger { index = fingerIndex, startPosition = screenPos, position = screenPos, lastPosition = screenPos };
+				fingers[fingerIndex] = f;
+			}
+			else
+			{
+				f.position = screenPos;
+			}
+		}
+
+		/// <summary>Lifts a finger: On_TouchUp (and On_SimpleTap if short) on the next frame after its first down frame.</summary>
+		public static void FeedTouchUp(int fingerIndex = 0)
+		{
+			Finger f;
+			if (fingers.TryGetValue(fingerIndex, out f))
+			{
+				f.released = true;
+			}
+		}
+
+		/// <summary>A tap: down on the next frame, then up and simple tap on the frame after.</summary>
+		public static void FeedTap(Vector2 screenPos, int fingerIndex = 0)
+		{
+			FeedTouchDown(screenPos, fingerIndex);
+			FeedTouchUp(fingerIndex);
+		}
+
+		/// <summary>True while a fed touch has not yet been fully raised.</summary>
+		public static bool HasPendingTouches { get { return fingers.Count > 0; } }
+
+		internal static bool IsScreenPositionOverUI(Vector2 position)
+		{
+			return uiHitTest != null && uiHitTest(position);
+		}
+
+		private static void EnsureDriver()
+		{
+			if (driver != null)
+			{
+				return;
+			}
+			GameObject go = new GameObject("EasyTouch");
+			driver = go.AddComponent<EasyTouch>();
+			DontDestroyOnLoad(go);
+		}
+
+		void Awake()
+		{
+			if (driver == null)
+			{
+				driver = this;
+			}
+		}
+
+		void OnDestroy()
+		{
+			if (driver == this)
+			{
+				driver = null;
+			}
+		}
+
+		void Update()
+		{
+			if (driver != this)
+			{
+				return;
+			}
+			float now = Time.realtimeSinceStartup;
+			List<Finger> snapshot = new List<Finger>(fingers.Values);
+			foreach (Finger f in snapshot)
+			{
+				if (!f.started)
+				{
+					f.started = true;
+					f.startTime = now;
+					Raise(On_TouchDown, f, now);
+				}
+				else if (f.released)
+				{
+					fingers.Remove(f.index);
+					Gesture g = MakeGesture(f, now);
+					if (On_TouchUp != null) On_TouchUp(g);
+					bool stationary = (f.position - f.startPosition).magnitude <= stationaryTolerance;
+					if (stationary && g.actionTime < longTapTime && On_SimpleTap != null)
+					{
+						On_SimpleTap(MakeGesture(f, now));
+					}
+				}
+				else
+				{
+					Raise(On_TouchDown, f, now);
+				}
+				f.lastPosition = f.position;
+			}
+		}
+
+		private static void Raise(TouchDownHandler handler, Finger f, float now)
+		{
+			if (handler != null)
+			{
+				handler(MakeGesture(f, now));
+			}
+		}
+
+		private static Gesture MakeGesture(Finger f, float now)
+		{
+			return new Gesture
+			{
+				fingerIndex = f.index,
+				touchCount = fingers.Count + (fingers.ContainsKey(f.index) ? 0 : 1),
+				startPosition = f.startPosition,
+				position = f.position,
+				deltaPosition = f.position - f.lastPosition,
+				actionTime = now - f.startTime,
+				deltaTime = Time.deltaTime,
+				isOverGui = IsScreenPositionOverUI(f.position),
+			};
+		}
+	}
+}
