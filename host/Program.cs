@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Diagnostics.Metrics;
+using System.Threading;
 using Drarelin;
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
@@ -16,14 +18,15 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string data = Path.GetFullPath("data"), server = null, scene = "Main";
+        string data = Path.GetFullPath("data"), server = null, scene = "Main", gameType = null;
         for (int i = 0; i + 1 < args.Length; i++)
         {
             if (args[i] == "--data") data = args[++i];
             else if (args[i] == "--server") server = args[++i];
             else if (args[i] == "--scene") scene = args[++i];
+            else if (args[i] == "--gametype") gameType = args[++i];
         }
-        Start(data, server, scene);
+        Start(data, server, scene, gameType);
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -33,13 +36,19 @@ public static class Program
         return 0;
     }
 
-    /// <summary>Builds the scene as Unity would at launch. The server setting points the game at the back office.</summary>
-    public static void Start(string dataFolder, string server, string scene = "Main")
+    /// <summary>
+    /// Builds the scene as Unity would at launch. The server setting points the game at the back
+    /// office; the game type setting picks the build (DRARELIN, DRARELIN_PARK, DRARELIN_B2B).
+    /// </summary>
+    public static void Start(string dataFolder, string server, string scene = "Main", string gameType = null)
     {
+        if (http == null) http = ListenToHttp();
         Directory.CreateDirectory(dataFolder);
         Engine.Reset(dataFolder, typeof(GameController).Assembly);
         if (server != null)
             Resources.Load<GameSettings>("GameSettings").server = server.EndsWith("/") ? server : server + "/";
+        if (gameType != null)
+            Resources.Load<GameSettings>("GameSettings").gameType = Enum.Parse<GameType>(gameType);
         SceneManager.LoadScene(scene);
         Engine.Step();
     }
@@ -52,7 +61,9 @@ public static class Program
         string rest = words.Length > 1 ? words[1] : "";
         switch (words[0])
         {
-            case "wait": Engine.Run(float.Parse(rest, CultureInfo.InvariantCulture)); return true;
+            case "wait":
+                for (int n = (int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) / Engine.frameTime - 1e-4); n > 0; n--) Frame();
+                return true;
             case "screen": Console.Write(Screen()); return true;
             case "click": Report(Click(rest), "click", rest); break;
             case "set":
@@ -70,6 +81,30 @@ public static class Program
         }
         Engine.Step();
         return true;
+    }
+
+    static long httpRequests;
+    static MeterListener http;
+
+    /// <summary>Counts the HTTP requests under way (the game's WWW), from .NET's http.client.active_requests.</summary>
+    static MeterListener ListenToHttp()
+    {
+        var listener = new MeterListener();
+        listener.InstrumentPublished = (i, l) => { if (i.Meter.Name == "System.Net.Http" && i.Name == "http.client.active_requests") l.EnableMeasurementEvents(i); };
+        listener.SetMeasurementEventCallback<long>((i, change, tags, state) => Interlocked.Add(ref httpRequests, change));
+        listener.Start();
+        return listener;
+    }
+
+    /// <summary>
+    /// One frame, at least a millisecond long. While an HTTP request is under way, game time runs
+    /// no faster than real time, so the back office's reply comes in when it would on a phone.
+    /// </summary>
+    public static void Frame()
+    {
+        SpinWait.SpinUntil(() => Interlocked.Read(ref httpRequests) <= 0, (int)(Engine.frameTime * 1000));
+        Thread.Sleep(1);
+        Engine.Step();
     }
 
     static void Report(bool done, string action, string name)
@@ -90,6 +125,24 @@ public static class Program
         return tmp != null ? tmp.text : "";
     }
 
+    /// <summary>
+    /// An object's name; a part of a form element goes by the element's id: its input or only
+    /// control by the id itself ("username"), its other parts by id.part ("username.Error").
+    /// </summary>
+    static string NameOf(Component c)
+    {
+        var element = c.GetComponentInParent<UIElementBase>();
+        if (element == null || string.IsNullOrEmpty(element.name) || element.gameObject == c.gameObject) return c.name;
+        bool main = c is InputField || c is Selectable && element.GetComponentsInChildren<Selectable>().Length == 1;
+        return main ? element.name : element.name + "." + c.name;
+    }
+
+    /// <summary>A text that its button, input, toggle or dropdown shows (as its label or value).</summary>
+    static bool IsLabel(Component text)
+    {
+        return text.GetComponent<Selectable>() != null || text.transform.parent != null && text.transform.parent.GetComponent<Selectable>() != null;
+    }
+
     /// <summary>The current game state, then every active text, button, input and toggle on the canvases.</summary>
     public static string Screen()
     {
@@ -98,14 +151,15 @@ public static class Program
         w.WriteLine("state: " + (game != null && game.GetCurrentState() != null ? game.GetCurrentState().GetType().Name : "none"));
         foreach (var c in UnityEngine.Object.FindObjectsOfType<Component>().Where(OnCanvas))
         {
-            if (c is Text t && t.GetComponentInParent<Selectable>() == null) w.WriteLine("text " + c.name + ": " + t.text);
-            else if (c is TMPro.TMP_Text m && m.GetComponentInParent<Selectable>() == null) w.WriteLine("text " + c.name + ": " + m.text);
-            else if (c is Button b) w.WriteLine("button " + c.name + (b.interactable ? "" : " (off)") + ": " + Label(b));
-            else if (c is InputField f) w.WriteLine("input " + c.name + ": " + f.text);
-            else if (c is Toggle g) w.WriteLine("toggle " + c.name + ": " + (g.isOn ? "on" : "off") + " " + Label(g));
-            else if (c is Dropdown d) w.WriteLine("dropdown " + c.name + ": " + (d.options.Count > d.value ? d.options[d.value].text : "") + " [" + string.Join("|", d.options.Select(o => o.text)) + "]");
-            else if (c is Slider s) w.WriteLine("slider " + c.name + ": " + s.value.ToString(CultureInfo.InvariantCulture));
-            else if (c is IPointerClickHandler && !(c is Selectable)) w.WriteLine("item " + c.name + ": " + Label(c));
+            if (c is Text t && !IsLabel(t)) w.WriteLine("text " + NameOf(c) + ": " + t.text);
+            else if (c is TMPro.TMP_Text m && !IsLabel(m)) w.WriteLine("text " + NameOf(c) + ": " + m.text);
+            else if (c is Button b) w.WriteLine("button " + NameOf(c) + (b.interactable ? "" : " (off)") + ": " + Label(b));
+            else if (c is InputField f) w.WriteLine("input " + NameOf(c) + ": " + f.text);
+            else if (c is Toggle g) w.WriteLine("toggle " + NameOf(c) + ": " + (g.isOn ? "on" : "off") + " " + Label(g));
+            else if (c is Dropdown d) w.WriteLine("dropdown " + NameOf(c) + ": " + (d.options.Count > d.value ? d.options[d.value].text : "") + " [" + string.Join("|", d.options.Select(o => o.text)) + "]");
+            else if (c is TMPro.TMP_Dropdown e) w.WriteLine("dropdown " + NameOf(c) + ": " + (e.options.Count > e.value ? e.options[e.value].text : "") + " [" + string.Join("|", e.options.Select(o => o.text)) + "]");
+            else if (c is Slider s) w.WriteLine("slider " + NameOf(c) + ": " + s.value.ToString(CultureInfo.InvariantCulture));
+            else if (c is IPointerClickHandler && !(c is Selectable)) w.WriteLine("item " + NameOf(c) + ": " + Label(c));
         }
         return w.ToString();
     }
@@ -113,7 +167,7 @@ public static class Program
     static T Find<T>(string name) where T : Component
     {
         var all = UnityEngine.Object.FindObjectsOfType<T>().Where(OnCanvas).ToList();
-        return all.FirstOrDefault(c => c.name == name) ?? all.FirstOrDefault(c => Label(c) == name);
+        return all.FirstOrDefault(c => NameOf(c) == name) ?? all.FirstOrDefault(c => c.name == name) ?? all.FirstOrDefault(c => Label(c) == name);
     }
 
     /// <summary>Clicks the active button, toggle or clickable item named or labelled NAME.</summary>
@@ -142,6 +196,10 @@ public static class Program
             case Dropdown d:
                 int index = d.options.FindIndex(o => o.text == value);
                 d.value = index >= 0 ? index : int.Parse(value);
+                return true;
+            case TMPro.TMP_Dropdown e:
+                int option = e.options.FindIndex(o => o.text == value);
+                e.value = option >= 0 ? option : int.Parse(value);
                 return true;
             case Slider s: s.value = float.Parse(value, CultureInfo.InvariantCulture); return true;
             case Toggle g: g.isOn = value == "on" || value == "true" || value == "1"; return true;

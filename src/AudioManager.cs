@@ -231,6 +231,7 @@ public class AudioManager : MonoBehaviour {
 
     public void SetEnvMute(bool value) {
         envMute = value;
+        UpdateEnvVolume();
     }
 
     /// <summary>
@@ -455,8 +456,7 @@ public class AudioManager : MonoBehaviour {
         dB = Lin2dB(audioSettings.sfxVolume * baseAudioSettings.sfxVolume);
         mainMixer.SetFloat("SFX.volume", dB);
 
-        // The ENV bus follows the SFX level. SetEnvMute only takes effect at the next
-        // UpdateEnvVolume call.
+        // The ENV bus follows the SFX level.
         baseEnvVolume = dB;
         UpdateEnvVolume();
 
@@ -591,6 +591,10 @@ public class AudioManager : MonoBehaviour {
         var si = PlaySound(s, playType);
 
         return si;
+    }
+
+    public SoundInstance PlaySound(SFXSoundName sfxName, SoundPlayType playType = SoundPlayType.UNDEFINED) {
+        return PlaySound((SoundName)sfxName, playType);
     }
 
     /// <summary>
@@ -831,8 +835,9 @@ public class AudioManager : MonoBehaviour {
         var clip = soundInstance.sound.GetClip();
 
         // Playback starts one frame after PlaySound returns, so the caller can still adjust the
-        // returned instance or its source in that frame.
-        yield return null; // wait a frame
+        // returned instance or its source in that frame. NO_JITTER starts it within PlaySound.
+        if(soundInstance.playType != SoundPlayType.NO_JITTER)
+            yield return null; // wait a frame
 
         // A null clip marks the instance done without playing. Update clears it on the next frame
         // and the source goes back to the pool.
@@ -844,6 +849,7 @@ public class AudioManager : MonoBehaviour {
 
         soundInstance.source.clip = clip;
         soundInstance.source.Play();
+        Debug.Log("[AudioManager] play " + soundInstance.sound.type + " " + soundInstance.sound.name);
 
         if(soundInstance.source.loop == false) {
             // wait until source is done playing

@@ -1,20 +1,26 @@
-using System;
-
 namespace Drarelin
 {
 	/// <summary>
-	/// Page views and UI events, logged locally like GameAnalytics (no analytics server exists).
+	/// UI events and page views, queued with the game's analytics events (event/create_event):
+	/// the category and action (or "PageView" and the page) name the event, the label or title
+	/// goes as its string value.
 	/// </summary>
 	public static class AnalyticsManager
 	{
 		public static void SendEvent(string category, string action, string label = null, long value = -1)
 		{
-			GameAnalytics.Append(new { time = DateTime.UtcNow, hit = "event", category, action, label, value });
+			Queue(category, action, label, value);
 		}
 
 		public static void SendPageView(string hostname, string page, string title = null)
 		{
-			GameAnalytics.Append(new { time = DateTime.UtcNow, hit = "pageview", hostname, page, title });
+			Queue("PageView", page, title, -1);
+		}
+
+		static void Queue(string category, string type, string label, long value)
+		{
+			if (GameController.instance == null) return;
+			GameController.instance.analytics.Queue(new GameAnalytics.AnalyticsEvent { category = category, type = type, stringValue = label ?? "-1", integerValue = value });
 		}
 	}
 }

@@ -12,11 +12,11 @@ namespace Drarelin
 	{
 		public string text;
 		public Color textColor = Color.white;
-		public SoundName soundName = SFXSoundName.NONE;
+		public SFXSoundName soundName = SFXSoundName.NONE;
 
 		public BonusText() { }
 
-		public BonusText(string text, Color textColor, SoundName soundName = SFXSoundName.NONE)
+		public BonusText(string text, Color textColor, SFXSoundName soundName = SFXSoundName.NONE)
 		{
 			this.text = text;
 			this.textColor = textColor;

@@ -32,11 +32,11 @@ namespace Drarelin
 		/// <summary>Praise texts of the activities, from the weakest to the strongest.</summary>
 		public BonusText[] bonusTexts = new BonusText[]
 		{
-			new BonusText("bonus.text1", new Color(1f, 1f, 1f)),
-			new BonusText("bonus.text2", new Color(0.6f, 0.9f, 1f)),
-			new BonusText("bonus.text3", new Color(0.5f, 1f, 0.5f)),
-			new BonusText("bonus.text4", new Color(1f, 0.85f, 0.3f)),
-			new BonusText("bonus.text5", new Color(1f, 0.5f, 0.3f)),
+			new BonusText("bonus.text1", new Color(1f, 1f, 1f), SFXSoundName.CHAT_PALLIER1),
+			new BonusText("bonus.text2", new Color(0.6f, 0.9f, 1f), SFXSoundName.CHAT_PALLIER2),
+			new BonusText("bonus.text3", new Color(0.5f, 1f, 0.5f), SFXSoundName.CHAT_PALLIER3),
+			new BonusText("bonus.text4", new Color(1f, 0.85f, 0.3f), SFXSoundName.CHAT_PALLIER4),
+			new BonusText("bonus.text5", new Color(1f, 0.5f, 0.3f), SFXSoundName.CHAT_PALLIER5),
 		};
 
 		[Header("Created at start")]
@@ -320,22 +320,17 @@ namespace Drarelin
 		}
 
 		/// <summary>
-		/// Reads the published versions (Resources/versionsInfo) and, when this game type needs an
-		/// update to a newer version, tells the player where to get it.
+		/// Reads the versions shipped with the game (Resources/versionsInfo), then the published ones
+		/// (the back office's versionsInfo.json) and, when this game type needs an update to a newer
+		/// version, tells the player where to get it.
 		/// </summary>
 		public IEnumerator CheckVersion()
 		{
 			TextAsset asset = Resources.Load<TextAsset>("versionsInfo");
-			if (asset == null) yield break;
-			try
-			{
-				versionsInfo = Newtonsoft.Json.JsonConvert.DeserializeObject<VersionInfoGameTypes>(asset.text);
-			}
-			catch (Exception e)
-			{
-				Debug.LogWarning("[GameController] versions unreadable : " + e.Message);
-				yield break;
-			}
+			if (asset != null) versionsInfo = ReadVersions(asset.text) ?? versionsInfo;
+			WWW www = new WWW(gameSettings.server + "versionsInfo.json");
+			yield return www;
+			if (string.IsNullOrEmpty(www.error)) versionsInfo = ReadVersions(www.text) ?? versionsInfo;
 
 			VersionInfo info = versionsInfo != null ? versionsInfo.getVersionInfo(gameSettings.gameType) : null;
 			if (info == null || !info.updateNeeded || info.bundleVersion == gameSettings.gameVersion) yield break;
@@ -348,6 +343,19 @@ namespace Drarelin
 			string link = TextFor(info.downloadButtonLink);
 			pd.btn1Action = delegate (UIPopupData p) { if (!string.IsNullOrEmpty(link)) Application.OpenURL(link); };
 			uiManager.popupManager.EnqueuePopup(pd);
+		}
+
+		static VersionInfoGameTypes ReadVersions(string json)
+		{
+			try
+			{
+				return Newtonsoft.Json.JsonConvert.DeserializeObject<VersionInfoGameTypes>(json);
+			}
+			catch (Exception e)
+			{
+				Debug.LogWarning("[GameController] versions unreadable : " + e.Message);
+				return null;
+			}
 		}
 
 		/// <summary>The text for the current language, else the first one.</summary>

@@ -10,9 +10,10 @@ namespace Drarelin
 	/// <summary>
 	/// Current language and country, and the translations of the text keys.
 	/// Languages and countries come from the game data (GameDataManager). Translations are one JSON
-	/// object { "key": { "codeISO": "text", ... }, ... }: the copy last fetched from the back office
-	/// (localization/getLocalizationData, kept in the data folder), else the one shipped in
-	/// Resources/lang/localization. The chosen language and country are kept in PlayerPrefs.
+	/// object { "key": { "codeISO": "text", ... }, ... }: the one shipped in
+	/// Resources/lang/localization, with the copy last fetched from the back office
+	/// (localization/getLocalizationData, kept in the data folder) over it. The chosen language
+	/// and country are kept in PlayerPrefs.
 	/// </summary>
 	public class LangService : Service
 	{
@@ -95,25 +96,28 @@ namespace Drarelin
 			currentCountryId = currentCountry != null ? currentCountry.id : -1;
 		}
 
+		/// <summary>
+		/// The shipped translations, with the ones last fetched from the back office over them.
+		/// </summary>
 		Dictionary<string, Dictionary<string, string>> LoadTranslations()
 		{
-			Dictionary<string, Dictionary<string, string>> result;
+			Dictionary<string, Dictionary<string, string>> result = new Dictionary<string, Dictionary<string, string>>(), read;
+			TextAsset shipped = Resources.Load<TextAsset>(shippedTranslationsPath);
+			if (shipped != null && TryParse(shipped.text, out read))
+				result = read;
 			try
 			{
-				if (File.Exists(CachePath) && TryParse(File.ReadAllText(CachePath), out result))
-					return result;
+				if (File.Exists(CachePath) && TryParse(File.ReadAllText(CachePath), out read))
+					foreach (KeyValuePair<string, Dictionary<string, string>> entry in read) result[entry.Key] = entry.Value;
 			}
 			catch (Exception e)
 			{
 				Debug.LogError("[LangService] couldn't read " + CachePath + " : " + e.Message);
 			}
 
-			TextAsset shipped = Resources.Load<TextAsset>(shippedTranslationsPath);
-			if (shipped != null && TryParse(shipped.text, out result))
-				return result;
-
-			Debug.LogWarning("[LangService] no translations found.");
-			return new Dictionary<string, Dictionary<string, string>>();
+			if (result.Count == 0)
+				Debug.LogWarning("[LangService] no translations found.");
+			return result;
 		}
 
 		static bool TryParse(string json, out Dictionary<string, Dictionary<string, string>> result)

@@ -46,23 +46,66 @@ namespace Drarelin
             Post(WWWAPIFriends.getFriends, onDone);
         }
 
+        /// <summary>
+        /// Invites the player whose friendly code this is.
+        /// </summary>
+        public void AddFriend(string friendlyCode, Action<WWWResponseType, WWW> onDone)
+        {
+            Post(WWWAPIFriends.addFriend, onDone, "friendly_code", friendlyCode);
+        }
+
+        /// <summary>
+        /// confirmFriend accepts the friend's invitation, cancelInvitation takes back or declines
+        /// one, removeFriend ends a friendship.
+        /// </summary>
+        public void FriendAction(WWWAPIFriends route, string friendUsid, Action<WWWResponseType, WWW> onDone)
+        {
+            Post(route, onDone, "friend_usid", friendUsid);
+        }
+
+        /// <summary>
+        /// Asks every friend for help: each gets a HELP_CALL_FROM_FRIEND push.
+        /// </summary>
+        public void CallForHelp(Action<WWWResponseType, WWW> onDone)
+        {
+            Post(WWWAPIFriends.helpCall, onDone);
+        }
+
         public void SendFriendSupportMessage(string friendUsid, int helpCallId, string message)
         {
             Post(WWWAPIFriends.sendMessage, null, "friend_usid", friendUsid, "help_call_id", helpCallId.ToString(), "message", message);
         }
 
         /// <summary>
-        /// Hands on the pushes received while the game was starting, as if they arrived now.
+        /// Hands on the pushes received while the game was starting, as if they arrived now; from
+        /// then on each push received shows as a message.
         /// </summary>
         public void DoPushNotificationsAtStart()
         {
             NotificationController notifications = NotificationController.instance;
+            notifications.OnPushReceived -= ShowPush;
+            notifications.OnPushReceived += ShowPush;
             foreach (PushNotificationData push in notifications.pushNotificationsAtLaunch)
             {
                 if (notifications.OnPushReceived != null)
                     notifications.OnPushReceived(push);
             }
             notifications.pushNotificationsAtLaunch.Clear();
+        }
+
+        /// <summary>
+        /// A friend's push as a message banner; a help call's banner opens the reply form.
+        /// </summary>
+        void ShowPush(PushNotificationData push)
+        {
+            UIMessageData md = new UIMessageData();
+            md.type = push.action == PushNotificationAction.FRIEND_MESSAGE ? DrarelinMessageType.SUPPORT : DrarelinMessageType.GAME;
+            md.title = push.title;
+            md.message = push.message;
+            md.associatedPushData = push;
+            if (push.action == PushNotificationAction.HELP_CALL_FROM_FRIEND)
+                md.onClick = m => game.uiManager.CreateScreen<UIHelpFriend>(m.associatedPushData);
+            game.uiManager.messageManager.EnqueueMessage(md);
         }
     }
 

@@ -95,12 +95,12 @@ namespace Drarelin
         {
 
             game = GameController.instance;
-            // UpdatePopup is passed as the tutorial callback; this method does not refresh the
-            // card itself.
+            // UpdatePopup is passed as the tutorial callback, and runs again once the level changed.
             game.tutorial.TriggerTutorial(TutoElementType.FIRST_DISPLAY_OF_ACTIVITYPOPUP, UpdatePopup);
 
             // The upgrade count is the popup's current multiplier selection.
             activityManager.Upgrade(activityPopup.multipBtnInt);
+            UpdatePopup();
 
             Debug.Log("[Upgrade] " + activityManager.activityName + " x" + activityPopup.multipBtnInt);
             AnalyticsManager.SendEvent("Activity_" + activityManager.activityName, "Upgrade_" + activityPopup.multipBtnInt);

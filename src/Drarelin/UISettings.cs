@@ -1,6 +1,6 @@
 namespace Drarelin {
 	/// <summary>
-	/// Settings: music and sound effects on or off.
+	/// Settings: music and sound effects on or off, saved at once.
 	/// </summary>
 	public class UISettings : UIScreenDecorator {
 		UIElementToggle music;
@@ -12,10 +12,10 @@ namespace Drarelin {
 			screen.title.text = "settings.title".Translate(TranslationFailDefault.KEY);
 			music = screen.factory.createToggle("settings.music", !game.audioManager.isBGMmuted());
 			music.setName("music");
-			music.toggle.onValueChanged.AddListener(on => game.audioManager.MuteBGM(!on));
+			music.toggle.onValueChanged.AddListener(on => { game.audioManager.MuteBGM(!on); game.audioManager.SaveAudioSettings(); });
 			sfx = screen.factory.createToggle("settings.sfx", !game.audioManager.isSFXmuted());
 			sfx.setName("sfx");
-			sfx.toggle.onValueChanged.AddListener(on => game.audioManager.MuteSFX(!on));
+			sfx.toggle.onValueChanged.AddListener(on => { game.audioManager.MuteSFX(!on); game.audioManager.SaveAudioSettings(); });
 		}
 	}
 }

@@ -5,14 +5,21 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The scene's root objects, as the editor held them: the GameController with what its fields
-/// point at, the camera, the audio and the UI canvas. SceneManager.LoadScene runs it, and the
+/// point at, the camera, the island, the audio and the UI canvas. SceneManager.LoadScene runs it, and the
 /// objects' Awake follows once all are wired.
 /// </summary>
-[SceneBuilder("Main")]
+[SceneBuilder("Main", "bdLinkTest", "UTNotificationsTest", "StoryScene")]
 public static class SceneBuilder
 {
 	public static void Build(string sceneName)
 	{
+		// the test scenes: their own root only (TestScenes)
+		switch (sceneName)
+		{
+			case "bdLinkTest": TestScenes.BdLink(); return;
+			case "UTNotificationsTest": TestScenes.UTNotifications(); return;
+			case "StoryScene": TestScenes.Story(); return;
+		}
 		GameObject root = new GameObject("GameController");
 		GameController game = root.AddComponent<GameController>();
 		game.gameSettings = Resources.Load<GameSettings>("GameSettings");
@@ -20,6 +27,7 @@ public static class SceneBuilder
 		game.services.game = game;
 
 		game.audioManager = new GameObject("AudioManager").AddComponent<AudioManager>();
+		Object.Instantiate(Resources.Load<GameObject>("audio/SoundLibraries"));
 
 		GameObject cameraObject = new GameObject("Main Camera");
 		cameraObject.tag = "MainCamera";
@@ -34,6 +42,7 @@ public static class SceneBuilder
 		game.cameraControl = cameraControl;
 		game.povs = new GameObject("POVs").AddComponent<POVCollection>();
 		game.povs.items = new System.Collections.Generic.List<POVCollectionItem>();
+		IslandBuilder.Place(game);
 
 		GameObject ui = Object.Instantiate(Resources.Load<GameObject>("ui/UIRoot"));
 		game.uiManager = ui.GetComponent<UIManager>();

@@ -65,6 +65,12 @@ namespace BackOffice
 			return p;
 		}
 
+		/// <summary>The pushes sent to the account since the last call, as its device would get them.</summary>
+		public List<Push> TakePushes(string usid)
+		{
+			lock (gate) return friends.TakePushes(usid);
+		}
+
 		public void Dispose()
 		{
 			try { listener.Close(); } catch (ObjectDisposedException) { }
@@ -150,6 +156,9 @@ namespace BackOffice
 				case "localization/getLocalizationData":
 					string path = Path.Combine(DataFolder, "lang", "localization.json");
 					return File.Exists(path) ? File.ReadAllText(path) : null;
+				case "versionsInfo.json":
+					string versions = Path.Combine(DataFolder, "versionsInfo.json");
+					return File.Exists(versions) ? File.ReadAllText(versions) : null;
 				case "player/get_time":
 					return Ok(DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture));
 				// Licences stay in force: no key, setting or account passes the B2B log-ins.

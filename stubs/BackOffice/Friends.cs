@@ -5,6 +5,13 @@ using Newtonsoft.Json.Linq;
 
 namespace BackOffice
 {
+	/// <summary>A push the server sends to a player's device: what the game's PushNotificationData reads.</summary>
+	public sealed class Push
+	{
+		public string title, text;
+		public Dictionary<string, string> userData = new Dictionary<string, string>();
+	}
+
 	/// <summary>
 	/// Replies in the game's SocialResponse shapes: { success: true, data: {...} } or
 	/// { success: false, data: { errorCode, errorMessage } } (SocialResponseError).
@@ -24,6 +31,8 @@ namespace BackOffice
 
 		readonly Accounts accounts;
 		readonly List<HelpCall> helpCalls = new List<HelpCall>();
+		/// <summary>The pushes sent to each account (by usid), until its device takes them.</summary>
+		readonly Dictionary<string, List<Push>> pushes = new Dictionary<string, List<Push>>();
 		int lastHelpCallId, lastMessageId;
 
 		public Friends(Accounts accounts)
@@ -137,10 +146,31 @@ namespace BackOffice
 			});
 		}
 
+		public List<Push> TakePushes(string usid)
+		{
+			List<Push> list;
+			if (!pushes.TryGetValue(usid, out list)) return new List<Push>();
+			pushes.Remove(usid);
+			return list;
+		}
+
+		/// <summary>A push to the account from a friend: action is a PushNotificationAction name.</summary>
+		void SendPush(string usid, Account from, string action, int helpCallId, string text)
+		{
+			Push p = new Push { title = from.pseudo, text = text };
+			p.userData["action"] = action;
+			p.userData["friendUsid"] = from.usid;
+			p.userData["friendPseudo"] = from.pseudo;
+			p.userData["helpCallId"] = helpCallId.ToString();
+			if (!pushes.ContainsKey(usid)) pushes[usid] = new List<Push>();
+			pushes[usid].Add(p);
+		}
+
 		JObject CallForHelp(Account me, string message)
 		{
 			HelpCall h = new HelpCall { id = ++lastHelpCallId, usid = me.usid, message = message, time = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
 			helpCalls.Add(h);
+			foreach (string usid in me.friends) SendPush(usid, me, "HELP_CALL_FROM_FRIEND", h.id, message.Length > 0 ? message : "needs your help");
 			return Ok(new JObject { ["helpCallId"] = h.id, ["friends"] = me.friends.Count });
 		}
 
@@ -163,6 +193,7 @@ namespace BackOffice
 				["time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds(),
 			};
 			other.messages.Add(m);
+			SendPush(other.usid, me, "FRIEND_MESSAGE", helpCallId, message);
 			return Ok(new JObject { ["messageId"] = m["messageId"] });
 		}
 	}

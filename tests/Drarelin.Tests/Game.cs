@@ -14,23 +14,38 @@ namespace Drarelin.Tests
     public sealed class Game : IDisposable
     {
         public readonly string data = Path.Combine(Path.GetTempPath(), "drarelin-" + Guid.NewGuid().ToString("N"));
+        readonly string server, scene, gameType;
 
-        public Game(string server = null, string scene = "Main")
+        /// <param name="gameType">The build's game type (DRARELIN_B2B...), the settings' when null.</param>
+        public Game(string server = null, string scene = "Main", string gameType = null)
         {
-            Program.Start(data, server, scene);
+            this.server = server;
+            this.scene = scene;
+            this.gameType = gameType;
+            Program.Start(data, server, scene, gameType);
         }
 
         public string Screen => Program.Screen();
 
-        /// <summary>Runs frames until the condition holds, at most the given game seconds.</summary>
+        /// <summary>
+        /// Runs frames until the condition holds, at most the given game seconds. Frames are the
+        /// start's: while an HTTP request is under way, game time keeps to real time.
+        /// </summary>
         public bool RunUntil(Func<bool> condition, float seconds = 30f)
         {
             for (float t = 0; t < seconds; t += Engine.frameTime)
             {
                 if (condition()) return true;
-                Engine.Step();
+                Program.Frame();
             }
             return condition();
+        }
+
+        /// <summary>The player closes the game and opens it again: same data folder, same server.</summary>
+        public void Restart()
+        {
+            Engine.Quit();
+            Program.Start(data, server, scene, gameType);
         }
 
         public void Dispose()

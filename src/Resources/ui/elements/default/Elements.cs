@@ -408,6 +408,7 @@ public static class ElementViewsBuilder {
         UIBuild.Place(e.addButton.gameObject, 0.62f, 0.1f, 1f, 0.9f);
         e.addText = UIBuild.Mesh("AddText", e.addButton.transform, string.Empty, 36f);
         UIBuild.Stretch(e.addText.gameObject);
+        e.friendItemPrefab = FriendItem(go);
         return go;
     }
 
@@ -423,6 +424,21 @@ public static class ElementViewsBuilder {
         e.arrow = UIBuild.Image("Arrow", e.btn.transform, UIBuild.Dark);
         e.arrow.sprite = e.spriteArrowRight;
         UIBuild.Place(e.arrow.gameObject, 0.88f, 0.3f, 0.96f, 0.7f);
+        e.friendItemPrefab = FriendItem(go);
         return go;
+    }
+
+    /// <summary>
+    /// The hidden row that the friends screen copies for each friend or invitation: the pseudo
+    /// ("Pseudo") and up to two buttons ("Btn1", "Btn2").
+    /// </summary>
+    static RectTransform FriendItem(GameObject header) {
+        GameObject go = UIBuild.Row("FriendItem", H);
+        go.transform.SetParent(header.transform, false);
+        UIBuild.Place(UIBuild.Mesh("Pseudo", go.transform, string.Empty, 40f).gameObject, 0f, 0f, 0.5f, 1f);
+        UIBuild.Place(UIBuild.Button("Btn1", go.transform, string.Empty, 32).gameObject, 0.52f, 0.15f, 0.75f, 0.85f);
+        UIBuild.Place(UIBuild.Button("Btn2", go.transform, string.Empty, 32).gameObject, 0.77f, 0.15f, 1f, 0.85f);
+        go.SetActive(false);
+        return UIBuild.Rect(go);
     }
 }

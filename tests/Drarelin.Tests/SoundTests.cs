@@ -1,0 +1,160 @@
+using UnityEngine;
+using Xunit;
+
+namespace Drarelin.Tests
+{
+    public class SoundTests
+    {
+        static float Mixer(string parameter)
+        {
+            AudioManager.Instance.mainMixer.GetFloat(parameter, out float value);
+            return value;
+        }
+
+        static bool Playing(SoundName name)
+        {
+            SoundInstance sound = AudioManager.Instance.GetSoundInstance(name);
+            return sound != null && sound.source.isPlaying;
+        }
+
+        [Fact]
+        public void TheTitlePlaysTheMenuThemeTheIslandItsMusicAndAMiniGameItsSounds()
+        {
+            using (var game = Player.OnTitle())
+            {
+                Assert.True(game.RunUntil(() => Playing(SoundName.MENU_THEME), 1f));
+                Program.Click("btn_play");
+                Assert.True(game.RunUntil(() => Playing(SoundName.MUSIQUE_PRINCIPALE), 30f));
+                Assert.False(Playing(SoundName.MENU_THEME));
+
+                Assert.True(game.RunUntil(() => Program.Click("btn1"), 5f));
+                Program.Run("tap Course");
+                Assert.True(game.RunUntil(() => Program.Click("btn_play"), 5f));
+                Assert.True(game.RunUntil(() => Playing(SoundName.MUSIQUE_ACTIVITE_1), 5f), game.Screen);
+                Assert.True(game.RunUntil(() => Program.Run("tap 500 500") && Playing(SoundName.FARMING_PIECE), 5f), game.Screen);
+            }
+        }
+
+        [Fact]
+        public void MutedMusicStaysMutedAfterARestart()
+        {
+            using (var game = Player.OnIsland())
+            {
+                Program.Click("btn_settings");
+                Assert.True(Program.Set("music", "off"));
+                Assert.Equal(-80f, Mixer("BGM.volume"));
+                game.Restart();
+                Assert.True(AudioManager.Instance.isBGMmuted());
+                Assert.Equal(-80f, Mixer("BGM.volume"));
+                Assert.Equal(0f, Mixer("SFX.volume"));
+            }
+        }
+
+        [Fact]
+        public void ActivityUIPlaysTheBonusTextSoundOnceItHasPoppedIn()
+        {
+            using (var game = new Game())
+            {
+                var ui = Object.Instantiate(Resources.Load<GameObject>("ui/activity/BalloonUI")).GetComponent<ActivityUI>();
+                GameController.instance.bonusTexts[4].soundName = SFXSoundName.CHAT_PALLIER5;
+                ui.ShowSuccessText(1f);
+                Assert.False(AudioManager.Instance.isPlaying(SoundName.CHAT_PALLIER5));
+                Assert.True(game.RunUntil(() => AudioManager.Instance.isPlaying(SoundName.CHAT_PALLIER5), 1f));
+            }
+        }
+
+        [Fact]
+        public void TheMusicOfTheDayFollowsTheTimeWindows()
+        {
+            using (var game = new Game())
+            {
+                GameSettings settings = GameController.instance.gameSettings;
+                settings.morningTrackMaxDayPercent = new double[] { -1, -1, 2, 2, 2 };
+                Assert.Equal(SoundName.MORNING_TRACK_C, settings.GetCurrentTrackName());
+                settings.morningTrackMaxDayPercent = new double[] { -1, -1, -1, -1, -1 };
+                Assert.Equal(SoundName.MORNING_TRACK_A, settings.GetCurrentTrackName());
+                Assert.Equal(SoundName.MORNING_TRACK_D, GameSettings.getTrackForHour(18));
+                Assert.Equal(SoundName.MORNING_TRACK_A, GameSettings.getTrackForHour(3));
+                Assert.Equal(SoundType.BGM, AudioManager.Instance.PlaySound(SoundName.MORNING_TRACK_E).sound.type);
+
+                CourseSoundTime[] timings = settings.courseSoundTimings;
+                Assert.Equal(5, timings.Length);
+                timings[0].maxDayPercent = 2;
+                Assert.Null(settings.GetNextCourseSoundTime());
+                timings[0].maxDayPercent = -1;
+                timings[1].maxDayPercent = 2;
+                Assert.Same(timings[1], settings.GetNextCourseSoundTime());
+                timings[1].playedBeforeInTheDay = true;
+                settings.SetupCoursesForNewDay();
+                Assert.False(timings[1].playedBeforeInTheDay);
+            }
+        }
+
+        [Fact]
+        public void PlayTypesReplaceTheMusicSilenceUntilStoppedAndEndSounds()
+        {
+            using (var game = new Game())
+            {
+                AudioManager audio = AudioManager.Instance;
+                SoundInstance menu = audio.PlaySound(SoundName.MENU_THEME);
+                SoundInstance island = audio.PlaySound(SoundName.MUSIQUE_PRINCIPALE);
+                Engine.Step();
+                Assert.True(menu.done);
+                Assert.DoesNotContain(menu, audio.soundInstances);
+                Assert.True(island.source.isPlaying && island.source.loop);
+                Assert.Equal("BGM", island.source.outputAudioMixerGroup.name);
+
+                SoundInstance bass = audio.PlaySound(AudioClip.Create("bass", 10 * 44100, 1, 44100, false), SoundName.BASS, SoundType.SFX, SoundPlayType.PARALLEL);
+                SoundInstance hit = audio.PlaySound(SoundName.FRAPPE_1, SoundPlayType.OVERRIDE_ALL_PREVIOUS_UNTIL_STOPPED);
+                bool ended = false;
+                hit.OnDone = () => ended = true;
+                Engine.Step();
+                Assert.Equal(0f, bass.source.volume);
+                Assert.Equal(1f, island.source.volume);
+                Assert.Equal("SFX", hit.source.outputAudioMixerGroup.name);
+                Assert.True(game.RunUntil(() => ended, 3f));
+                Assert.Equal(1f, bass.source.volume);
+                Assert.Contains(hit.source, audio.sourcePool);
+                Assert.Null(hit.source.outputAudioMixerGroup);
+                Assert.False(bass.done);
+            }
+        }
+
+        [Fact]
+        public void NoJitterStartsAtOnceAndPausedSoundsOutliveTheirClip()
+        {
+            using (var game = new Game())
+            {
+                AudioManager audio = AudioManager.Instance;
+                AudioClip clip = Resources.Load<AudioClip>("sounds/note");
+                SoundInstance note = audio.PlaySound(clip, SoundName.NOTE, SoundType.SFX, SoundPlayType.NO_JITTER);
+                SoundInstance later = audio.PlaySound(clip, SoundName.NOTE, SoundType.SFX, SoundPlayType.PARALLEL);
+                Assert.True(note.source.isPlaying);
+                Assert.False(later.source.isPlaying);
+                audio.PauseSounds(true);
+                Engine.Run(3f);
+                Assert.False(note.done);
+                Assert.Equal(0f, note.source.time);
+                audio.PauseSounds(false);
+                Assert.True(game.RunUntil(() => note.done, 1f));
+            }
+        }
+
+        [Fact]
+        public void TheMixerLowPassesAndMutesTheEnvironment()
+        {
+            using (var game = new Game())
+            {
+                AudioManager audio = AudioManager.Instance;
+                audio.Lowpass(1f);
+                Assert.Equal(AudioManager.LOWPASS_MIN, Mixer("Cutoff"));
+                audio.ResetLowpass();
+                Assert.Equal(AudioManager.LOWPASS_MAX, Mixer("Cutoff"));
+                audio.SetEnvMute(true);
+                Assert.Equal(-80f, Mixer("ENV.volume"));
+                audio.SetEnvMute(false);
+                Assert.Equal(0f, Mixer("ENV.volume"));
+            }
+        }
+    }
+}
