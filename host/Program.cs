@@ -164,16 +164,17 @@ public static class Program
         return w.ToString();
     }
 
-    static T Find<T>(string name) where T : Component
+    static T Find<T>(string name, Func<T, bool> usable = null) where T : Component
     {
-        var all = UnityEngine.Object.FindObjectsOfType<T>().Where(OnCanvas).ToList();
+        var all = UnityEngine.Object.FindObjectsOfType<T>().Where(c => OnCanvas(c) && (usable == null || usable(c))).ToList();
         return all.FirstOrDefault(c => NameOf(c) == name) ?? all.FirstOrDefault(c => c.name == name) ?? all.FirstOrDefault(c => Label(c) == name);
     }
 
     /// <summary>Clicks the active button, toggle or clickable item named or labelled NAME.</summary>
     public static bool Click(string name)
     {
-        var target = (Component)Find<Selectable>(name)
+        // a player can't click what doesn't take clicks (a hidden or fading popup, a greyed button)
+        var target = (Component)Find<Selectable>(name, s => s.IsInteractable())
             ?? UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().Where(OnCanvas)
                 .FirstOrDefault(c => c is IPointerClickHandler && (c.name == name || Label(c) == name));
         if (target == null) return false;
@@ -216,9 +217,11 @@ public static class Program
             point = new Vector2(x, float.Parse(xy[1], CultureInfo.InvariantCulture));
         else
         {
-            var target = GameObject.Find(where);
+            // a hit box of that name first, else any object of that name
+            var collider = UnityEngine.Object.FindObjectsOfType<Collider>().FirstOrDefault(c => c.enabled && c.gameObject.activeInHierarchy && c.name == where);
+            var target = collider != null ? collider.gameObject : GameObject.Find(where);
             if (target == null || Camera.main == null) { Console.WriteLine("? nothing to touch named " + where); return; }
-            var collider = target.GetComponentInChildren<Collider>();
+            if (collider == null) collider = target.GetComponentInChildren<Collider>();
             Vector3 world = collider != null ? collider.bounds.center : target.transform.position;
             point = Camera.main.WorldToScreenPoint(world);
         }

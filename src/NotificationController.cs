@@ -650,6 +650,10 @@ public class NotificationController : MonoBehaviour
             Save();
         }
     }
+    void OnApplicationFocus(bool focus)
+    {
+        AppIsInFocus = focus;
+    }
     void Save()
     {
         PlayerPrefs.SetString(NOTIF_REGISTER_KEY, JsonConvert.SerializeObject(register));

@@ -32,6 +32,16 @@ public class PecheState : MiniState
 		get { return Mathf.Clamp01(peche.pecheService.onAcitivityTime / peche.ld.difficultyTimerMaxValue); }
 	}
 
+	/// <summary>Takes the last catch off the screen, with its shine and texts.</summary>
+	protected void ClearCatch()
+	{
+		if (peche.wonObjectInSubObject != null) { Object.Destroy(peche.wonObjectInSubObject); }
+		if (peche.shine != null) { Object.Destroy(peche.shine); }
+		peche.wonObjectInSubObject = null;
+		peche.shine = null;
+		peche.pecheUI.ResetUI();
+	}
+
 	public virtual void OnTouchDown(Gesture gesture)
 	{
 	}

@@ -1,37 +1,47 @@
 using UnityEngine;
+using HedgehogTeam.EasyTouch;
 
 /// <summary>
-/// The catch is landed and shown, weighed by difficulty. Its price (GetFishCost, times the
-/// multiplier) is paid out by PecheBehaviour while this state lasts; after payoutTime seconds the
-/// line goes back in the water.
+/// The line is cast: it waits minIdleTime..maxIdleTime seconds, then a fish bites and the float
+/// dunks for the fish's TimerDunk (easy to hard). Each tap during the dunk raises the multiplier
+/// by one; when the dunk ends the line is struck (hooking). Meanwhile PecheBehaviour pays out the
+/// last catch, which stays shown for shownTime seconds.
 /// </summary>
 public class PecheStatePose : PecheState
 {
-	const float payoutTime = 4f;
+	const float shownTime = 3.5f;
+	private float biteAt;
+	private float dunkDuration;
 
 	public override void Initialize()
 	{
 		base.Initialize();
-		PecheWinnableObject caught = peche.lastWinnableObject;
+		peche.pecheService.ResetActivityMultiplier();
 		peche.pecheGameObject.CleanFishContainer();
-		peche.setFishWeight();
-		peche.SHOW_WON_OBJECT();
-
-		double price = peche.pecheService.CalculateManualGain(peche.ld.GetFishCost(caught, difficulty));
-		peche.setCoinsGains(price);
-		peche.pecheUI.gainText.text = NumberFormat.formatBigNumber(price, 2, 3);
-		peche.pecheUI.weightText.text = Mathf.Pow(peche.getFishWeight(), caught.weightExposant).ToString("0.00");
+		biteAt = Random.Range(peche.ld.minIdleTime, peche.ld.maxIdleTime);
+		PecheWinnableObject fish = peche.ld.GetWinnableObject(PecheWinnableObject.Type.FISH);
+		dunkDuration = fish != null ? Mathf.Lerp(fish.TimerDunkEasy, fish.TimerDunkHard, difficulty) : 1f;
 	}
 
 	public override void Update()
 	{
 		base.Update();
-		if (time >= payoutTime)
+		if (frozen) { return; }
+		if (time >= shownTime && peche.wonObjectInSubObject != null)
 		{
-			if (peche.wonObjectInSubObject != null) { Object.Destroy(peche.wonObjectInSubObject); }
-			if (peche.shine != null) { Object.Destroy(peche.shine); }
-			peche.lastWinnableObject = null;
-			machine.SwitchState<PecheStateIntro>(peche.statesDefaultArgs);
+			ClearCatch();
+		}
+		if (time >= biteAt + dunkDuration)
+		{
+			machine.SwitchState<PecheStateFerrage>(peche.statesDefaultArgs);
+		}
+	}
+
+	public override void OnTouchDown(Gesture gesture)
+	{
+		if (time >= biteAt)
+		{
+			peche.pecheService.ActivityMultiplier++;
 		}
 	}
 }

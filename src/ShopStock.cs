@@ -190,7 +190,8 @@ public class ShopStock : MonoBehaviour {
             ShopStockItem esiCopy = esi.Clone();
             // Recorded so LoadShopData can match the entry back to its world object.
             esiCopy.gameObjectName = esi.refObject.gameObject.name;
-            esiCopy.ShopName = esi.ShopName;
+            // the saved name is taken from staticData (ShopStockItem.OnSerializing), which Clone leaves out
+            esiCopy.staticData = esi.staticData;
 
             saveData.stock.Add(esiCopy);
         }

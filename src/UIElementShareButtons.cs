@@ -1,15 +1,16 @@
-using System;
 using Drarelin;
+using Facebook.Unity;
+using TwitterKit.Unity;
 using UnityEngine.UI;
 
 /// <summary>
-/// Facebook and Twitter share buttons for shareData; a click reports the platform to onShare.
+/// Facebook and Twitter share buttons: a click posts shareData (its share message, else its
+/// message) on that platform and counts the share in the analytics.
 /// </summary>
 public class UIElementShareButtons : UIElementBase {
     public Button facebook;
     public Button twitter;
     public ShareData shareData;
-    public Action<SharePlatform, ShareData> onShare;
 
     public override void Awake() {
         base.Awake();
@@ -18,7 +19,15 @@ public class UIElementShareButtons : UIElementBase {
     }
 
     void Share(SharePlatform platform) {
-        if (onShare != null) onShare(platform, shareData);
+        if (shareData == null) return;
+        string text = string.IsNullOrEmpty(shareData.messageShare) ? shareData.message : shareData.messageShare;
+        if (platform == SharePlatform.FACEBOOK) {
+            FB.ShareLink(null, shareData.title, text);
+        } else {
+            Twitter.Compose(null, null, text);
+        }
+        GameController.instance.analytics.QueueEvent(EVENT_CATEGORY.General,
+            platform == SharePlatform.FACEBOOK ? EVENT_TYPE.ShareFacebook : EVENT_TYPE.ShareTwitter, shareData.objectID);
     }
 
     public override void Destroy() {

@@ -624,7 +624,7 @@ namespace Drarelin
             if (activityUI == null)
                 return;
             activityUI.rect.SetParent(null);
-            MonoBehaviour.DestroyImmediate(activityUI);
+            MonoBehaviour.DestroyImmediate(activityUI.gameObject);
         }
 
         public virtual void ActivityExit()

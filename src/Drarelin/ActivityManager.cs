@@ -200,6 +200,8 @@ namespace Drarelin
 			ActivityBehaviour b = behaviour;
 			behaviour = null;
 			b.ActivityExit();
+			// Off at once: its Update must not run again before the Destroy at the end of the frame.
+			b.enabled = false;
 			Destroy(b.gameObject);
 			if (activityService != null)
 				activityService.ActivityExited();

@@ -457,7 +457,8 @@ namespace Drarelin
         {
 			base.ActivityExit();
 
-			coinPatterns.Dispose();
+			// Null when the player leaves before the balloon has risen (StartSideScroller).
+			if (coinPatterns != null) coinPatterns.Dispose();
 		}
 
         protected override void SetupSubObject(float subObjDistanceToCamera = float.NaN)

@@ -26,7 +26,8 @@ namespace Drarelin
 		public Queue<CoinPatternData> forceCoinPatternsQueue = new Queue<CoinPatternData>();
 
 		private readonly List<CoinPatternObject> patterns = new List<CoinPatternObject>();
-		private readonly List<string> foundLetters = new List<string>();
+		/// <summary>Letters of the word found in order; the next one offered is word[found].</summary>
+		private int found;
 		private BalloonLD ld;
 		private BalloonService service;
 		private float viewWidth;
@@ -78,11 +79,14 @@ namespace Drarelin
 			for (int i = 0; i < count; i++) { forceCoinPatternsQueue.Enqueue(data); }
 		}
 
-		/// <summary>A letter of the word was taken (its base name, e.g. "Lettre_S").</summary>
+		/// <summary>
+		/// A letter of the word was taken (its base name, e.g. "Lettre_S"). Only the one awaited
+		/// counts: a copy of a letter already found (spawned before it was taken) does not.
+		/// </summary>
 		public void FoundLettre(string letterName)
 		{
-			foundLetters.Add(letterName);
-			if (foundLetters.Count >= word.Length) { foundLetters.Clear(); }
+			if (letterName != word[found]) { return; }
+			found = (found + 1) % word.Length;
 		}
 
 		/// <summary>Removes a coin; a collected one no longer counts as left in its pattern.</summary>
@@ -111,20 +115,16 @@ namespace Drarelin
 
 		private void SpawnNext()
 		{
-			CoinPatternData data = null;
+			CoinPatternData data;
 			if (forceCoinPatternsQueue.Count > 0)
 			{
 				data = forceCoinPatternsQueue.Dequeue();
 			}
 			else
 			{
-				LevelCoinPatterns group = ld.GetPatternsForLevel((int)service.onAcitivityTime);
-				if (group != null && group.patterns != null && group.patterns.Length > 0)
-				{
-					data = group.patterns[UnityEngine.Random.Range(0, group.patterns.Length)];
-				}
+				CoinPatternData[] group = ld.GetPatternsForLevel((int)service.onAcitivityTime).patterns;
+				data = group[UnityEngine.Random.Range(0, group.Length)];
 			}
-			if (data == null) { return; }
 
 			var go = new GameObject("CoinPattern " + data.name);
 			go.transform.SetParent(transform, false);
@@ -134,58 +134,24 @@ namespace Drarelin
 			go.transform.localPosition = Vector3.right * (viewWidth / 2f);
 
 			float bottom = -data.gridHeight * ld.CoinPatternCellH / 2f;
-			if (data.cells != null)
+			foreach (CoinGridCell cell in data.cells)
 			{
-				foreach (CoinGridCell cell in data.cells)
-				{
-					GameObject item = cell.content == CoinGridCell.Content.LETTER ? CreateLetter() : CreateCoin();
-					if (item == null) { continue; }
-					item.transform.SetParent(go.transform, false);
-					item.transform.localPosition = new Vector3((cell.x + 0.5f) * ld.CoinPatternCellW, bottom + (cell.y + 0.5f) * ld.CoinPatternCellH, 0);
-					if (cell.content == CoinGridCell.Content.LETTER) { cpo.letters.Add(item); }
-					else { cpo.coins.Add(item); }
-				}
+				bool letter = cell.content == CoinGridCell.Content.LETTER;
+				GameObject item = Instantiate(letter ? LetterPrefab() : ld.coin);
+				item.transform.SetParent(go.transform, false);
+				item.transform.localPosition = new Vector3((cell.x + 0.5f) * ld.CoinPatternCellW, bottom + (cell.y + 0.5f) * ld.CoinPatternCellH, 0);
+				(letter ? cpo.letters : cpo.coins).Add(item);
 			}
 			cpo.totalCoins = cpo.coins.Count;
 			patterns.Add(cpo);
 		}
 
-		private GameObject CreateCoin()
+		/// <summary>The LD's letter prefab of the next letter of the word ("Lettre_T" for both Ts).</summary>
+		private GameObject LetterPrefab()
 		{
-			if (ld.coin == null)
+			foreach (GameObject prefab in ld.letters)
 			{
-				// Without a coin model, a bare unit trigger box still lets the balloon take it.
-				var bare = new GameObject("PIECE");
-				bare.AddComponent<BoxCollider>().isTrigger = true;
-				return bare;
-			}
-			GameObject coin = Instantiate(ld.coin);
-			if (!coin.name.StartsWith("PIECE")) { coin.name = "PIECE"; }
-			return coin;
-		}
-
-		private GameObject CreateLetter()
-		{
-			string next = NextLetter();
-			if (next == null || ld.letters == null) { return null; }
-			foreach (var prefab in ld.letters)
-			{
-				if (prefab != null && prefab.name.StartsWith(next))
-				{
-					GameObject letter = Instantiate(prefab);
-					if (!letter.name.StartsWith(next)) { letter.name = next; }
-					return letter;
-				}
-			}
-			return null;
-		}
-
-		private string NextLetter()
-		{
-			var left = new List<string>(foundLetters);
-			foreach (var l in word)
-			{
-				if (!left.Remove(l)) { return l; }
+				if (prefab.name.StartsWith(word[found])) { return prefab; }
 			}
 			return null;
 		}

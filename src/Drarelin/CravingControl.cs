@@ -6,7 +6,8 @@ namespace Drarelin
 	/// The menu's big craving button (game.cravingControl). Idle, a press starts a craving: a
 	/// timer of cravingDuration seconds the player holds out through (a success when it ends).
 	/// Pressed again during the craving, the player has smoked: the relapse popups and
-	/// questionnaire of CravingBase run, then the abstinence counter is set back.
+	/// questionnaire of CravingBase run, then the abstinence counter is set back, by the minor
+	/// penalty when the first popup (a slip) was confirmed, by the full one after the second.
 	/// </summary>
 	public class CravingControl : CravingBase
 	{
@@ -19,6 +20,7 @@ namespace Drarelin
 
 		CravingState state = CravingState.IDLE;
 		float cravingStartTime;
+		bool allege;
 
 		public CravingState GetState()
 		{
@@ -38,10 +40,12 @@ namespace Drarelin
 			{
 				case CravingState.IDLE:
 					cravingStartTime = Time.realtimeSinceStartup;
+					game.audioManager.PlaySound(SoundName.BOUTON_CRAVING);
 					game.analytics.QueueEvent(EVENT_CATEGORY.General, EVENT_TYPE.CravingRequest);
 					SetState(CravingState.CRAVING);
 					break;
 				case CravingState.CRAVING:
+					game.audioManager.PlaySound(SoundName.BOUTON_CRAQUAGE);
 					SetState(CravingState.QUESTIONNAIRE);
 					TriggerCraquageQuestionnairePopup();
 					break;
@@ -65,6 +69,13 @@ namespace Drarelin
 			}
 		}
 
+		protected override void OnCraquageOk(UIPopupData pop)
+		{
+			// only the first popup carries the second one
+			allege = pop.data is UIPopupData;
+			base.OnCraquageOk(pop);
+		}
+
 		protected override void CraquageQuestionsCancelled(UIPopupData popupData)
 		{
 			base.CraquageQuestionsCancelled(popupData);
@@ -75,8 +86,16 @@ namespace Drarelin
 		{
 			base.CraquageQuestionsDone();
 			game.uiManager.KillScreen();
-			DoCraquageFull();
-			if (GameController.OnCraquageMajor != null) GameController.OnCraquageMajor();
+			if (allege)
+			{
+				DoCraquageAllege();
+				if (GameController.OnCraquageMinor != null) GameController.OnCraquageMinor();
+			}
+			else
+			{
+				DoCraquageFull();
+				if (GameController.OnCraquageMajor != null) GameController.OnCraquageMajor();
+			}
 			SetState(CravingState.IDLE);
 		}
 

@@ -7,7 +7,7 @@ namespace Drarelin
 	/// <summary>
 	/// The mini-games' successes of the game data (game.gameSuccess): a success is won when an
 	/// activity reports a value of its type reaching the success's threshold. A won success shows
-	/// a popup, or starts its coin multiplier RDV when it has one. Won successes are saved.
+	/// a shareable popup, or starts its coin multiplier RDV when it has one. Won successes are saved.
 	/// </summary>
 	public class GameSuccessController
 	{
@@ -67,13 +67,7 @@ namespace Drarelin
 			}
 			else
 			{
-				UIPopupData pd = new UIPopupData();
-				pd.name = "gamesuccess" + s.id;
-				pd.type = PopupType.GameSuccess;
-				pd.title = s.title;
-				pd.message = UIPopupManager.ReplaceMessageVariables(s.message);
-				pd.data = s;
-				game.uiManager.popupManager.EnqueuePopup(pd);
+				game.scheduleService.scheduler.TriggerGameEventPopups(s);
 			}
 			game.SetSaveDirty(false);
 		}

@@ -17,9 +17,6 @@ namespace Drarelin
 		/// <summary>The running tint coroutine, kept so a new highlight can stop it.</summary>
 		[HideInInspector] public IEnumerator colorAnimation;
 
-		private Color _color;
-		public Color color { get { return _color; } }
-
 		private Vector3 baseScale;
 		private IEnumerator popAnimation;
 
@@ -31,7 +28,6 @@ namespace Drarelin
 
 		public void SetColor(Color c)
 		{
-			_color = c;
 			if (mat != null && mat.material != null) { mat.material.color = c; }
 		}
 

@@ -12,19 +12,14 @@ namespace Drarelin
 		public GameObject fishContainer;
 		public AnimationCurve moneyCountEvolution = AnimationCurve.Linear(0f, 0.5f, 2f, 0.5f);
 
-		private bool _fishing;
-		public bool isFishing { get { return _fishing; } }
-
 		public void Init()
 		{
 			CleanFishContainer();
-			_fishing = true;
 		}
 
 		public void Exit()
 		{
 			CleanFishContainer();
-			_fishing = false;
 		}
 
 		/// <summary>Destroys whatever hangs on the line.</summary>

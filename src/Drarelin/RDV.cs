@@ -261,6 +261,8 @@ public class RDVController : MonoBehaviour
 
     private void OnDestroy()
     {
+        // The running RDVs end with the controller, so their multipliers don't outlive it.
+        foreach (RDV r in running.ToArray()) EndRDV(r);
         if (game.gameObject != null)
         {
             game.OnGameStart.RemoveEventListener(OnGameStart);

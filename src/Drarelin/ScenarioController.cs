@@ -8,7 +8,7 @@ namespace Drarelin
 	/// <summary>
 	/// Plays the story conversations of the game data (game.scenario): the start story, one story
 	/// per unlocked activity (offered by the scenario bubble), the end story, and the tutorials.
-	/// Each story element is shown as a popup; the next one opens when it closes. Seen stories
+	/// Each line of a story is shown in a popup; the next one opens when it closes. Seen stories
 	/// are saved.
 	/// </summary>
 	public class ScenarioController
@@ -80,14 +80,18 @@ namespace Drarelin
 		{
 			foreach (StoryElementData s in Unseen(SchedulerEventTriggerType.MODE_ACT, x => x.activityId == activity))
 			{
+				if (!s.isInitialized) s.Initialize();
 				if (!pendingStories.Contains(s)) pendingStories.Add(s);
 			}
 			UpdateBubble();
 		}
 
+		/// <summary>The bubble shows while a story waits, with that story's title.</summary>
 		void UpdateBubble()
 		{
-			if (ScenarioBubble.instance != null) ScenarioBubble.instance.SetHasScenario(pendingStories.Count > 0);
+			if (ScenarioBubble.instance == null) return;
+			ScenarioBubble.instance.text.text = pendingStories.Count > 0 ? pendingStories[0].title : " ";
+			ScenarioBubble.instance.SetHasScenario(pendingStories.Count > 0);
 		}
 
 		/// <summary>Plays the waiting activity stories in StateScenario.</summary>
@@ -124,13 +128,17 @@ namespace Drarelin
 			PlayConversation(conversation, onDone);
 		}
 
-		/// <summary>Shows the elements one after the other, then calls onDone (at once if there are none).</summary>
+		/// <summary>
+		/// Shows the elements one after the other, each line of their conversation
+		/// (SConversationParser) in a popup whose button shows the next, then calls onDone (at once
+		/// if there are none).
+		/// </summary>
 		public void PlayConversation(List<StoryElementData> conversation, Action onDone)
 		{
-			PlayFrom(conversation, 0, onDone);
+			PlayFrom(conversation, 0, 0, onDone);
 		}
 
-		void PlayFrom(List<StoryElementData> conversation, int index, Action onDone)
+		void PlayFrom(List<StoryElementData> conversation, int index, int line, Action onDone)
 		{
 			if (conversation == null || index >= conversation.Count)
 			{
@@ -139,13 +147,20 @@ namespace Drarelin
 			}
 			StoryElementData story = conversation[index];
 			if (!story.isInitialized) story.Initialize();
+			List<SConversationLine> lines = SConversationParser.Parse(story.conversation).lines;
+			if (line >= lines.Count)
+			{
+				PlayFrom(conversation, index + 1, 0, onDone);
+				return;
+			}
 
 			UIPopupData pd = new UIPopupData();
 			pd.name = "story" + story.id;
 			pd.title = story.title;
-			pd.message = UIPopupManager.ReplaceMessageVariables(story.conversation ?? string.Empty);
+			pd.message = UIPopupManager.ReplaceMessageVariables(lines[line].text);
+			pd.btn1Label = "pop.story.next".Translate();
 			pd.canKillOnMouseClickOut = false;
-			pd.OnPopupDone = delegate (UIPopupData p) { PlayFrom(conversation, index + 1, onDone); };
+			pd.OnPopupDone = delegate (UIPopupData p) { PlayFrom(conversation, index, line + 1, onDone); };
 			game.uiManager.popupManager.EnqueuePopup(pd);
 		}
 	}

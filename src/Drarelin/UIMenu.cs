@@ -45,6 +45,7 @@ namespace Drarelin {
 		public Button btnSettings;
 		public Button btnCredits;
 		public Button btnDisconnect;
+		public Button btnHelp;
 
 		public GameObject creditsContainer;
 
@@ -136,6 +137,9 @@ namespace Drarelin {
 
 			buttons.Add(btnDisconnect);
 			btnDisconnect.onClick.AddListener(OnBtnDisconnect);
+
+			buttons.Add(btnHelp);
+			btnHelp.onClick.AddListener(OnBtnHelp);
 
 			// the park variant doesn't have the craquage button
 			if(game.gameSettings.gameType != GameType.DRARELIN_PARK) {

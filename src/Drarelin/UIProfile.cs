@@ -133,11 +133,12 @@ public class UIProfile : UIScreenDecorator
 
 	#region api
 	/// <summary>
-	/// Only triggers the profile button's first-click tutorial step.
+	/// Triggers the profile button's first-click tutorial step, then closes.
 	/// </summary>
 	override protected void OnClose()
 	{
 		game.tutorial.TriggerTutorial(TutoElementType.PROFILE_BUTTON_FIRST_CLICK);
+		base.OnClose();
 	}
 
 	public override void OnDestroy()

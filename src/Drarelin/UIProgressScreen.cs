@@ -108,11 +108,12 @@ public class UIProgressScreen : UIScreenDecorator
 	}
 
 	/// <summary>
-	/// Only triggers the progress button's first-click tutorial step.
+	/// Triggers the progress button's first-click tutorial step, then closes.
 	/// </summary>
 	protected override void OnClose()
 	{
 		game.tutorial.TriggerTutorial(TutoElementType.PROGRESS_BUTTON_FIRST_CLICK);
+		base.OnClose();
 	}
 }
 }

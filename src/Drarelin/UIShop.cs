@@ -4,9 +4,9 @@ using UnityEngine.UI;
 
 namespace Drarelin {
 	/// <summary>
-	/// The shop popup (ui/popup/ShopPop): one row per stock entry not bought yet, with its price and
-	/// a buy button (off when the coins don't cover it). Buying goes through ShopStock.TryBuy and
-	/// tells StateShop; the close button leaves the shop.
+	/// The shop popup (ui/popup/ShopPop): one row per item, with its title and a buy button named
+	/// after it that shows its price, or that it is bought or locked (its unlockedBy item not bought
+	/// yet). Buying goes through ShopStock.TryBuy and tells StateShop; the close button leaves the shop.
 	/// </summary>
 	public class UIShop : MonoBehaviour {
 		public RectTransform list;
@@ -32,17 +32,20 @@ namespace Drarelin {
 			HashSet<ShopItemNames> listed = new HashSet<ShopItemNames>();
 			foreach (ShopStockItem ssi in ShopStock.instance.stock) {
 				ShopItemDescription desc = ssi.staticData;
-				// identical objects are sold one at a time: one row per name still for sale
-				if (desc == null || ssi.IsBought() || listed.Contains(desc.name)) continue;
+				// identical objects are sold one at a time: one row per name, showing the first one still for sale
+				if (desc == null || listed.Contains(desc.name)) continue;
+				ShopStockItem forSale = ShopStock.instance.stock.Find(s => s.staticData == desc && !s.IsBought());
 				listed.Add(desc.name);
+				bool locked = desc.unlockedBy != ShopItemNames.NONE && !ShopStock.instance.HasBought(desc.unlockedBy);
 				GameObject go = Instantiate(itemPrefab.gameObject, list, false) as GameObject;
 				go.name = desc.name.ToString();
 				go.SetActive(true);
 				UIShopItem row = go.GetComponent<UIShopItem>();
 				row.title.text = ("key." + desc.name).Translate(TranslationFailDefault.WARNING);
-				row.price.text = NumberFormat.formatBigNumber(ssi.price, 2, 3);
+				row.price.text = forSale == null ? "shop.bought".Translate() : locked ? "shop.locked".Translate() : NumberFormat.formatBigNumber(forSale.price, 2, 3);
 				if (row.icon != null) row.icon.overrideSprite = desc.icon;
-				row.buyButton.interactable = coins >= ssi.price;
+				row.buyButton.name = go.name;
+				row.buyButton.interactable = forSale != null && !locked;
 				row.buyButton.onClick.AddListener(() => OnBuy(desc));
 				rows.Add(row);
 			}

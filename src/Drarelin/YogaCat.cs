@@ -7,7 +7,7 @@ namespace Drarelin
 {
 	/// <summary>
 	/// The balancing cat of the yoga activity. The cat leans between levelDesign.minAngle and
-	/// maxAngle and topples away from upright (catGrav, in proportion to the lean); holding a finger on the left half of the
+	/// maxAngle and topples away from upright (catGrav, times the sine of the lean); holding a finger on the left half of the
 	/// screen pushes it left, on the right half right (touchVelIncrement). A zone (the cone) of
 	/// toleranceAngle degrees moves to a new random lean every minWait..maxWait seconds (shorter
 	/// with difficulty). distance is 0 at the zone's centre and 1 at its edge or beyond. The LD's
@@ -52,7 +52,6 @@ namespace Drarelin
 		public float distance { get { return _distance; } }
 
 		private bool _inZone;
-		public bool inZone { get { return _inZone; } }
 
 		/// <summary>Current lean and zone centre, in degrees.</summary>
 		public float angle { get { return LeanToAngle(lean); } }
@@ -135,8 +134,8 @@ namespace Drarelin
 				float grav = divin ? ld.divinGrav : ld.catGrav;
 				float push = divin ? ld.divinSpeed : ld.touchVelIncrement;
 
-				// Toppling grows with the lean, so a push always beats it.
-				leanVelocity += grav * lean * frames;
+				// Toppling grows with the sine of the lean, so a push beats it up to 90 degrees.
+				leanVelocity += grav * Mathf.Sin(angle * Mathf.Deg2Rad) * frames;
 				foreach (var p in heldFingers.Values)
 				{
 					leanVelocity += (p.x < Screen.width * 0.5f ? push : -push) * frames;

@@ -17,8 +17,6 @@ namespace Drarelin
 		/// <summary>Shown outside the divine phase.</summary>
 		public Transform halo;
 
-		public bool isActive { get { return world != null && world.activeSelf; } }
-
 		public void Activate()
 		{
 			if (world != null) { world.SetActive(true); }

@@ -14,9 +14,6 @@ namespace Drarelin
 
 		public double intensify;
 
-		private Color _color;
-		public Color currentColor { get { return _color; } }
-
 		void Awake()
 		{
 			SetColorLerp();
@@ -24,10 +21,9 @@ namespace Drarelin
 
 		public void SetColorLerp()
 		{
-			_color = Color.Lerp(calmColor, intenseColor, Mathf.Clamp01((float)intensify));
 			if (skyRenderer != null && skyRenderer.sharedMaterial != null)
 			{
-				skyRenderer.sharedMaterial.color = _color;
+				skyRenderer.sharedMaterial.color = Color.Lerp(calmColor, intenseColor, Mathf.Clamp01((float)intensify));
 			}
 		}
 	}

@@ -1,5 +1,4 @@
 using Drarelin;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -46,22 +45,6 @@ public static class SceneBuilder
 
 		GameObject ui = Object.Instantiate(Resources.Load<GameObject>("ui/UIRoot"));
 		game.uiManager = ui.GetComponent<UIManager>();
-		BuildScenarioBubble(ui.transform);
-	}
-
-	/// <summary>
-	/// The bubble that the cat shows when a scenario waits for a tap.
-	/// </summary>
-	static void BuildScenarioBubble(Transform canvas)
-	{
-		GameObject bubble = new GameObject("ScenarioBubble");
-		bubble.AddComponent<RectTransform>();
-		bubble.transform.SetParent(canvas, false);
-		ScenarioBubble scenario = bubble.AddComponent<ScenarioBubble>();
-		scenario.group = bubble.AddComponent<CanvasGroup>();
-		GameObject text = new GameObject("ScenarioBubbleText");
-		text.AddComponent<RectTransform>();
-		text.transform.SetParent(bubble.transform, false);
-		scenario.text = text.AddComponent<TextMeshProUGUI>();
+		Object.Instantiate(Resources.Load<GameObject>("scene/ScenarioBubble"));
 	}
 }

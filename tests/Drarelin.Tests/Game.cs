@@ -22,6 +22,13 @@ namespace Drarelin.Tests
             this.server = server;
             this.scene = scene;
             this.gameType = gameType;
+            Launch();
+        }
+
+        /// <summary>A new app process: the game's statics start over too.</summary>
+        void Launch()
+        {
+            StateNavigate.ranOnce = false;
             Program.Start(data, server, scene, gameType);
         }
 
@@ -45,7 +52,7 @@ namespace Drarelin.Tests
         public void Restart()
         {
             Engine.Quit();
-            Program.Start(data, server, scene, gameType);
+            Launch();
         }
 
         public void Dispose()

@@ -30,7 +30,7 @@ namespace Drarelin.Tests
         static Game OnIsland()
         {
             Game game = Player.OnIsland();
-            game.RunUntil(() => !Gc.uiManager.popupManager.hasActivePopup || !Program.Click("btn1"), 10);
+            Player.ClosePopups(game);
             return game;
         }
 
@@ -123,7 +123,8 @@ namespace Drarelin.Tests
                     Assert.Contains("text ActivityTitle: \"???\"", game.Screen); // never played
                     Do("click btn_right");
                     Do("click btn_play");
-                    Assert.True(game.RunUntil(() => Gc.IsInState<StateActivity>(), 3));
+                    // the game's tutorial shows the first time, and any popup of the day goes before it
+                    Assert.True(game.RunUntil(() => (Gc.uiManager.popupManager.hasActivePopup && Program.Click("btn1") && false) || Gc.IsInState<StateActivity>(), 5), game.Screen);
                     Assert.Equal(Gc.povs.GetByActivity(ActivityName.Course).closeup.cameraPOV.position, Gc.camera.transform.position);
                 }
             }

@@ -45,6 +45,16 @@ namespace Drarelin.Tests
         }
 
         /// <summary>
+        /// The player closes the popups of the arrival on the island (the day's unlock, successes,
+        /// story) as they come in its first seconds.
+        /// </summary>
+        public static void ClosePopups(Game game, float seconds = 2f)
+        {
+            var popups = GameController.instance.uiManager.popupManager;
+            game.RunUntil(() => { if (popups.hasActivePopup) Program.Click("btn1"); return false; }, seconds);
+        }
+
+        /// <summary>
         /// From the first launch: the language screen (English), the log-in screen's sign-up
         /// option, the language screen again; returns when the register screen shows.
         /// </summary>

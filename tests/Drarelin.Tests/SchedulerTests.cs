@@ -1,53 +1,233 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
 using UnityEngine;
+using UTNotifications;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Drarelin.Tests
 {
     public class SchedulerTests
     {
-        readonly ITestOutputHelper output;
-        public SchedulerTests(ITestOutputHelper o) { output = o; }
+        static GameController gc { get { return GameController.instance; } }
+        static string T(string key) { return LangStringExtensions.Translate(key); }
 
+        /// <summary>
+        /// A player whose account began some days ago: the back office keeps that date (the
+        /// account's creation time), the game takes it as the quit date when it logs in again.
+        /// </summary>
         static Game DaysAfterStart(double days)
         {
             Game game = Player.OnTitle();
-            string usid = GameController.instance.playerProfileService.profileData.usid;
-            long time = DateTimeOffset.UtcNow.AddDays(-days).ToUnixTimeSeconds();
-            using (var http = new HttpClient())
-                http.PostAsync(Player.Server.Url + "player/set_values", new FormUrlEncodedContent(new Dictionary<string, string> { { "usid", usid }, { "creation_time", time.ToString() } })).Result.EnsureSuccessStatusCode();
+            var form = new FormUrlEncodedContent(new Dictionary<string, string> {
+                { "usid", gc.playerProfileService.profileData.usid },
+                { "creation_time", DateTimeOffset.UtcNow.AddDays(-days).ToUnixTimeSeconds().ToString() } });
+            using (var http = new HttpClient()) http.PostAsync(Player.Server.Url + "player/set_values", form).Result.EnsureSuccessStatusCode();
             game.Restart();
-            game.RunUntil(() => GameController.instance.uiManager.getCurrentUIHandler() is UIHome, 60);
-            Program.Click("btn_play");
+            Click(game, "btn_play");
+            Assert.True(game.RunUntil(() => gc.IsInState<StateNavigate>() || gc.IsInState<StateEnd>(), 30), game.Screen);
             return game;
         }
 
-        [Fact]
-        public void ScratchH6()
+        static void Click(Game game, string name)
         {
-            var sw = new System.IO.StringWriter();
-            var old = Console.Out;
-            Console.SetOut(sw);
-            try
+            Assert.True(game.RunUntil(() => Program.Click(name), 10), "nothing to click named " + name + ":\n" + game.Screen);
+            game.RunUntil(() => false, 0.2f);
+        }
+
+        static List<LocalNotification> Scheduled(string titleKey)
+        {
+            return Manager.Instance.scheduled.Where(n => n.title == T(titleKey)).ToList();
+        }
+
+        static bool Locked(ActivityName name) { return ActivityManager.activityManagerList[name].isLocked; }
+
+        [Fact]
+        public void TheDaysCountFromTheQuitDateAndTickEveryMinute()
+        {
+            using (Game game = DaysAfterStart(10))
             {
-                using (var game = DaysAfterStart(Environment.GetEnvironmentVariable("H6DAYS") is string d ? double.Parse(d) : 2))
-                {
-                    var gc = GameController.instance;
-                    game.RunUntil(() => gc.IsInState<StateNavigate>(), 10);
-                    game.RunUntil(() => false, 2);
-                    while (Program.Click("btn1")) game.RunUntil(() => false, 1);
-                    Program.Run("click btn_craquage"); game.RunUntil(() => false, 1);
-                    Program.Run("click btn_craquage"); game.RunUntil(() => false, 1);
-                    Console.WriteLine("=====SCREEN " + game.Screen);
-                    Program.Run("click btn1"); for (int i = 0; i < 8; i++) { Program.Run("click Button"); game.RunUntil(() => false, 1);
-                    Console.WriteLine("=====SCREEN " + game.Screen); }
-                    Console.WriteLine("VDAYS " + gc.scheduleService.GetVirtualDaysPassed());
-                }
+                SchedulerService scheduler = gc.scheduleService;
+                Assert.Equal(10, scheduler.GetVirtualDaysPassed(), 2);
+                Assert.Equal(10 / 28.0, scheduler.GetNormalizedProgress(), 3);
+                Assert.Equal(18, Island.instance.counter.number, 1);
+                // signed up with 20 a day, packs of 20 at 10
+                Assert.Equal(100, scheduler.GetEconomy(), 1);
+                Assert.Equal(200, scheduler.GetCigarettesNotSmoked(), 1);
+
+                int minutes = 0, seconds = 0;
+                scheduler.minuteTimer.OnInterval += d => minutes++;
+                scheduler.secondsTimer.OnInterval += d => seconds++;
+                game.RunUntil(() => false, 61);
+                Assert.Equal(1, minutes);
+                Assert.InRange(seconds, 60, 61);
             }
-            finally { Console.SetOut(old); output.WriteLine(sw.ToString()); }
+        }
+
+        [Fact]
+        public void AnActivityUnlocksOnItsDayAndLocksBackAfterASetback()
+        {
+            using (Game game = DaysAfterStart(2))
+            {
+                // 2 days of 28 is 7%: the balloon (5%) is open, the mole (12%) not yet
+                Assert.False(Locked(ActivityName.Mongolfiere));
+                Assert.True(Locked(ActivityName.Taupe));
+                Assert.True(game.RunUntil(() => game.Screen.Contains("PopupTitle: " + T("pop.activity.unlock.title")), 10));
+                DateTime taupe = DateTime.Now.AddDays(28 * 0.12 - 2);
+                Assert.Contains(Scheduled("notif.activity.unlock.title"), n => Math.Abs((n.triggerDateTime - taupe).TotalMinutes) < 1);
+                while (gc.uiManager.popupManager.hasActivePopup) Click(game, "btn1");
+
+                // the player smokes during a craving: the setback takes a day or two back
+                Click(game, "btn_craquage");
+                Click(game, "btn_craquage");
+                Click(game, "btn1");
+                Assert.True(game.RunUntil(() => Program.Click("Button") && gc.scheduleService.craquages.days.Count == 1, 10));
+                Assert.Equal(2, gc.scheduleService.craquages.days[0], 2);
+                double days = gc.scheduleService.GetVirtualDaysPassed();
+                Assert.Equal(2 - gc.playerProfileService.profileData.craquageDayDelta, days, 2);
+                Assert.True(Locked(ActivityName.Mongolfiere));
+                DateTime balloon = DateTime.Now.AddDays(28 * 0.05 - days);
+                Assert.Contains(Scheduled("notif.activity.unlock.title"), n => Math.Abs((n.triggerDateTime - balloon).TotalMinutes) < 1);
+            }
+        }
+
+        [Fact]
+        public void WhenTheDaysRunOutTheEndPlaysAndReturnsToTheIsland()
+        {
+            using (Game game = DaysAfterStart(30))
+            {
+                Assert.True(game.RunUntil(() => gc.IsInState<StateEnd>(), 5));
+                Assert.Equal(28, gc.scheduleService.GetVirtualDaysPassed());
+                Assert.True(game.RunUntil(() => game.Screen.Contains("PopupTitle: " + T("pop.gameend.title")), 2));
+                // the end popup, then the end story
+                Assert.True(game.RunUntil(() => { Program.Click("btn1"); return GameObject.Find("EndCinematic") != null; }, 10));
+                Assert.False(gc.uiManager.gameObject.activeSelf);
+                Assert.True(game.RunUntil(() => gc.IsInState<StateNavigate>(), 20));
+                Assert.True(gc.uiManager.gameObject.activeSelf);
+                Assert.Null(GameObject.Find("EndCinematicContainer(Clone)"));
+            }
+        }
+
+        [Fact]
+        public void NotificationsAreKeptAcrossLaunchesAndThoseOfTheLaunchHandedOn()
+        {
+            using (Game game = Player.OnIsland())
+            {
+                var coffee = new RiskPeriod { name = "coffee", period = new DayPeriod(DateTime.Today, 7, 8) { everyday = true } };
+                gc.scheduleService.AddRiskPeriod(coffee);
+                LocalNotification risk = Assert.Single(Scheduled("notif.riskperiod.start.title"));
+                Assert.Equal(86400, risk.intervalSeconds);
+                Assert.Equal(coffee.period.GetNextStartDate(), risk.triggerDateTime);
+                var unlocks = Scheduled("notif.activity.unlock.title").Select(n => n.id).ToList();
+
+                game.Restart();
+                Assert.True(game.RunUntil(() => Program.Screen().Contains("btn_play"), 30));
+                Assert.All(unlocks, id => Assert.NotNull(NotificationController.instance.register.GetById(id)));
+                risk = Assert.Single(Scheduled("notif.riskperiod.start.title"));
+                // while the game starts, the risk notification is shown and tapped, and a friend's push comes in
+                Manager.Instance.DeliverDue(risk.triggerDateTime);
+                Manager.Instance.FeedClicked(new ReceivedNotification(risk.title, risk.text, risk.id, risk.userData));
+                Manager.Instance.FeedReceived(new ReceivedNotification("push", "text", 900, new Dictionary<string, string> { { "action", "ADD_FRIEND_CONFIRMATION" }, { "friendPseudo", "Bob" } }));
+                var pushes = new List<PushNotificationData>();
+                NotificationController.instance.OnPushReceived += pushes.Add;
+                Click(game, "btn_play");
+                Assert.True(game.RunUntil(() => gc.isGameRunning, 30));
+
+                NotificationData tapped = Assert.Single(NotificationController.instance.localNotificationsdAtLaunch);
+                Assert.Equal(NotificationSource.CLICKED, tapped.source);
+                PushNotificationData push = Assert.Single(pushes);
+                Assert.Equal(PushNotificationAction.ADD_FRIEND_CONFIRMATION, push.action);
+                Assert.Equal("Bob", push.friendPseudo);
+                Assert.Single(Scheduled("notif.riskperiod.start.title"));
+            }
+        }
+
+        [Fact]
+        public void TheServicesSleepInTheBackgroundAndRecoverTheTimeAway()
+        {
+            using (Game game = Player.OnIsland())
+            {
+                Assert.True(game.RunUntil(() => gc.IsInState<StateNavigate>(), 10));
+                var course = gc.services.GetService<BaseActivityService>(ServiceNames.Course, false);
+                double earned = 0;
+                gc.services.GetService<CoinService>(true).OnCountUpdate += (c, inc, type, from) => { if (from == ActivityName.Course && type == CountUpdateType.FORCE_UPDATE) earned += inc; };
+                int minutes = 0;
+                gc.scheduleService.minuteTimer.OnInterval += d => minutes++;
+                int lastId = Manager.Instance.scheduled.Max(n => n.id);
+
+                Program.Run("pause");
+                Assert.All(gc.services.services, s => Assert.False(s.awake));
+                game.RunUntil(() => false, 61);
+                Assert.Equal(0, minutes);
+                // the phone stays an hour in the pocket
+                foreach (Service s in gc.services.services) s.lastSleepTime = s.lastSleepTime.AddHours(-1);
+                Program.Run("resume");
+
+                Assert.All(gc.services.services, s => Assert.True(s.awake));
+                double pps = course.activityManager.activityLDParams.getActivityPPS();
+                Assert.True(pps > 0);
+                Assert.InRange(earned, pps * 3600, pps * 3630);
+                Assert.All(Scheduled("notif.activity.unlock.title"), n => Assert.True(n.id > lastId));
+                game.RunUntil(() => false, 61);
+                Assert.Equal(1, minutes);
+            }
+        }
+
+        [Fact]
+        public void ALocalNotificationIsShownInTheGameOnlyInFocusAndAPushOnlyWithAKnownAction()
+        {
+            using (Game game = Player.OnIsland())
+            {
+                NotificationController notifications = NotificationController.instance;
+                var shown = new List<NotificationData>();
+                var pushes = new List<PushNotificationData>();
+                notifications.OnNotificationReceived += shown.Add;
+                notifications.OnPushReceived += pushes.Add;
+
+                notifications.PostLocalNotification("notif.a", "notif.b");
+                Manager.Instance.DeliverDue(DateTime.Now);
+                Program.Run("pause");
+                notifications.PostLocalNotification("notif.c", "notif.d");
+                Manager.Instance.DeliverDue(DateTime.Now);
+                Program.Run("resume");
+                Assert.Equal(new[] { "notif.a" }, shown.Select(n => n.title));
+                Assert.DoesNotContain(notifications.register.notifications, n => n.category == NotificationCategory.Default);
+
+                Manager.Instance.FeedReceived(new ReceivedNotification("push", "text", 901, new Dictionary<string, string> { { "action", "SELFIE" } }));
+                Manager.Instance.FeedReceived(new ReceivedNotification("push", "text", 902, new Dictionary<string, string> { { "action", "2" } }));
+                Assert.Equal(new[] { PushNotificationAction.CONFIRM_FRIEND_CONFIRMATION }, pushes.Select(p => p.action));
+            }
+        }
+
+        [Fact]
+        public void RiskAndInfoNotificationsFallOnTheirDatesAndFollowTheLanguage()
+        {
+            using (Game game = Player.OnIsland())
+            {
+                var night = new DayPeriod(DateTime.Today, 22, 2) { everyday = true };
+                Assert.True(night.ContainsDate(DateTime.Today.AddDays(1).AddHours(1)));
+                Assert.False(night.ContainsDate(DateTime.Today.AddHours(1)));
+                gc.scheduleService.AddRiskPeriod(new RiskPeriod { period = new DayPeriod(DateTime.Today.AddDays(-1), 10, 11) });
+                gc.scheduleService.AddRiskPeriod(new RiskPeriod { period = new DayPeriod(DateTime.Today.AddDays(1), 10, 11) });
+                LocalNotification risk = Assert.Single(Scheduled("notif.riskperiod.start.title"));
+                Assert.Equal(DateTime.Today.AddDays(1).AddHours(10), risk.triggerDateTime);
+                Assert.Equal(0, risk.intervalSeconds);
+
+                // the player saves 10 and 20 cigarettes a day; a one-off past date is dropped
+                DateTime start = gc.playerProfileService.profileData.startSevrageDate.ToLocalTime();
+                GameDataManager.instance.gameData.localNotifications.AddRange(new[] {
+                    new LocalNotificationEventData { type = LocalNotificationEventType.ECONOMY, titleKey = "btn_play", displayConditions = 1000 },
+                    new LocalNotificationEventData { type = LocalNotificationEventType.CIG_NOT_SMOKED, titleKey = "btn_start", displayConditions = 100 },
+                    new LocalNotificationEventData { type = LocalNotificationEventType.DAYS_INACTIVE, titleKey = "login.title", displayConditions = 3 },
+                    new LocalNotificationEventData { type = LocalNotificationEventType.ELAPSED_DAYS, titleKey = "lang.select", displayConditions = 0 } });
+                LangService.instance.SetCurrentLanguageByLabel("Français");
+                Assert.Equal(start.AddDays(100), Assert.Single(Scheduled("btn_play")).triggerDateTime);
+                Assert.Equal(start.AddDays(5), Assert.Single(Scheduled("btn_start")).triggerDateTime);
+                Assert.Equal(DateTime.Now.AddDays(3), Assert.Single(Scheduled("login.title")).triggerDateTime, TimeSpan.FromSeconds(5));
+                Assert.Empty(Scheduled("lang.select"));
+                Assert.Equal("Jouer", T("btn_play"));
+            }
         }
     }
 }

@@ -30,7 +30,8 @@ namespace Drarelin.Tests
                 Assert.True(game.RunUntil(() => Program.Click("btn1"), 5f));
                 Program.Run("tap Course");
                 Assert.True(game.RunUntil(() => Program.Click("btn_play"), 5f));
-                Assert.True(game.RunUntil(() => Playing(SoundName.MUSIQUE_ACTIVITE_1), 5f), game.Screen);
+                // the game's tutorial shows the first time, and any popup of the day goes before it
+                Assert.True(game.RunUntil(() => (GameController.instance.uiManager.popupManager.hasActivePopup && Program.Click("btn1") && false) || Playing(SoundName.MUSIQUE_ACTIVITE_1), 5f), game.Screen);
                 Assert.True(game.RunUntil(() => Program.Run("tap 500 500") && Playing(SoundName.FARMING_PIECE), 5f), game.Screen);
             }
         }

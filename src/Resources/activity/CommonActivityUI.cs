@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The activity UI views: the UI every mini-game shares (activity/CommonActivityUI), the
-/// mini-game overlays loaded by name (ui/activity/YogaUI, PecheUI, BalloonUI), and the combo
+/// mini-game overlays loaded by name (ui/activity/YogaUI, PecheUI, BalloonUI, BoxeUI), and the combo
 /// badge and big gain text the activities' shared properties point at
 /// (ui/activity/ComboDisplay, ui/activity/BigHitText).
 /// </summary>
@@ -13,6 +13,7 @@ using UnityEngine.UI;
 [ResourceBuilder("ui/activity/YogaUI")]
 [ResourceBuilder("ui/activity/PecheUI")]
 [ResourceBuilder("ui/activity/BalloonUI")]
+[ResourceBuilder("ui/activity/BoxeUI")]
 [ResourceBuilder("ui/activity/ComboDisplay")]
 [ResourceBuilder("ui/activity/BigHitText")]
 public static class ActivityViewsBuilder {
@@ -23,6 +24,7 @@ public static class ActivityViewsBuilder {
             case "YogaUI": return Yoga();
             case "PecheUI": return Peche();
             case "BalloonUI": return Balloon();
+            case "BoxeUI": return Boxe();
             case "ComboDisplay": return Combo();
             case "BigHitText": return BigHitText();
         }
@@ -144,6 +146,27 @@ public static class ActivityViewsBuilder {
             l.group = UIBuild.Group(t.gameObject, 0f);
             ui.letters[i] = l;
         }
+        return ui.gameObject;
+    }
+
+    /// <summary>
+    /// The boxing screen: the notes fall from the top of the spawn zone (the whole screen, its own
+    /// canvas) through the event zone, where the cursors stand, to the bottom zone.
+    /// </summary>
+    static GameObject Boxe() {
+        BoxeUI ui = Overlay<BoxeUI>("BoxeUI");
+        ui.noteSpawnZone = UIBuild.Node("NoteSpawnZone", ui.transform);
+        UIBuild.Stretch(ui.noteSpawnZone);
+        ui.noteSpawnZone.AddComponent<Canvas>();
+        ui.eventZone = UIBuild.Image("EventZone", ui.transform, new Color(1f, 1f, 1f, 0.3f)).gameObject;
+        UIBuild.Place(ui.eventZone, 0f, 0.15f, 1f, 0.26f);
+        ui.bottomZone = UIBuild.Node("BottomZone", ui.transform);
+        UIBuild.Place(ui.bottomZone, 0f, 0f, 1f, 0.05f);
+        ui.leftCursor = UIBuild.Image("LeftCursor", ui.transform, UIBuild.Light, "boxe_cursor").gameObject;
+        UIBuild.Place(ui.leftCursor, 0.1f, 0.15f, 0.4f, 0.26f);
+        ui.rightCursor = UIBuild.Image("RightCursor", ui.transform, UIBuild.Light, "boxe_cursor").gameObject;
+        UIBuild.Place(ui.rightCursor, 0.6f, 0.15f, 0.9f, 0.26f);
+        ui.bonusText.transform.SetAsLastSibling();
         return ui.gameObject;
     }
 

@@ -56,6 +56,7 @@ public static class IslandBuilder
 				box = island.Find("HitBoxes/" + n).GetComponent<BoxCollider>(),
 			});
 		}
+		ShopBuilder.Place(game, island);
 	}
 
 	public static GameObject Build()
@@ -99,6 +100,7 @@ public static class IslandBuilder
 			o.renderers = new List<MeshRenderer> { r };
 			o.smrenderers = new List<SkinnedMeshRenderer>();
 			am.activityObject = o;
+			MiniGames.Build(s.name, o, am);
 
 			HitBox(n, boxes, at);
 			View(n + "Wide", povs, at + new Vector3(0f, 8f, -9f), at);

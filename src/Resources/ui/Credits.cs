@@ -27,13 +27,26 @@ public static class CreditsBuilder {
         text.gameObject.AddComponent<Drarelin.MarkedTranslatable>().key = "credits.text";
         UIBuild.Place(text.gameObject, 0.1f, 0.2f, 0.9f, 0.58f);
         s.BackBtn = UIBuild.Button("btn_back", credits.transform, "btn_back", 44);
+        s.BackBtn.GetComponentInChildren<Text>().gameObject.AddComponent<Drarelin.MarkedTranslatable>().key = "btn_back";
         UIBuild.Place(s.BackBtn.gameObject, 0.3f, 0.05f, 0.7f, 0.13f);
-        s.BackBtn.onClick.AddListener(s.OnBackBtn);
+        s.BackBtn.gameObject.AddComponent<CreditsBackClick>().credits = s;
         credits.SetActive(false);
 
         Image cover = UIBuild.Image("FadeCover", root.transform, Color.black);
         UIBuild.Stretch(cover.gameObject);
         s.fadeImageGroup = UIBuild.Group(cover.gameObject, 0f);
         return root;
+    }
+}
+
+/// <summary>
+/// The prefab's saved OnClick of the credits' back button (a copy keeps no runtime listener):
+/// creditsContainerScript.OnBackBtn.
+/// </summary>
+public class CreditsBackClick : MonoBehaviour {
+    public creditsContainerScript credits;
+
+    void Awake() {
+        GetComponent<Button>().onClick.AddListener(credits.OnBackBtn);
     }
 }

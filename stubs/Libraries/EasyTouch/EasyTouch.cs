@@ -138,6 +138,14 @@ namespace HedgehogTeam.EasyTouch
 				}
 				f.lastPosition = f.position;
 			}
+			// the fingers still down are the screen's touches, as Unity's Input reads them
+			List<Touch> held = new List<Touch>();
+			foreach (Finger f in fingers.Values)
+			{
+				held.Add(new Touch { fingerId = f.index, position = f.position, phase = TouchPhase.Stationary });
+			}
+			Input.SetTouches(held.ToArray());
+			Input.SetMouseButton(0, held.Count > 0);
 		}
 
 		private static void Raise(TouchDownHandler handler, Finger f, float now)

@@ -142,6 +142,7 @@ public static class HandlerViewsBuilder {
         m.btnSettings = MenuButton("btn_settings", panel.transform, 4, "menu.settings");
         m.btnCredits = MenuButton("btn_credits", panel.transform, 5, "menu.credits");
         m.btnDisconnect = MenuButton("btn_disconnect", panel.transform, 6, "menu.disconnect");
+        m.btnHelp = MenuButton("btn_tuto", panel.transform, 7, "menu.help");
 
         m.creditsContainer = Resources.Load<GameObject>("ui/Credits");
         return root;

@@ -74,6 +74,7 @@ namespace UnityEngine
                     {
                         RunStarts();
                         CallAll("FixedUpdate");
+                        Physics.UpdateTriggers();
                         Coroutines.RunFixedPhase(fixedSteps);
                     }
                     finally { inFixed = false; }
