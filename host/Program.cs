@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Diagnostics.Metrics;
 using System.Threading;
 using Drarelin;
 using HedgehogTeam.EasyTouch;
@@ -42,7 +41,6 @@ public static class Program
     /// </summary>
     public static void Start(string dataFolder, string server, string scene = "Main", string gameType = null)
     {
-        if (http == null) http = ListenToHttp();
         Directory.CreateDirectory(dataFolder);
         Engine.Reset(dataFolder, typeof(GameController).Assembly);
         if (server != null)
@@ -83,26 +81,13 @@ public static class Program
         return true;
     }
 
-    static long httpRequests;
-    static MeterListener http;
-
-    /// <summary>Counts the HTTP requests under way (the game's WWW), from .NET's http.client.active_requests.</summary>
-    static MeterListener ListenToHttp()
-    {
-        var listener = new MeterListener();
-        listener.InstrumentPublished = (i, l) => { if (i.Meter.Name == "System.Net.Http" && i.Name == "http.client.active_requests") l.EnableMeasurementEvents(i); };
-        listener.SetMeasurementEventCallback<long>((i, change, tags, state) => Interlocked.Add(ref httpRequests, change));
-        listener.Start();
-        return listener;
-    }
-
     /// <summary>
     /// One frame, at least a millisecond long. While an HTTP request is under way, game time runs
     /// no faster than real time, so the back office's reply comes in when it would on a phone.
     /// </summary>
     public static void Frame()
     {
-        SpinWait.SpinUntil(() => Interlocked.Read(ref httpRequests) <= 0, (int)(Engine.frameTime * 1000));
+        SpinWait.SpinUntil(() => WWW.pending <= 0, (int)(Engine.frameTime * 1000));
         Thread.Sleep(1);
         Engine.Step();
     }

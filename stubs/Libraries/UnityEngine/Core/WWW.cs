@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -24,6 +25,7 @@ namespace UnityEngine
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_Url = url;
+            Interlocked.Increment(ref m_Pending);
             Task.Run(() => Send(postData, headers));
         }
 
@@ -64,8 +66,12 @@ namespace UnityEngine
             }
             catch (TaskCanceledException) { m_Error = "Request timeout"; }
             catch (Exception e) { m_Error = e.Message; }
-            finally { m_Done = true; }
+            finally { m_Done = true; Interlocked.Decrement(ref m_Pending); }
         }
+
+        static int m_Pending;
+        /// <summary>Stand-in only: the requests under way, so that a start can keep game time to real time meanwhile.</summary>
+        public static int pending { get { return Volatile.Read(ref m_Pending); } }
 
         public string url { get { return m_Url; } }
         public bool isDone { get { return m_Done; } }
