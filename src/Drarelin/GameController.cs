@@ -112,8 +112,6 @@ namespace Drarelin
 		public void Initialize()
 		{
 			if (gameSettings == null) gameSettings = Resources.Load<GameSettings>("GameSettings");
-			if (string.IsNullOrEmpty(gameSettings.server)) gameSettings.server = "http://127.0.0.1:8080/";
-			if (!gameSettings.server.EndsWith("/")) gameSettings.server += "/";
 			DataBaseWeblink.defaultDomain = gameSettings.server;
 
 			save = new SaveManager();
