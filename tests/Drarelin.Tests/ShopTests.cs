@@ -10,10 +10,11 @@ namespace Drarelin.Tests
         static ShopStockItem Stock(ShopItemNames name) => ShopStock.instance.stock.Find(s => s.ShopName == name);
         static bool ShopShown => Gc.uiManager.popupManager.activePopup?.customAsset == "ShopPop" && Gc.uiManager.popupManager.group.alpha == 1;
 
-        /// <summary>A new player on the island taps the shop (the launch's popups closed on the way).</summary>
+        /// <summary>A new player on the island earns a few coins and taps the shop (the launch's popups closed on the way).</summary>
         static Game InShop()
         {
             Game game = Player.OnIsland();
+            Player.Until(game, () => Coins.COINS >= 200 || Program.Click("btn1") && false, "coins for the shop");
             Program.Run("tap Boutique");
             Player.Until(game, () => ShopShown || Program.Click("btn1") && false, "the shop");
             return game;
@@ -35,18 +36,18 @@ namespace Drarelin.Tests
             using (Game game = InShop())
             {
                 Assert.Equal(MapView.GetByName("Boutique").cameraPOV.position, Gc.camera.transform.position);
-                Assert.Contains("button P_Plante_A: 1 000", game.Screen);
+                Assert.Contains("button P_Plante_A: 100", game.Screen);
                 Assert.Contains("button Maison_01 (off): " + "shop.locked".Translate(), game.Screen);
 
                 double coins = Coins.COINS;
-                Assert.True(Program.Click("Telescope")); // 10 000 000 coins: too many
+                Assert.True(Program.Click("Telescope")); // 1 000 000 coins: too many
                 Assert.Equal(coins, Coins.COINS);
                 Assert.False(Stock(ShopItemNames.Telescope).IsBought());
 
                 ShopItemWorldObject plant = Stock(ShopItemNames.P_Plante_A).refObject;
                 Assert.False(plant.gameObject.activeSelf);
                 Assert.True(Program.Click("P_Plante_A"));
-                Assert.Equal(coins - 1000, Coins.COINS);
+                Assert.Equal(coins - 100, Coins.COINS);
                 Player.Until(game, () => plant.gameObject.activeInHierarchy && !ShopShown, "the tour to the plant");
                 Player.Until(game, () => ShopShown, "the shop again");
                 Assert.Contains("button P_Plante_A (off): " + "shop.bought".Translate(), game.Screen);
@@ -72,10 +73,10 @@ namespace Drarelin.Tests
 
                 Player.Click(game, "Variant1");
                 Assert.Equal("rose", look.sharedMaterial.GetTexture("_Diffuse_tex").name);
-                Assert.Contains("button btn_buy: 500", game.Screen);
+                Assert.Contains("button btn_buy: 50", game.Screen);
                 double coins = Coins.COINS;
                 Assert.True(Program.Click("btn_buy"));
-                Assert.Equal(coins - 500, Coins.COINS);
+                Assert.Equal(coins - 50, Coins.COINS);
                 Assert.Equal(new[] { 0, 1 }, plant.variantsBought);
 
                 Player.Click(game, "Variant2"); // tried on, not bought, then left: the look from before comes back

@@ -55,7 +55,7 @@ public static class ShopBuilder
 	/// <summary>Small plants 1 000 coins, big plants 100 000, objects 10 000 000.</summary>
 	static double Price(ShopCategory category)
 	{
-		return category == ShopCategory.Petites_Plantes ? 1e3 : category == ShopCategory.Grande_Plantes ? 1e5 : 1e7;
+		return category == ShopCategory.Petites_Plantes ? 1e2 : category == ShopCategory.Grande_Plantes ? 1e4 : 1e6;
 	}
 
 	/// <summary>A hidden pivot whose first child's animator plays the appearance.</summary>
