@@ -6,11 +6,10 @@ using UnityEngine.UI;
 /// A number field set inside a sentence: label1, the field, label2 (e.g. "I smoke [20] a day").
 /// The "monoembedinput" view has only label2.
 /// </summary>
-public class UIElementEmbedInput : UIElementBase {
+public class UIElementEmbedInput : UIElementErrorField {
     public Text label1;
     public InputField input;
     public Text label2;
-    public Text errorField;
 
     public override void TranslateNow() {
         base.TranslateNow();
@@ -37,16 +36,6 @@ public class UIElementEmbedInput : UIElementBase {
         float v;
         string s = (input.text ?? string.Empty).Replace(',', '.');
         return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0f;
-    }
-
-    public override void SetError(string errorString) {
-        base.SetError(errorString);
-        if (errorField != null && !string.IsNullOrEmpty(errorString)) errorField.text = errorString;
-    }
-
-    public override void HideError() {
-        base.HideError();
-        if (errorField != null) errorField.text = string.Empty;
     }
 
     public override void Destroy() {

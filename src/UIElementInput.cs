@@ -7,10 +7,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Text field with an optional label and an error line plus outline.
 /// </summary>
-public class UIElementInput : UIElementBase {
+public class UIElementInput : UIElementErrorField {
     public InputField inputField;
     public Text label;
-    public Text errorField;
     public Outline errorOutline;
 
     public override void Awake() {
@@ -64,14 +63,11 @@ public class UIElementInput : UIElementBase {
 
     public override void SetError(string errorString) {
         base.SetError(errorString);
-        if (string.IsNullOrEmpty(errorString)) return;
-        if (errorField != null) errorField.text = errorString;
-        if (errorOutline != null) errorOutline.enabled = true;
+        if (!string.IsNullOrEmpty(errorString) && errorOutline != null) errorOutline.enabled = true;
     }
 
     public override void HideError() {
         base.HideError();
-        if (errorField != null) errorField.text = string.Empty;
         if (errorOutline != null) errorOutline.enabled = false;
     }
 

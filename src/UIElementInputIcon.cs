@@ -5,10 +5,9 @@ using UnityEngine.UI;
 /// <summary>
 /// Text field led by an icon, with an error line plus outline.
 /// </summary>
-public class UIElementInputIcon : UIElementBase {
+public class UIElementInputIcon : UIElementErrorField {
     public InputField inputField;
     public Image icon;
-    public Text errorField;
     public Outline errorOutline;
 
     public override void TranslateNow() {
@@ -25,14 +24,11 @@ public class UIElementInputIcon : UIElementBase {
 
     public override void SetError(string errorString) {
         base.SetError(errorString);
-        if (string.IsNullOrEmpty(errorString)) return;
-        errorField.text = errorString;
-        errorOutline.enabled = true;
+        if (!string.IsNullOrEmpty(errorString)) errorOutline.enabled = true;
     }
 
     public override void HideError() {
         base.HideError();
-        errorField.text = string.Empty;
         errorOutline.enabled = false;
     }
 

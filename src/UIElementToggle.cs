@@ -4,10 +4,9 @@ using UnityEngine.UI;
 /// <summary>
 /// One labelled on/off switch.
 /// </summary>
-public class UIElementToggle : UIElementBase {
+public class UIElementToggle : UIElementErrorField {
     public Toggle toggle;
     public Text label;
-    public Text errorField;
 
     public override void TranslateNow() {
         base.TranslateNow();
@@ -15,16 +14,6 @@ public class UIElementToggle : UIElementBase {
     }
 
     public bool isOn { get { return toggle.isOn; } }
-
-    public override void SetError(string errorString) {
-        base.SetError(errorString);
-        if (errorField != null && !string.IsNullOrEmpty(errorString)) errorField.text = errorString;
-    }
-
-    public override void HideError() {
-        base.HideError();
-        if (errorField != null) errorField.text = string.Empty;
-    }
 
     public override void Destroy() {
         toggle.onValueChanged.RemoveAllListeners();

@@ -6,14 +6,13 @@ using UnityEngine.UI;
 /// Two exclusive choices under an optional group label (e.g. gender, yes/no questions). Neither
 /// is on at first.
 /// </summary>
-public class UIElementToggleGroup : UIElementBase {
+public class UIElementToggleGroup : UIElementErrorField {
     public Text groupLabel;
     public Toggle toggle1;
     public Text label1;
     public Toggle toggle2;
     public Text label2;
     public ToggleGroup group;
-    public Text errorField;
 
     public string id1;
     public string id2;
@@ -65,16 +64,6 @@ public class UIElementToggleGroup : UIElementBase {
         int v;
         if (int.TryParse(id, out v)) return v;
         return toggle1.isOn ? 1 : 2;
-    }
-
-    public override void SetError(string errorString) {
-        base.SetError(errorString);
-        if (errorField != null && !string.IsNullOrEmpty(errorString)) errorField.text = errorString;
-    }
-
-    public override void HideError() {
-        base.HideError();
-        if (errorField != null) errorField.text = string.Empty;
     }
 
     public override void Destroy() {
