@@ -141,7 +141,6 @@ public static class Program
             else if (c is Button b) w.WriteLine("button " + NameOf(c) + (b.interactable ? "" : " (off)") + ": " + Label(b));
             else if (c is InputField f) w.WriteLine("input " + NameOf(c) + ": " + f.text);
             else if (c is Toggle g) w.WriteLine("toggle " + NameOf(c) + ": " + (g.isOn ? "on" : "off") + " " + Label(g));
-            else if (c is Dropdown d) w.WriteLine("dropdown " + NameOf(c) + ": " + (d.options.Count > d.value ? d.options[d.value].text : "") + " [" + string.Join("|", d.options.Select(o => o.text)) + "]");
             else if (c is TMPro.TMP_Dropdown e) w.WriteLine("dropdown " + NameOf(c) + ": " + (e.options.Count > e.value ? e.options[e.value].text : "") + " [" + string.Join("|", e.options.Select(o => o.text)) + "]");
             else if (c is Slider s) w.WriteLine("slider " + NameOf(c) + ": " + s.value.ToString(CultureInfo.InvariantCulture));
             else if (c is IPointerClickHandler && !(c is Selectable)) w.WriteLine("item " + NameOf(c) + ": " + Label(c));
@@ -178,10 +177,6 @@ public static class Program
             case InputField f:
                 f.text = value;
                 f.onEndEdit.Invoke(value);
-                return true;
-            case Dropdown d:
-                int index = d.options.FindIndex(o => o.text == value);
-                d.value = index >= 0 ? index : int.Parse(value);
                 return true;
             case TMPro.TMP_Dropdown e:
                 int option = e.options.FindIndex(o => o.text == value);
