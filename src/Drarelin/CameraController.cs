@@ -61,11 +61,10 @@ namespace Drarelin
 			orbitPOV = CloneCurrentPOV();
 		}
 
-		/// <summary>Moves the camera at once and returns the point of view it had before.</summary>
+		/// <summary>Moves the camera at once and returns the point of view it had before; a tween under way goes on.</summary>
 		public CameraPOV JumpTo(CameraPOV pov)
 		{
 			CameraPOV previous = CloneCurrentPOV();
-			StopTween();
 			pov.ToCamera(cam);
 			return previous;
 		}

@@ -21,14 +21,18 @@ namespace Drarelin {
 			Redraw();
 		}
 
+		/// <summary>The coin count follows the coins, as the island's does.</summary>
+		void Update() {
+			double coins = GameController.instance.services.GetService<CoinService>(true).COINS;
+			if (coinsText != null) coinsText.text = NumberFormat.formatBigNumber(coins, 3, 3) + "$";
+		}
+
 		public void Redraw() {
 			foreach (UIShopItem r in rows) {
 				if (r != null) Destroy(r.gameObject);
 			}
 			rows.Clear();
 			if (ShopStock.instance == null) return;
-			double coins = GameController.instance.services.GetService<CoinService>(true).COINS;
-			if (coinsText != null) coinsText.text = NumberFormat.formatBigNumber(coins, 3, 3) + "$";
 			HashSet<ShopItemNames> listed = new HashSet<ShopItemNames>();
 			foreach (ShopStockItem ssi in ShopStock.instance.stock) {
 				ShopItemDescription desc = ssi.staticData;

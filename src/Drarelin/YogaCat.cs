@@ -134,6 +134,9 @@ namespace Drarelin
 				float grav = divin ? ld.divinGrav : ld.catGrav;
 				float push = divin ? ld.divinSpeed : ld.touchVelIncrement;
 
+				// Upright is unstable: a cat standing exactly upright (at the start, after the divine
+				// phase) is nudged to a random side, and topples from there.
+				if (lean == 0f) lean = UnityEngine.Random.Range(-0.01f, 0.01f);
 				// Toppling grows with the sine of the lean, so a push beats it up to 90 degrees.
 				leanVelocity += grav * Mathf.Sin(angle * Mathf.Deg2Rad) * frames;
 				foreach (var p in heldFingers.Values)

@@ -25,7 +25,8 @@ public static class SceneBuilder
 		game.services = root.AddComponent<ServiceManager>();
 		game.services.game = game;
 
-		game.audioManager = new GameObject("AudioManager").AddComponent<AudioManager>();
+		// the first scene's AudioManager survives the loads (GameController.Initialize finds it)
+		if (!AudioManager.instanceExists) game.audioManager = new GameObject("AudioManager").AddComponent<AudioManager>();
 		Object.Instantiate(Resources.Load<GameObject>("audio/SoundLibraries"));
 
 		GameObject cameraObject = new GameObject("Main Camera");

@@ -153,6 +153,7 @@ namespace Drarelin.Tests
                     .Select(c => plane.InverseTransformPoint(c.transform.position)).Where(p => p.x > -1.5f && p.x < 20f)
                     .OrderBy(p => p.x).FirstOrDefault();
                 float y = balloon.montgolfiereGO.transform.localPosition.y;
+                if (Gc.uiManager.popupManager.hasActivePopup) Program.Click("btn1"); // a meeting may come
                 if (next != default(Vector3) && next.y - y - 8 * (y - lastY) > 0) EasyTouch.FeedTouchDown(new Vector2(540, 900));
                 else EasyTouch.FeedTouchUp();
                 lastY = y;
@@ -189,6 +190,21 @@ namespace Drarelin.Tests
                 Steer(game, balloon, true, () => service.totalKongCollected == 1, "the word");
                 Player.Until(game, () => UnityEngine.Object.FindObjectsOfType<CoinPatternObject>().Any(p => p.name == "CoinPattern Plein"), "the full pattern");
                 Leave(game, ActivityName.Mongolfiere);
+            }
+        }
+
+        [Fact]
+        public void AfterARideTheCameraGoesBackToTheIslandWhereATapOpensTheRun()
+        {
+            using (Game game = InGame(ActivityName.Mongolfiere))
+            {
+                var balloon = (BalloonBehaviour)Manager(ActivityName.Mongolfiere).behaviour;
+                Player.Until(game, () => balloon.scrollingClouds != null, "the ride");
+                Leave(game, ActivityName.Mongolfiere);
+                Player.Until(game, () => !Gc.cameraControl.isTweening, "the camera back");
+                Do("tap HitBoxes/" + ActivityName.Course);
+                Player.Until(game, () => Gc.IsInState<StateActivityWide>(), "the run's card");
+                Assert.Contains("The run", game.Screen);
             }
         }
 

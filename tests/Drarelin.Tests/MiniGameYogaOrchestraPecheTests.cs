@@ -28,9 +28,13 @@ namespace Drarelin.Tests
             game.Restart();
             Player.Until(game, () => Program.Click("btn_play"), "the title's play button");
             Player.Until(game, () => Gc.IsInState<StateNavigate>(), "the island");
-            while (game.RunUntil(() => Gc.uiManager.popupManager.hasActivePopup, 1)) Player.Click(game, "btn1");
-            Do("tap HitBoxes/" + activity);
-            Player.Until(game, () => Gc.IsInState<StateActivityWide>(), "the card");
+            // the day's popups may still come: the player closes them and taps again
+            Player.Until(game, () =>
+            {
+                if (Gc.uiManager.popupManager.hasActivePopup) Program.Click("btn1");
+                else if (Gc.IsInState<StateNavigate>()) Do("tap HitBoxes/" + activity);
+                return Gc.IsInState<StateActivityWide>();
+            }, "the card");
             Player.Click(game, "btn_play");
             Player.Until(game, () => Behaviour(activity) != null, "the mini-game");
             Coins.OnCountUpdate += (c, inc, type, source) => { if (type == CountUpdateType.MANUAL_ADD && source == activity) gains.Add(inc); };

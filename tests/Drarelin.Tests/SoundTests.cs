@@ -37,6 +37,26 @@ namespace Drarelin.Tests
         }
 
         [Fact]
+        public void AfterALogOutTheTitleHasItsMusicAndSettingsMuteIt()
+        {
+            using (var game = Player.OnIsland())
+            {
+                string username = GameController.instance.playerProfileService.profileData.username;
+                GameController.instance.Disconnect();
+                Player.Until(game, () => GameController.instance.uiManager.getCurrentUIHandler() is UILogin, "the log-in screen");
+                Player.Set(game, "username", username);
+                Player.Set(game, "password", Player.Password);
+                Player.Click(game, "btn_connect");
+                Assert.True(game.RunUntil(() => Playing(SoundName.MENU_THEME), 10f));
+                Program.Click("btn_play");
+                Assert.True(game.RunUntil(() => Playing(SoundName.MUSIQUE_PRINCIPALE), 30f));
+                Program.Click("btn_settings");
+                Assert.True(Program.Set("music", "off"));
+                Assert.Equal(-80f, Mixer("BGM.volume"));
+            }
+        }
+
+        [Fact]
         public void MutedMusicStaysMutedAfterARestart()
         {
             using (var game = Player.OnIsland())

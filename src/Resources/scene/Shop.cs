@@ -52,7 +52,7 @@ public static class ShopBuilder
 		return root;
 	}
 
-	/// <summary>Small plants 1 000 coins, big plants 100 000, objects 10 000 000.</summary>
+	/// <summary>Small plants 100 coins, big plants 10 000, objects 1 000 000.</summary>
 	static double Price(ShopCategory category)
 	{
 		return category == ShopCategory.Petites_Plantes ? 1e2 : category == ShopCategory.Grande_Plantes ? 1e4 : 1e6;

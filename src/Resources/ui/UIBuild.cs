@@ -66,6 +66,7 @@ public static class UIBuild {
         t.alignment = anchor;
         t.color = color ?? Dark;
         t.supportRichText = true;
+        t.raycastTarget = false; // texts are read, not touched
         return t;
     }
 
@@ -75,6 +76,7 @@ public static class UIBuild {
         t.text = text;
         t.fontSize = size;
         t.color = Dark;
+        t.raycastTarget = false;
         return t;
     }
 

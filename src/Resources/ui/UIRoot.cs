@@ -31,6 +31,7 @@ public static class UIRootBuilder {
         GameObject boxe = UIBuild.Node("BoxeUICanvas", root.transform);
         UIBuild.Stretch(boxe);
         ui.boxeUICanvas = boxe.AddComponent<Canvas>();
+        UIBuild.Group(boxe).blocksRaycasts = false; // the punches land through the notes and their zone
 
         ui.handlerCanvas = Layer("Handlers", root);
         ui.activityPanelCanvas = Layer("ActivityPanel", root);

@@ -1,8 +1,11 @@
 // Stand-in for EasyTouch (HedgehogTeam.EasyTouch): turns the touches the host or a test feeds in into
-// On_TouchDown (every frame while a finger is down), On_TouchUp (once) and On_SimpleTap (a short release).
+// On_TouchDown (every frame while a finger is down), On_TouchUp (once) and On_SimpleTap (a short release),
+// each telling whether the touch is over the interface.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace HedgehogTeam.EasyTouch
 {
@@ -20,9 +23,6 @@ namespace HedgehogTeam.EasyTouch
 		public static float longTapTime = 1f;
 		/// <summary>A finger that moved farther than this (pixels) is no longer a tap.</summary>
 		public static float stationaryTolerance = 15f;
-
-		/// <summary>Stand-in only: tells whether a screen point is over a UI element (null: never).</summary>
-		public static Func<Vector2, bool> uiHitTest;
 
 		private class Finger
 		{
@@ -73,9 +73,24 @@ namespace HedgehogTeam.EasyTouch
 		/// <summary>True while a fed touch has not yet been fully raised.</summary>
 		public static bool HasPendingTouches { get { return fingers.Count > 0; } }
 
+		/// <summary>
+		/// Whether a screen point falls on an active raycast target of a screen-space canvas that no
+		/// canvas group lets rays through (EasyTouch asks the UI's raycasters). A root canvas covers the screen.
+		/// </summary>
 		internal static bool IsScreenPositionOverUI(Vector2 position)
 		{
-			return uiHitTest != null && uiHitTest(position);
+			Vector3[] screen = new Vector3[4], corners = new Vector3[4];
+			foreach (Graphic g in FindObjectsOfType<Graphic>())
+			{
+				Canvas canvas = g.GetComponentInParent<Canvas>();
+				if (!g.isActiveAndEnabled || !g.raycastTarget || canvas == null || canvas.rootCanvas.renderMode == RenderMode.WorldSpace) continue;
+				if (g.GetComponentsInParent<CanvasGroup>().Any(group => !group.blocksRaycasts)) continue;
+				((RectTransform)canvas.rootCanvas.transform).GetWorldCorners(screen);
+				((RectTransform)g.transform).GetWorldCorners(corners);
+				Vector3 p = screen[0] + Vector3.Scale(screen[2] - screen[0], new Vector3(position.x / Screen.width, position.y / Screen.height, 0f));
+				if (p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y) return true;
+			}
+			return false;
 		}
 
 		private static void EnsureDriver()

@@ -517,11 +517,13 @@ namespace UnityEngine
 
         static void DestroyAll(bool includeDontDestroy)
         {
-            foreach (var go in RootGameObjects().ToArray())
-                if (includeDontDestroy || !go.dontDestroyOnLoad)
-                {
-                    try { DestroyNow(go); } catch (Exception e) { Debug.LogException(e); }
-                }
+            // twice: what an OnDestroy makes while the app closes (a manager's Instance) goes too
+            for (int pass = includeDontDestroy ? 2 : 1; pass > 0; pass--)
+                foreach (var go in RootGameObjects().ToArray())
+                    if (includeDontDestroy || !go.dontDestroyOnLoad)
+                    {
+                        try { DestroyNow(go); } catch (Exception e) { Debug.LogException(e); }
+                    }
             if (includeDontDestroy)
             {
                 sceneObjects.Clear();
