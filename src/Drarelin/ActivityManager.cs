@@ -24,6 +24,7 @@ namespace Drarelin
 			{ ActivityName.Yoga, go => go.AddComponent<YogaBehaviour>() },
 			{ ActivityName.Orchestra, go => go.AddComponent<OrchestraBehaviour>() },
 			{ ActivityName.Peche, go => go.AddComponent<PecheBehaviour>() },
+			{ ActivityName.Smoothie, go => go.AddComponent<SmoothieBehaviour>() },
 		};
 
 		public delegate void CoinGainDelegate(double inc, CountUpdateType type, CoinParticle particle, ActivityName sourceActivity);

@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using HedgehogTeam.EasyTouch;
+using UnityEngine;
+using Xunit;
+
+namespace Drarelin.Tests
+{
+    public class MiniGameSmoothieTests
+    {
+        static GameController Gc => GameController.instance;
+
+        [Fact]
+        public void PumpedFruitsCaughtInSequencesFillTheGaugeRaiseTheComboAMissDropsItAndTheCyclePays()
+        {
+            using (Game game = Player.OnTitle())
+            {
+                // a player whose account began 21 days ago, from the smoothie's card
+                var form = new FormUrlEncodedContent(new Dictionary<string, string> {
+                    { "usid", Gc.playerProfileService.profileData.usid },
+                    { "creation_time", DateTimeOffset.UtcNow.AddDays(-21).ToUnixTimeSeconds().ToString() } });
+                using (var http = new HttpClient()) http.PostAsync(Player.Server.Url + "player/set_values", form).Result.EnsureSuccessStatusCode();
+                game.Restart();
+                Player.Until(game, () => Program.Click("btn_play"), "the title's play button");
+                Player.Until(game, () => Gc.IsInState<StateNavigate>(), "the island");
+                while (game.RunUntil(() => Gc.uiManager.popupManager.hasActivePopup, 1)) Player.Click(game, "btn1");
+                Program.Run("tap HitBoxes/Smoothie");
+                Player.Until(game, () => Gc.IsInState<StateActivityWide>(), "the card");
+                Player.Click(game, "btn_play");
+                Player.Until(game, () => ActivityManager.activityManagerList[ActivityName.Smoothie].behaviour != null, "the mini-game");
+                var s = (SmoothieBehaviour)ActivityManager.activityManagerList[ActivityName.Smoothie].behaviour;
+                var gains = new List<double>();
+                double expected = 0;
+                Gc.services.GetService<CoinService>(true).OnCountUpdate += (c, inc, type, source) =>
+                {
+                    if (type != CountUpdateType.MANUAL_ADD || source != ActivityName.Smoothie) return;
+                    gains.Add(inc);
+                    expected = s.smoothieLD.GetGainParCycle(8, s.smoothieService.ActivityMultiplier, s.smoothieService.onAcitivityTime);
+                };
+
+                Player.Until(game, () => s.machineState == SmoothieMachineState.PUMP, "the pump");
+                for (int i = 0; i < 9; i++) Program.Run("tap 540 700");
+                Player.Until(game, () => s.machineState == SmoothieMachineState.CATCH, "the fall");
+                // The player taps each fruit in the lower half of the view, but lets the fifth fall;
+                // combos: the multiplier as each fruit comes (the seventh's after that miss).
+                var seen = new List<SmoothieFruitBehaviour>();
+                var combos = new List<double>();
+                Player.Until(game, () =>
+                {
+                    if (Gc.uiManager.popupManager.hasActivePopup) Program.Click("btn1");
+                    foreach (var f in UnityEngine.Object.FindObjectsOfType<SmoothieFruitBehaviour>())
+                        if (f.state.GetCurrentState<FruitFallingState>() != null && !seen.Contains(f))
+                        {
+                            seen.Add(f);
+                            combos.Add(s.smoothieService.ActivityMultiplier);
+                        }
+                    SmoothieFruitBehaviour last = seen.Count > 0 ? seen[seen.Count - 1] : null;
+                    if (seen.Count != 5 && last != null && last.state.GetCurrentState<FruitFallingState>() != null && last.transform.localPosition.y < -s.cameraHeightRange / 4)
+                        EasyTouch.FeedTap(Camera.main.WorldToScreenPoint(last.makeupCollider.bounds.center));
+                    return s.machineState == SmoothieMachineState.RESET;
+                }, "the cycle's end");
+                Assert.Equal(9, seen.Count);
+                Assert.True(combos[4] >= 2 && combos[6] == 1);
+                Assert.True(s.smoothieService.ActivityMultiplier >= 2);
+                Assert.True(s.smoothieUI.GetProgress() > 0);
+                Assert.Single(gains);
+                Assert.Equal(expected, gains[0], 6);
+                Assert.True(gains[0] > 0);
+
+                Player.Until(game, () => s.machineState == SmoothieMachineState.IDLE, "the next cycle");
+                Assert.Equal(0, s.smoothieUI.GetProgress());
+                Player.Click(game, "btn_activity_back");
+                Player.Until(game, () => Gc.IsInState<StateNavigate>(), "the island");
+            }
+        }
+    }
+}
