@@ -25,6 +25,7 @@ namespace Drarelin
 			{ ActivityName.Orchestra, go => go.AddComponent<OrchestraBehaviour>() },
 			{ ActivityName.Peche, go => go.AddComponent<PecheBehaviour>() },
 			{ ActivityName.Taupe, go => go.AddComponent<TaupeBehaviour>() },
+			{ ActivityName.Smoothie, go => go.AddComponent<SmoothieBehaviour>() },
 		};
 
 		public delegate void CoinGainDelegate(double inc, CountUpdateType type, CoinParticle particle, ActivityName sourceActivity);
