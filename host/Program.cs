@@ -32,6 +32,8 @@ public static class Program
             if (!Run(line)) break;
         }
         Engine.Quit();
+        // what the game sent as it closed (its progression) leaves before the process ends
+        SpinWait.SpinUntil(() => WWW.pending <= 0, 5000);
         return 0;
     }
 

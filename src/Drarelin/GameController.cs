@@ -273,7 +273,8 @@ namespace Drarelin
 		}
 
 		/// <summary>
-		/// Puts the game's state in the save and writes it to the player's file. Nothing is written
+		/// Puts the game's state in the save and writes it to the player's file (and sends it to the
+		/// back office for a signed-in player). Nothing is written
 		/// while a loaded save hasn't been read into the game yet (false is returned then).
 		/// </summary>
 		public bool ForceSave()
@@ -297,6 +298,9 @@ namespace Drarelin
 			save.saveData.SetFromObject(tutorial);
 			save.saveData.SetFromObject(scenario);
 			save.saveData.SetFromObject(gameSuccess);
+			// the signed-in player's progression goes to the back office too
+			string usid = playerProfileService != null ? playerProfileService.profileData.usid : null;
+			if (onlineService != null && !string.IsNullOrEmpty(usid)) onlineService.SetProgression(usid, save.saveData.SerializeToString());
 			return save.Write();
 		}
 

@@ -162,6 +162,18 @@ namespace Drarelin
 			StartCoroutine(Request(DataBaseWeblink.returnValue(WWWAPIUser.createPlayer, true), form, onReply, onResponse));
 		}
 
+		/// <summary>
+		/// Keeps the player's progression (the save's online form) on the back office; a failure
+		/// is only logged, the local save staying the truth.
+		/// </summary>
+		public void SetProgression(string usid, string progression)
+		{
+			WWWForm form = new WWWForm();
+			form.AddField("usid", usid);
+			form.AddField("progression", progression);
+			StartCoroutine(Request(DataBaseWeblink.returnValue(WWWAPIUser.setProgression, true), form, null, null));
+		}
+
 		public void DoNetworkUnavailablePopup()
 		{
 			UIPopupData popup = new UIPopupData();

@@ -93,6 +93,33 @@ namespace Drarelin.Tests
         }
 
         [Fact]
+        public void ThePlayersProgressFollowsThemToAnotherDevice()
+        {
+            string username;
+            using (var first = Player.OnIsland())
+            {
+                username = Controller.playerProfileService.profileData.username;
+                Player.Until(first, () =>
+                {
+                    if (Controller.uiManager.popupManager.hasActivePopup) Program.Click("btn1");
+                    else if (Controller.IsInState<StateNavigate>()) Program.Run("tap HitBoxes/Course");
+                    return Controller.IsInState<StateActivityWide>();
+                }, "the run's card");
+                Player.Click(first, "btn_upgrade");
+                Program.Run("pause");
+                Assert.True(first.RunUntil(() => UnityEngine.WWW.pending == 0, 10));
+            }
+            using (var game = new Game(Player.Server.Url))
+            {
+                PastTheLanguageScreen(game);
+                Player.Until(game, () => Shows<UILogin>(), "the log-in screen");
+                LogIn(game, username, Player.Password);
+                Player.Until(game, () => Shows<UIHome>(), "the title screen");
+                Assert.Equal(2, ActivityManager.activityManagerList[ActivityName.Course].activityLDParams.getLevel());
+            }
+        }
+
+        [Fact]
         public void AWrongPasswordOrGameTypeKeepsTheLogInForm()
         {
             using (var http = new HttpClient())
