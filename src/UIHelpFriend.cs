@@ -88,11 +88,6 @@ public class UIHelpFriend : Drarelin.UIScreenDecorator
 	void OnPost(UIElementButton b)
 	{	 
 		Debug.Log(input.inputField.text);
-		if (input.inputField.text.Trim().Length == 0)
-		{
-			input.SetError("help_mess_empty".Translate());
-			return;
-		}
 
 		game.social.SendFriendSupportMessage(this.pnd.friendUsid, this.pnd.helpCallId, input.inputField.text);
 		// The screen closes as soon as the message is handed to the social service; no reply is

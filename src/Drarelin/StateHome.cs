@@ -381,6 +381,8 @@ namespace Drarelin
 			}
 			else
 			{
+				// the unseen stories of the activities already unlocked wait behind the bubble again
+				game.scenario.ParseConversations();
 				StartGamePart2();
 			}
 		}

@@ -474,8 +474,8 @@ namespace Drarelin {
 			dp.dateElement = d;
 			dp.onValidate = OnDatePicked;
 			dp.onCancel = OnDateCancel;
-			// The minimum selectable date is the current value, so the picker cannot move earlier
-			// than the date already shown.
+			// The picker's "minimum" is, as the date field's, the latest date kept: the picker
+			// cannot move later than the date already shown.
 			dp.setMinimumDate(d.GetDate().Value);
 			dp.SetDate(d.GetDate().Value);
 			dprt.SetParent(this.transform, false);

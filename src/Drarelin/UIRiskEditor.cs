@@ -194,10 +194,6 @@ namespace Drarelin {
 		void OnValid(UIElementButton btn) {
 
 			this.ApplyInputToTempPeriod();
-			if (this.tempPeriod.name.Trim().Length == 0) {
-				titleInput.SetError("risk.edit.error.name".Translate());
-				return;
-			}
 			
 			// Copies into the same instance the schedule already holds when editing, so existing
 			// references see the changes.

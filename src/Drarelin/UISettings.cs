@@ -1,10 +1,11 @@
 namespace Drarelin {
 	/// <summary>
-	/// Settings: music and sound effects on or off, saved at once.
+	/// Settings: music, sound effects and notifications on or off, saved at once.
 	/// </summary>
 	public class UISettings : UIScreenDecorator {
 		UIElementToggle music;
 		UIElementToggle sfx;
+		UIElementToggle notifications;
 
 		public override void Init() {
 			base.Init();
@@ -16,6 +17,9 @@ namespace Drarelin {
 			sfx = screen.factory.createToggle("settings.sfx", !game.audioManager.isSFXmuted());
 			sfx.setName("sfx");
 			sfx.toggle.onValueChanged.AddListener(on => { game.audioManager.MuteSFX(!on); game.audioManager.SaveAudioSettings(); });
+			notifications = screen.factory.createToggle("settings.notifications", NotificationController.instance.AreNotificationsEnabled);
+			notifications.setName("notifications");
+			notifications.toggle.onValueChanged.AddListener(on => NotificationController.instance.SetNotificationsEnabled(on));
 		}
 	}
 }

@@ -169,7 +169,7 @@ namespace Drarelin.Tests
         }
 
         [Fact]
-        public void AFirstRegistrationPlaysTheStartStoryAndTheBubbleTheRaceStory()
+        public void AFirstRegistrationPlaysTheStartStoryAndTheBubbleTheRaceStoryAlsoAfterARestart()
         {
             using (Game game = new Game(Player.Server.Url))
             {
@@ -189,6 +189,9 @@ namespace Drarelin.Tests
 
                 PopupUntil(game, "pop.activity.unlock.title");
                 Click(game, "btn1");
+                CloseAll(game);
+                Assert.Contains("ScenarioBubbleText: " + T("event.story43.title"), game.Screen);
+                Relaunch(game);
                 CloseAll(game);
                 Assert.Contains("ScenarioBubbleText: " + T("event.story43.title"), game.Screen);
                 Program.Run("tap ScenarioBubble");

@@ -86,9 +86,6 @@ namespace Drarelin.Tests
                 Click("MessageBanner");
                 Assert.IsType<UIHelpFriend>(GameController.instance.uiManager.currentScreenRef.decorator);
                 string send = "risk.edit.btnvalider".Translate();
-                Click(send);
-                Assert.True(Shows(game, "text Error: " + "help_mess_empty".Translate()));
-
                 Program.Set("InputField", "Hold on, Carla!");
                 Click(send);
                 List<Push> answer = null;

@@ -24,7 +24,7 @@ namespace Drarelin.Tests
             {
                 Assert.True(game.RunUntil(() => Playing(SoundName.MENU_THEME), 1f));
                 Program.Click("btn_play");
-                Assert.True(game.RunUntil(() => Playing(SoundName.MUSIQUE_PRINCIPALE), 30f));
+                Assert.True(game.RunUntil(() => Playing(SoundName.MUSIQUE_PRINCIPALE), 30f), game.Screen);
                 Assert.False(Playing(SoundName.MENU_THEME));
 
                 Assert.True(game.RunUntil(() => Program.Click("btn1"), 5f));
@@ -47,7 +47,8 @@ namespace Drarelin.Tests
                 Player.Set(game, "username", username);
                 Player.Set(game, "password", Player.Password);
                 Player.Click(game, "btn_connect");
-                Assert.True(game.RunUntil(() => Playing(SoundName.MENU_THEME), 10f));
+                Player.Until(game, () => GameController.instance.uiManager.getCurrentUIHandler() is UIHome, "the title screen");
+                Assert.True(Playing(SoundName.MENU_THEME));
                 Program.Click("btn_play");
                 Assert.True(game.RunUntil(() => Playing(SoundName.MUSIQUE_PRINCIPALE), 30f));
                 Program.Click("btn_settings");
