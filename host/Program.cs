@@ -112,16 +112,33 @@ public static class Program
         return tmp != null ? tmp.text : "";
     }
 
+    /// <summary>Every text that a button holds, its label first.</summary>
+    static string Texts(Component c)
+    {
+        return string.Join(" | ", c.GetComponentsInChildren<Component>().Select(t => t is Text x ? x.text : t is TMPro.TMP_Text m ? m.text : null).Where(t => t != null));
+    }
+
     /// <summary>
     /// An object's name; a part of a form element goes by the element's id: its input or only
-    /// control by the id itself ("username"), its other parts by id.part ("username.Error").
+    /// control by the id itself ("username"), its other parts by id.part ("username.Error"). An
+    /// input of an element with no id goes by the field that holds the element in its screen ("notes").
     /// </summary>
     static string NameOf(Component c)
     {
         var element = c.GetComponentInParent<UIElementBase>();
-        if (element == null || string.IsNullOrEmpty(element.name) || element.gameObject == c.gameObject) return c.name;
+        if (element == null || element.gameObject == c.gameObject) return c.name;
+        string id = !string.IsNullOrEmpty(element.name) ? element.name : c is InputField ? FieldOf(element) : null;
+        if (id == null) return c.name;
         bool main = c is InputField || c is Selectable && element.GetComponentsInChildren<Selectable>().Length == 1;
-        return main ? element.name : element.name + "." + c.name;
+        return main ? id : id + "." + c.name;
+    }
+
+    static string FieldOf(UIElementBase element)
+    {
+        foreach (var owner in element.GetComponentsInParent<MonoBehaviour>())
+            foreach (var f in owner.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+                if (ReferenceEquals(f.GetValue(owner), element)) return f.Name;
+        return null;
     }
 
     /// <summary>A text that its button, input, toggle or dropdown shows (as its label or value).</summary>
@@ -140,7 +157,7 @@ public static class Program
         {
             if (c is Text t && !IsLabel(t)) w.WriteLine("text " + NameOf(c) + ": " + t.text);
             else if (c is TMPro.TMP_Text m && !IsLabel(m)) w.WriteLine("text " + NameOf(c) + ": " + m.text);
-            else if (c is Button b) w.WriteLine("button " + NameOf(c) + (b.interactable ? "" : " (off)") + ": " + Label(b));
+            else if (c is Button b) w.WriteLine("button " + NameOf(c) + (b.interactable ? "" : " (off)") + ": " + Texts(b));
             else if (c is InputField f) w.WriteLine("input " + NameOf(c) + ": " + f.text);
             else if (c is Toggle g) w.WriteLine("toggle " + NameOf(c) + ": " + (g.isOn ? "on" : "off") + " " + Label(g));
             else if (c is TMPro.TMP_Dropdown e) w.WriteLine("dropdown " + NameOf(c) + ": " + (e.options.Count > e.value ? e.options[e.value].text : "") + " [" + string.Join("|", e.options.Select(o => o.text)) + "]");
@@ -182,7 +199,8 @@ public static class Program
                 return true;
             case TMPro.TMP_Dropdown e:
                 int option = e.options.FindIndex(o => o.text == value);
-                e.value = option >= 0 ? option : int.Parse(value);
+                if (option < 0 && !int.TryParse(value, out option)) return false;
+                e.value = option;
                 return true;
             case Slider s: s.value = float.Parse(value, CultureInfo.InvariantCulture); return true;
             case Toggle g: g.isOn = value == "on" || value == "true" || value == "1"; return true;

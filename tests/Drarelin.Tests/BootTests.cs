@@ -23,6 +23,7 @@ namespace Drarelin.Tests
 
                 Player.Set(game, "LanguageDropDown", "English");
                 Assert.Contains("text Title: Choose your language and country", game.Screen);
+                Assert.False(Program.Set("CountryDropDown", "Atlantis")); // not an option: nothing is set
                 Player.Set(game, "CountryDropDown", "United Kingdom");
                 Player.Click(game, "StartButton");
                 Player.Until(game, () => Controller.IsInState<StateHome>(), "StateHome");

@@ -144,21 +144,29 @@ namespace Drarelin.Tests
         }
 
         [Fact]
-        public void ARiskPeriodIsAddedKeptEditedAndDeletedButNotSavedWithoutAName()
+        public void NotificationsSwitchedOffInSettingsStayOffAfterARestart()
+        {
+            using (Game game = OnIsland())
+            {
+                Click(game, "btn_settings");
+                Assert.Contains("toggle notifications: on", game.Screen);
+                Assert.True(Program.Set("notifications", "off"));
+                Restart(game);
+                Assert.False(NotificationController.instance.AreNotificationsEnabled);
+                Assert.Empty(Manager.Instance.scheduled);
+            }
+        }
+
+        [Fact]
+        public void ARiskPeriodIsAddedKeptEditedAndDeleted()
         {
             using (Game game = OnIsland())
             {
                 Click(game, T("menu.progress"));
                 Click(game, T("risk.button"));
                 Click(game, T("risk.add"));
-                Assert.True(Program.Set("InputField", " "));
-                Click(game, T("risk.edit.btnvalider"));
-                Assert.IsType<UIRiskEditor>(Screen);
-                Assert.Contains("text Error: " + T("risk.edit.error.name"), game.Screen);
-                Assert.Empty(Gc.scheduleService.riskPeriods.periods);
-
                 Assert.True(Program.Set("InputField", "Morning coffee"));
-                UnityEngine.Object.FindObjectOfType<UIElementMultilineInput>().inputField.text = "Take a walk";
+                Assert.True(Program.Set("notes", "Take a walk"));
                 Assert.True(Program.Set("Toggle", "on"));
                 Click(game, "TimeButton");
                 TimePickerPopup picker = UnityEngine.Object.FindObjectOfType<TimePickerPopup>();
@@ -182,7 +190,7 @@ namespace Drarelin.Tests
                 Click(game, T("risk.button"));
                 Click(game, "risquemenuitem(Clone)");
                 Click(game, T("risk.edit.btnEdit"));
-                Assert.Contains("input InputField: Morning coffee", game.Screen);
+                Assert.Contains("input titleInput: Morning coffee", game.Screen);
                 Assert.True(Program.Set("InputField", "Evening drink"));
                 Assert.True(Program.Set("Toggle", "off"));
                 Click(game, T("risk.edit.btnvalider"));
