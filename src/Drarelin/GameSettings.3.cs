@@ -14,7 +14,7 @@ namespace Drarelin
 		public string server = "http://127.0.0.1:8080/";
 
 		/// <summary>Length of the programme in days: the island is complete and the game ends after it.</summary>
-		public int nbJours = 28;
+		public int nbJours = 222;
 
 		/// <summary>Average RDV multiplier: an unlocked activity's gain per click is divided by it.</summary>
 		public double averageRDVMult = 2;

@@ -45,7 +45,7 @@ namespace Drarelin.Tests
         {
             using (Game game = OnIsland())
             {
-                Assert.Equal(28f, Island.instance.counter.number, 1);
+                Assert.Equal(222f, Island.instance.counter.number, 1);
                 game.Restart();
                 Assert.True(game.RunUntil(() => Gc.uiManager.getCurrentUIHandler() is UIHome, 60), game.Screen);
                 Gc.playerProfileService.profileData.startSevrageDate = Gc.playerProfileService.profileData.startSevrageDate.AddDays(-3);
@@ -58,7 +58,7 @@ namespace Drarelin.Tests
                     if (shown.Count == 0 || shown[shown.Count - 1] != n) shown.Add(n);
                     return Gc.IsInState<StateNavigate>();
                 }, 10);
-                Assert.Equal(new[] { 28, 27, 26, 25 }, shown);
+                Assert.Equal(new[] { 222, 221, 220, 219 }, shown);
             }
         }
 

@@ -16,10 +16,10 @@ namespace Drarelin.Tests
         static ActivityManager Manager(ActivityName a) => ActivityManager.activityManagerList[a];
 
         /// <summary>
-        /// A player whose account began days ago (6: the run, the balloon and the boxing are open),
+        /// A player whose account began days ago (45: the run, the balloon and the boxing are open),
         /// in the mini-game of the activity, entered from its card; settled: once no popup comes.
         /// </summary>
-        static Game InGame(ActivityName activity, int days = 6, bool settle = true)
+        static Game InGame(ActivityName activity, int days = 45, bool settle = true)
         {
             Game game = Player.OnTitle();
             var form = new FormUrlEncodedContent(new Dictionary<string, string> {
@@ -211,7 +211,7 @@ namespace Drarelin.Tests
         [Fact]
         public void LeavingTheBalloonBeforeItHasRisenEndsTheRide()
         {
-            using (Game game = InGame(ActivityName.Mongolfiere, 6, false))
+            using (Game game = InGame(ActivityName.Mongolfiere, 45, false))
             {
                 BaseActivityObject balloon = Manager(ActivityName.Mongolfiere).activityObject;
                 Vector3 place = balloon.transform.position;

@@ -16,10 +16,10 @@ namespace Drarelin.Tests
         {
             using (Game game = Player.OnTitle())
             {
-                // a player whose account began 21 days ago, from the smoothie's card
+                // a player whose account began 167 days ago, from the smoothie's card
                 var form = new FormUrlEncodedContent(new Dictionary<string, string> {
                     { "usid", Gc.playerProfileService.profileData.usid },
-                    { "creation_time", DateTimeOffset.UtcNow.AddDays(-21).ToUnixTimeSeconds().ToString() } });
+                    { "creation_time", DateTimeOffset.UtcNow.AddDays(-167).ToUnixTimeSeconds().ToString() } });
                 using (var http = new HttpClient()) http.PostAsync(Player.Server.Url + "player/set_values", form).Result.EnsureSuccessStatusCode();
                 game.Restart();
                 Player.Until(game, () => Program.Click("btn_play"), "the title's play button");

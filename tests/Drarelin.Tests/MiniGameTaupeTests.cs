@@ -27,12 +27,12 @@ namespace Drarelin.Tests
         [Fact]
         public void TappedEnemiesPayAndRaiseTheComboATappedAllyBreaksItAndASparedAllyPays()
         {
-            // a player whose account began 6 days ago (the mole is open), in the mole's game from its card
+            // a player whose account began 45 days ago (the mole is open), in the mole's game from its card
             using (Game game = Player.OnTitle())
             {
                 var form = new FormUrlEncodedContent(new Dictionary<string, string> {
                     { "usid", Gc.playerProfileService.profileData.usid },
-                    { "creation_time", DateTimeOffset.UtcNow.AddDays(-6).ToUnixTimeSeconds().ToString() } });
+                    { "creation_time", DateTimeOffset.UtcNow.AddDays(-45).ToUnixTimeSeconds().ToString() } });
                 using (var http = new HttpClient()) http.PostAsync(Player.Server.Url + "player/set_values", form).Result.EnsureSuccessStatusCode();
                 game.Restart();
                 Player.Until(game, () => Program.Click("btn_play"), "the title's play button");

@@ -15,7 +15,7 @@ namespace Drarelin.Tests
         static CoinService Coins => Gc.services.GetService<CoinService>(true);
 
         /// <summary>
-        /// A player whose account began 21 days ago (every activity is open), in the mini-game of
+        /// A player whose account began 167 days ago (every activity is open), in the mini-game of
         /// the given activity, entered from its card; gains records the activity's manual gains.
         /// </summary>
         static Game InGame(ActivityName activity, List<double> gains)
@@ -23,7 +23,7 @@ namespace Drarelin.Tests
             Game game = Player.OnTitle();
             var form = new FormUrlEncodedContent(new Dictionary<string, string> {
                 { "usid", Gc.playerProfileService.profileData.usid },
-                { "creation_time", DateTimeOffset.UtcNow.AddDays(-21).ToUnixTimeSeconds().ToString() } });
+                { "creation_time", DateTimeOffset.UtcNow.AddDays(-167).ToUnixTimeSeconds().ToString() } });
             using (var http = new HttpClient()) http.PostAsync(Player.Server.Url + "player/set_values", form).Result.EnsureSuccessStatusCode();
             game.Restart();
             Player.Until(game, () => Program.Click("btn_play"), "the title's play button");

@@ -113,7 +113,7 @@ namespace Drarelin.Tests
         /// <summary>Runs the game until the condition holds (at most a minute of game time), else fails with the screen.</summary>
         public static void Until(Game game, Func<bool> condition, string what)
         {
-            Assert.True(game.RunUntil(condition, 60f), "never reached " + what + ":\n" + game.Screen);
+            Assert.True(game.RunUntil(condition, 120f), "never reached " + what + ":\n" + game.Screen);
         }
 
         /// <summary>The player's click (Program.Click) and one frame; fails with the screen when there is nothing to click.</summary>

@@ -26,7 +26,7 @@ namespace Drarelin.Tests
             using (var http = new HttpClient()) http.PostAsync(Player.Server.Url + "player/set_values", form).Result.EnsureSuccessStatusCode();
             game.Restart();
             Click(game, "btn_play");
-            Assert.True(game.RunUntil(() => gc.IsInState<StateNavigate>() || gc.IsInState<StateEnd>(), 30), game.Screen);
+            Assert.True(game.RunUntil(() => gc.IsInState<StateNavigate>() || gc.IsInState<StateEnd>(), 120), game.Screen);
             return game;
         }
 
@@ -50,8 +50,8 @@ namespace Drarelin.Tests
             {
                 SchedulerService scheduler = gc.scheduleService;
                 Assert.Equal(10, scheduler.GetVirtualDaysPassed(), 2);
-                Assert.Equal(10 / 28.0, scheduler.GetNormalizedProgress(), 3);
-                Assert.Equal(18, Island.instance.counter.number, 1);
+                Assert.Equal(10 / 222.0, scheduler.GetNormalizedProgress(), 3);
+                Assert.Equal(212, Island.instance.counter.number, 1);
                 // signed up with 20 a day, packs of 20 at 10
                 Assert.Equal(100, scheduler.GetEconomy(), 1);
                 Assert.Equal(200, scheduler.GetCigarettesNotSmoked(), 1);
@@ -68,13 +68,13 @@ namespace Drarelin.Tests
         [Fact]
         public void AnActivityUnlocksOnItsDayAndLocksBackAfterASetback()
         {
-            using (Game game = DaysAfterStart(2))
+            using (Game game = DaysAfterStart(12))
             {
-                // 2 days of 28 is 7%: the balloon (5%) is open, the mole (12%) not yet
+                // 12 days of 222 is 5.4%: the balloon (5%) is open, the mole (12%) not yet
                 Assert.False(Locked(ActivityName.Mongolfiere));
                 Assert.True(Locked(ActivityName.Taupe));
                 Assert.True(game.RunUntil(() => game.Screen.Contains("PopupTitle: " + T("pop.activity.unlock.title")), 10));
-                DateTime taupe = DateTime.Now.AddDays(28 * 0.12 - 2);
+                DateTime taupe = DateTime.Now.AddDays(222 * 0.12 - 12);
                 Assert.Contains(Scheduled("notif.activity.unlock.title"), n => Math.Abs((n.triggerDateTime - taupe).TotalMinutes) < 1);
                 while (gc.uiManager.popupManager.hasActivePopup) Click(game, "btn1");
 
@@ -83,11 +83,11 @@ namespace Drarelin.Tests
                 Click(game, "btn_craquage");
                 Click(game, "btn1");
                 Assert.True(game.RunUntil(() => Program.Click("Button") && gc.scheduleService.craquages.days.Count == 1, 10));
-                Assert.Equal(2, gc.scheduleService.craquages.days[0], 2);
+                Assert.Equal(12, gc.scheduleService.craquages.days[0], 2);
                 double days = gc.scheduleService.GetVirtualDaysPassed();
-                Assert.Equal(2 - gc.playerProfileService.profileData.craquageDayDelta, days, 2);
+                Assert.Equal(12 - gc.playerProfileService.profileData.craquageDayDelta, days, 2);
                 Assert.True(Locked(ActivityName.Mongolfiere));
-                DateTime balloon = DateTime.Now.AddDays(28 * 0.05 - days);
+                DateTime balloon = DateTime.Now.AddDays(222 * 0.05 - days);
                 Assert.Contains(Scheduled("notif.activity.unlock.title"), n => Math.Abs((n.triggerDateTime - balloon).TotalMinutes) < 1);
             }
         }
@@ -95,10 +95,10 @@ namespace Drarelin.Tests
         [Fact]
         public void WhenTheDaysRunOutTheEndPlaysAndReturnsToTheIsland()
         {
-            using (Game game = DaysAfterStart(30))
+            using (Game game = DaysAfterStart(230))
             {
-                Assert.True(game.RunUntil(() => gc.IsInState<StateEnd>(), 5));
-                Assert.Equal(28, gc.scheduleService.GetVirtualDaysPassed());
+                Assert.True(game.RunUntil(() => gc.IsInState<StateEnd>(), 90));
+                Assert.Equal(222, gc.scheduleService.GetVirtualDaysPassed());
                 Assert.True(game.RunUntil(() => game.Screen.Contains("PopupTitle: " + T("pop.gameend.title")), 2));
                 // the end popup, then the end story
                 Assert.True(game.RunUntil(() => { Program.Click("btn1"); return GameObject.Find("EndCinematic") != null; }, 10));
