@@ -101,7 +101,9 @@ namespace Drarelin.Tests
                 Assert.Equal(222, gc.scheduleService.GetVirtualDaysPassed());
                 Assert.True(game.RunUntil(() => game.Screen.Contains("PopupTitle: " + T("pop.gameend.title")), 2));
                 // the end popup, then the end story
-                Assert.True(game.RunUntil(() => { Program.Click("btn1"); return GameObject.Find("EndCinematic") != null; }, 10));
+                bool story = false;
+                Assert.True(game.RunUntil(() => { story |= game.Screen.Contains(T("event.story45.title")); Program.Click("btn1"); return GameObject.Find("EndCinematic") != null; }, 10));
+                Assert.True(story);
                 Assert.False(gc.uiManager.gameObject.activeSelf);
                 Assert.True(game.RunUntil(() => gc.IsInState<StateNavigate>(), 20));
                 Assert.True(gc.uiManager.gameObject.activeSelf);
