@@ -216,18 +216,13 @@ namespace Drarelin.Tests
                 Assert.Equal(DateTime.Today.AddDays(1).AddHours(10), risk.triggerDateTime);
                 Assert.Equal(0, risk.intervalSeconds);
 
-                // the player saves 10 and 20 cigarettes a day; a one-off past date is dropped
+                // the shipped ones: the player saves 10 and 20 cigarettes a day
                 DateTime start = gc.playerProfileService.profileData.startSevrageDate.ToLocalTime();
-                GameDataManager.instance.gameData.localNotifications.AddRange(new[] {
-                    new LocalNotificationEventData { type = LocalNotificationEventType.ECONOMY, titleKey = "btn_play", displayConditions = 1000 },
-                    new LocalNotificationEventData { type = LocalNotificationEventType.CIG_NOT_SMOKED, titleKey = "btn_start", displayConditions = 100 },
-                    new LocalNotificationEventData { type = LocalNotificationEventType.DAYS_INACTIVE, titleKey = "login.title", displayConditions = 3 },
-                    new LocalNotificationEventData { type = LocalNotificationEventType.ELAPSED_DAYS, titleKey = "lang.select", displayConditions = 0 } });
                 LangService.instance.SetCurrentLanguageByLabel("Français");
-                Assert.Equal(start.AddDays(100), Assert.Single(Scheduled("btn_play")).triggerDateTime);
-                Assert.Equal(start.AddDays(5), Assert.Single(Scheduled("btn_start")).triggerDateTime);
-                Assert.Equal(DateTime.Now.AddDays(3), Assert.Single(Scheduled("login.title")).triggerDateTime, TimeSpan.FromSeconds(5));
-                Assert.Empty(Scheduled("lang.select"));
+                Assert.Equal(start.AddDays(10), Assert.Single(Scheduled("notif.info.economy.title")).triggerDateTime);
+                Assert.Equal(start.AddDays(5), Assert.Single(Scheduled("notif.info.cig.title")).triggerDateTime);
+                Assert.Equal(DateTime.Now.AddDays(3), Assert.Single(Scheduled("notif.info.inactive.title")).triggerDateTime, TimeSpan.FromSeconds(5));
+                Assert.Equal(start.AddDays(7), Assert.Single(Scheduled("notif.info.elapsed.title")).triggerDateTime);
                 Assert.Equal("Jouer", T("btn_play"));
             }
         }
