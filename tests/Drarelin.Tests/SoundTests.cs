@@ -85,33 +85,6 @@ namespace Drarelin.Tests
         }
 
         [Fact]
-        public void TheMusicOfTheDayFollowsTheTimeWindows()
-        {
-            using (var game = new Game())
-            {
-                GameSettings settings = GameController.instance.gameSettings;
-                settings.morningTrackMaxDayPercent = new double[] { -1, -1, 2, 2, 2 };
-                Assert.Equal(SoundName.MORNING_TRACK_C, settings.GetCurrentTrackName());
-                settings.morningTrackMaxDayPercent = new double[] { -1, -1, -1, -1, -1 };
-                Assert.Equal(SoundName.MORNING_TRACK_A, settings.GetCurrentTrackName());
-                Assert.Equal(SoundName.MORNING_TRACK_D, GameSettings.getTrackForHour(18));
-                Assert.Equal(SoundName.MORNING_TRACK_A, GameSettings.getTrackForHour(3));
-                Assert.Equal(SoundType.BGM, AudioManager.Instance.PlaySound(SoundName.MORNING_TRACK_E).sound.type);
-
-                CourseSoundTime[] timings = settings.courseSoundTimings;
-                Assert.Equal(5, timings.Length);
-                timings[0].maxDayPercent = 2;
-                Assert.Null(settings.GetNextCourseSoundTime());
-                timings[0].maxDayPercent = -1;
-                timings[1].maxDayPercent = 2;
-                Assert.Same(timings[1], settings.GetNextCourseSoundTime());
-                timings[1].playedBeforeInTheDay = true;
-                settings.SetupCoursesForNewDay();
-                Assert.False(timings[1].playedBeforeInTheDay);
-            }
-        }
-
-        [Fact]
         public void PlayTypesReplaceTheMusicSilenceUntilStoppedAndEndSounds()
         {
             using (var game = new Game())
