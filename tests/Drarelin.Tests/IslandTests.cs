@@ -103,7 +103,7 @@ namespace Drarelin.Tests
                     double coins = Coins.COINS;
                     Do("click btn_upgrade");
                     Assert.Equal(2, Course.activityLDParams.getLevel());
-                    Assert.Equal(coins - 11.5, Coins.COINS, 6);
+                    Assert.Equal(coins - 11500, Coins.COINS, 6);
                     Assert.Contains("text CurrentLevel: " + "pop.activity.level".Translate(TranslationFailDefault.WARNING) + " 2", game.Screen);
                     Assert.True(game.RunUntil(() => events() == sent + 1, 10)); // the upgrade's analytics event reached the back office
 

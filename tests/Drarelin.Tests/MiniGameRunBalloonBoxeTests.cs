@@ -93,6 +93,7 @@ namespace Drarelin.Tests
                 Do("tap 540 300"); // nothing there: a run's step all the same
                 Do("tap 540 300");
                 Assert.Equal(new[] { course.activityService.manualGain, course.activityService.manualGain }, won);
+                Assert.Contains("text CoinTextPop(Clone): +5\n", game.Screen); // a tap pays whole coins
                 Assert.Contains("slider Jauge: 2", game.Screen);
 
                 double price = course.activityLDParams.getNextLevelPrice(1);
@@ -136,7 +137,7 @@ namespace Drarelin.Tests
                 var courseLD = (CourseLD)run.activityManager.activityLDParams;
                 PapillonDef kind = courseLD.papillons[butterfly.name[8] - '1'];
                 Assert.Contains(courseLD.getPapillonCaptureReward(kind, Math.Max(1, service.GetGlobalGPCMultiplier())), won);
-                Assert.Matches(new Regex(@"text Text: \+[0-9 ,.A-Z]+!"), game.Screen);
+                Assert.Matches(new Regex(@"text Text: \+[1-9][0-9 ,.A-Z]*!"), game.Screen);
                 EasyTouch.FeedTouchUp();
             }
         }
@@ -180,8 +181,8 @@ namespace Drarelin.Tests
                 game.RunUntil(() => false, 3);
                 Assert.Equal(bottom, b.localPosition.y);
 
-                var paid = new List<bool>(); // each coin taken pays the manual gain
-                Coins.OnCountUpdate += (coins, inc, type, activity) => { if (type == CountUpdateType.MANUAL_ADD) paid.Add(inc == service.manualGain); };
+                var paid = new List<bool>(); // each coin taken pays the manual gain, whole coins
+                Coins.OnCountUpdate += (coins, inc, type, activity) => { if (type == CountUpdateType.MANUAL_ADD) paid.Add(inc == service.manualGain && inc >= 1); };
                 Steer(game, balloon, false, () => service.ActivityMultiplier >= 2, "a pattern fully taken");
                 Assert.Contains("text BonusText: Good!", game.Screen);
                 Assert.NotEmpty(paid);
@@ -267,6 +268,7 @@ namespace Drarelin.Tests
                 }, what);
                 play(true, () => hit.IsSupersetOf(new[] { "", "double", "long", "mult" }) && combo && berserk, "hits of each kind, a combo, the berserk bar");
                 Assert.NotEmpty(won);
+                Assert.All(won, w => Assert.True(w >= 1));
 
                 // a left tap with no left note in reach of the zone (nor coming in the next frames)
                 play(false, () => service.ActivityMultiplier >= 2 && !Gc.uiManager.popupManager.hasActivePopup && !notes().Any(n => (n.name.Contains("Left") || n.name.Contains("berserk"))

@@ -10,13 +10,12 @@ namespace Drarelin.Tests
         static ShopStockItem Stock(ShopItemNames name) => ShopStock.instance.stock.Find(s => s.ShopName == name);
         static bool ShopShown => Gc.uiManager.popupManager.activePopup?.customAsset == "ShopPop" && Gc.uiManager.popupManager.group.alpha == 1;
 
-        /// <summary>A new player on the island earns a few coins and taps the shop (the launch's popups closed on the way).</summary>
+        /// <summary>A new player on the island, given coins, taps the shop (the launch's popups closed on the way).</summary>
         static Game InShop()
         {
             Game game = Player.OnIsland();
-            Player.Until(game, () => Coins.COINS >= 200 || Program.Click("btn1") && false, "coins for the shop");
-            Program.Run("tap Boutique");
-            Player.Until(game, () => ShopShown || Program.Click("btn1") && false, "the shop");
+            Coins.AddCoins(ActivityName.Course, 200000, CountUpdateType.FORCE_UPDATE);
+            Player.Until(game, () => ShopShown || (Gc.uiManager.popupManager.hasActivePopup ? Program.Click("btn1") : Gc.IsInState<StateNavigate>() && Program.Run("tap Boutique")) && false, "the shop");
             return game;
         }
 
@@ -36,18 +35,18 @@ namespace Drarelin.Tests
             using (Game game = InShop())
             {
                 Assert.Equal(MapView.GetByName("Boutique").cameraPOV.position, Gc.camera.transform.position);
-                Assert.Contains("button P_Plante_A: 100", game.Screen);
+                Assert.Contains("button P_Plante_A: 100 000", game.Screen);
                 Assert.Contains("button Maison_01 (off): " + "shop.locked".Translate(), game.Screen);
 
                 double coins = Coins.COINS;
-                Assert.True(Program.Click("Telescope")); // 1 000 000 coins: too many
+                Assert.True(Program.Click("Telescope")); // 1 000 000 000 coins: too many
                 Assert.Equal(coins, Coins.COINS);
                 Assert.False(Stock(ShopItemNames.Telescope).IsBought());
 
                 ShopItemWorldObject plant = Stock(ShopItemNames.P_Plante_A).refObject;
                 Assert.False(plant.gameObject.activeSelf);
                 Assert.True(Program.Click("P_Plante_A"));
-                Assert.Equal(coins - 100, Coins.COINS);
+                Assert.Equal(coins - 100000, Coins.COINS);
                 Player.Until(game, () => plant.gameObject.activeInHierarchy && !ShopShown, "the tour to the plant");
                 Player.Until(game, () => ShopShown, "the shop again");
                 Assert.Contains("button P_Plante_A (off): " + "shop.bought".Translate(), game.Screen);
@@ -73,10 +72,10 @@ namespace Drarelin.Tests
 
                 Player.Click(game, "Variant1");
                 Assert.Equal("rose", look.sharedMaterial.GetTexture("_Diffuse_tex").name);
-                Assert.Contains("button btn_buy: 50", game.Screen);
+                Assert.Contains("button btn_buy: 50 000", game.Screen);
                 double coins = Coins.COINS;
                 Assert.True(Program.Click("btn_buy"));
-                Assert.Equal(coins - 50, Coins.COINS);
+                Assert.Equal(coins - 50000, Coins.COINS);
                 Assert.Equal(new[] { 0, 1 }, plant.variantsBought);
 
                 Player.Click(game, "Variant2"); // tried on, not bought, then left: the look from before comes back

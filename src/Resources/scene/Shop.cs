@@ -52,10 +52,10 @@ public static class ShopBuilder
 		return root;
 	}
 
-	/// <summary>Small plants 100 coins, big plants 10 000, objects 1 000 000.</summary>
+	/// <summary>Small plants 100 000 coins, big plants 10 000 000, objects 1 000 000 000.</summary>
 	static double Price(ShopCategory category)
 	{
-		return category == ShopCategory.Petites_Plantes ? 1e2 : category == ShopCategory.Grande_Plantes ? 1e4 : 1e6;
+		return category == ShopCategory.Petites_Plantes ? 1e5 : category == ShopCategory.Grande_Plantes ? 1e7 : 1e9;
 	}
 
 	/// <summary>A hidden pivot whose first child's animator plays the appearance.</summary>
