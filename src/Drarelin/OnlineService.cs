@@ -149,6 +149,7 @@ namespace Drarelin
 				if (registered != null && !string.IsNullOrEmpty(registered.usid))
 				{
 					game.playerProfileService.profileData.usid = registered.usid;
+					game.playerProfileService.profileData.friendlyCode = registered.friendly_code;
 					isConnected = true;
 				}
 				else

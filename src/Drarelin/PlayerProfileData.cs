@@ -13,6 +13,10 @@ namespace Drarelin
 		[SaveableProperty] public string usid;
 		[SaveableProperty] public string pseudo;
 		[SaveableProperty] public string mail;
+		/// <summary>
+		/// The code that friends type to invite the player.
+		/// </summary>
+		[SaveableProperty] public string friendlyCode;
 		[SaveableProperty] public DateTime birthDate = new DateTime(1990, 1, 1);
 
 		[SaveableProperty] public GameType startGameType;
@@ -68,6 +72,7 @@ namespace Drarelin
 			usid = response.usid;
 			pseudo = response.pseudo;
 			mail = response.mail;
+			friendlyCode = response.friendly_code;
 			startGameType = (GameType)response.game_type;
 			if (response.birthdate != 0)
 				birthDate = DateTimeOffset.FromUnixTimeSeconds(response.birthdate).UtcDateTime;

@@ -6,10 +6,10 @@ using UnityEngine.UI;
 
 namespace Drarelin {
 	/// <summary>
-	/// Friends screen: the friends (count from the server, a remove button each), a friendly code
-	/// to invite someone, the help call, then the invitations received (accept, decline) and sent
-	/// (cancel) under a header that folds them. Each change on the server reloads the lists; a
-	/// refusal shows the server's error under the code.
+	/// Friends screen: the friends (count from the server, a remove button each), the player's own
+	/// friendly code, a friendly code to invite someone, the help call, then the invitations
+	/// received (accept, decline) and sent (cancel) under a header that folds them. Each change on
+	/// the server reloads the lists; a refusal shows the server's error under the code.
 	/// </summary>
 	public class UIFriendsMenu : UIScreenDecorator {
 		UIFriendsTitleFriends header;
@@ -27,6 +27,7 @@ namespace Drarelin {
 			header.friendsTitle.text = "friends.list".Translate(TranslationFailDefault.KEY);
 			header.addText.text = "friends.add".Translate(TranslationFailDefault.KEY);
 			header.addButton.onClick.AddListener(OnAdd);
+			screen.factory.createLabel("friends.mycode".Translate(TranslationFailDefault.KEY) + " " + game.playerProfileService.profileData.friendlyCode).setName("friendlyCode");
 			code = screen.factory.createInput("friends.code");
 			code.setName("code");
 			UIElementButton help = screen.factory.createButton("friends.helpcall");
