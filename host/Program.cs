@@ -8,10 +8,12 @@ using System.Linq;
 using System.Threading;
 using Drarelin;
 using HedgehogTeam.EasyTouch;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UTNotifications;
 
 public static class Program
 {
@@ -48,6 +50,8 @@ public static class Program
         if (gameType != null)
             Resources.Load<GameSettings>("GameSettings").gameType = Enum.Parse<GameType>(gameType);
         SceneManager.LoadScene(scene);
+        pushes = null;
+        nextPushes = 0f;
         Engine.Step();
     }
 
@@ -90,6 +94,32 @@ public static class Program
         SpinWait.SpinUntil(() => WWW.pending <= 0, (int)(Engine.frameTime * 1000));
         Thread.Sleep(1);
         Engine.Step();
+        TakePushes();
+    }
+
+    static WWW pushes;
+    static float nextPushes;
+    static int pushId;
+
+    /// <summary>
+    /// Every few seconds of game time the phone asks the push provider (the back office's
+    /// push/take) for the pushes queued for its token, and hands what comes to the app.
+    /// </summary>
+    static void TakePushes()
+    {
+        if (pushes != null && pushes.isDone)
+        {
+            if (string.IsNullOrEmpty(pushes.error))
+                foreach (JObject p in JArray.Parse(pushes.text))
+                    Manager.Instance.FeedReceived(new ReceivedNotification((string)p["title"], (string)p["text"], ++pushId, p["userData"].ToObject<Dictionary<string, string>>()));
+            pushes = null;
+        }
+        string token = Manager.PushToken();
+        if (pushes != null || token == null || Time.time < nextPushes) return;
+        nextPushes = Time.time + 3f;
+        WWWForm form = new WWWForm();
+        form.AddField("pushToken", token);
+        pushes = new WWW(Resources.Load<GameSettings>("GameSettings").server + "push/take", form);
     }
 
     static void Report(bool done, string action, string name)

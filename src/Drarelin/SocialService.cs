@@ -77,12 +77,32 @@ namespace Drarelin
         }
 
         /// <summary>
-        /// Hands on the pushes received while the game was starting, as if they arrived now; from
-        /// then on each push received shows as a message.
+        /// Registers the device's push token with the player's usid, as UTNotificationsTestDrarelin
+        /// does, so that friends' pushes reach this device; again whenever the device gets a token.
+        /// </summary>
+        void RegisterPushToken()
+        {
+            string token = NotificationController.instance.receivedPushToken;
+            if (string.IsNullOrEmpty(token))
+                return;
+            WWWForm form = new WWWForm();
+            form.AddField("playerUsid", game.playerProfileService.profileData.usid ?? string.Empty);
+            form.AddField("pushToken", token);
+            form.AddField("platform", Application.platform == RuntimePlatform.IPhonePlayer ? "iOS" : "Android");
+            StartCoroutine(Request(new WWW(DataBaseWeblink.returnValue(WWWAPIUser.registerPushToken, true), form), null));
+        }
+
+        /// <summary>
+        /// Registers the push token of the player now signed in, then hands on the pushes received
+        /// while the game was starting, as if they arrived now; from then on each push received
+        /// shows as a message.
         /// </summary>
         public void DoPushNotificationsAtStart()
         {
             NotificationController notifications = NotificationController.instance;
+            notifications.OnPushIdReceived -= RegisterPushToken;
+            notifications.OnPushIdReceived += RegisterPushToken;
+            RegisterPushToken();
             notifications.OnPushReceived -= ShowPush;
             notifications.OnPushReceived += ShowPush;
             foreach (PushNotificationData push in notifications.pushNotificationsAtLaunch)

@@ -29,13 +29,16 @@ public static class TestScenes
 
 	/// <summary>
 	/// UTNotificationsTestDrarelin: its log on the screen; it sends the push token that the device
-	/// gives to player/registerPushToken.
+	/// gives to player/registerPushToken, for the player saved on this device (the login cookie).
 	/// </summary>
 	public static void UTNotifications()
 	{
 		GameObject canvas = Canvas("UTNotificationsTest");
 		UTNotificationsTestDrarelin test = canvas.AddComponent<UTNotificationsTestDrarelin>();
 		test.defaultBOroot = Server();
+		LoginCookie cookie = new LoginCookie(SaveManager.saveGameFolder, "cookie.dat", SaveManager.ENCRYPT);
+		if (cookie.LoadFromFile() && !string.IsNullOrEmpty(cookie.lastUserID))
+			test.selfUSID = cookie.lastUserID;
 		test.debugText = UIBuild.Mesh("DebugText", canvas.transform, string.Empty, 30f);
 		UIBuild.Stretch(test.debugText.gameObject);
 	}

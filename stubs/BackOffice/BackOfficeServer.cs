@@ -65,12 +65,6 @@ namespace BackOffice
 			return p;
 		}
 
-		/// <summary>The pushes sent to the account since the last call, as its device would get them.</summary>
-		public List<Push> TakePushes(string usid)
-		{
-			lock (gate) return friends.TakePushes(usid);
-		}
-
 		public void Dispose()
 		{
 			try { listener.Close(); } catch (ObjectDisposedException) { }
@@ -183,6 +177,9 @@ namespace BackOffice
 					return ResetPassword(form);
 				case "user/create_demo_account":
 					return DemoUser(form);
+				// The push provider's stand-in: a device takes the pushes queued for its token.
+				case "push/take":
+					return JArray.FromObject(friends.TakePushes(Field(form, "pushToken"))).ToString(Formatting.None);
 			}
 
 			Account a;

@@ -31,7 +31,7 @@ namespace BackOffice
 
 		readonly Accounts accounts;
 		readonly List<HelpCall> helpCalls = new List<HelpCall>();
-		/// <summary>The pushes sent to each account (by usid), until its device takes them.</summary>
+		/// <summary>The pushes sent to each device (by the push token its player registered), until it takes them.</summary>
 		readonly Dictionary<string, List<Push>> pushes = new Dictionary<string, List<Push>>();
 		int lastHelpCallId, lastMessageId;
 
@@ -146,24 +146,29 @@ namespace BackOffice
 			});
 		}
 
-		public List<Push> TakePushes(string usid)
+		public List<Push> TakePushes(string token)
 		{
 			List<Push> list;
-			if (!pushes.TryGetValue(usid, out list)) return new List<Push>();
-			pushes.Remove(usid);
+			if (!pushes.TryGetValue(token, out list)) return new List<Push>();
+			pushes.Remove(token);
 			return list;
 		}
 
-		/// <summary>A push to the account from a friend: action is a PushNotificationAction name.</summary>
+		/// <summary>
+		/// A push from a friend to the account's device, queued under its registered push token
+		/// (none registered, no device gets it): action is a PushNotificationAction name.
+		/// </summary>
 		void SendPush(string usid, Account from, string action, int helpCallId, string text)
 		{
+			string token = accounts.ByUsid(usid)["push_id"];
+			if (string.IsNullOrEmpty(token)) return;
 			Push p = new Push { title = from.pseudo, text = text };
 			p.userData["action"] = action;
 			p.userData["friendUsid"] = from.usid;
 			p.userData["friendPseudo"] = from.pseudo;
 			p.userData["helpCallId"] = helpCallId.ToString();
-			if (!pushes.ContainsKey(usid)) pushes[usid] = new List<Push>();
-			pushes[usid].Add(p);
+			if (!pushes.ContainsKey(token)) pushes[token] = new List<Push>();
+			pushes[token].Add(p);
 		}
 
 		JObject CallForHelp(Account me, string message)

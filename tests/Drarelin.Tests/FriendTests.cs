@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net.Http;
-using BackOffice;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UTNotifications;
 using Xunit;
 
 namespace Drarelin.Tests
@@ -69,32 +68,52 @@ namespace Drarelin.Tests
             }
         }
 
-        [Fact]
-        public void AHelpCallPushedWhileTheGameStartsShowsAndItsFormSendsTheAnswer()
+        /// <summary>The player opens the game again and plays from the title screen.</summary>
+        static void Play(Game game)
         {
-            string carla = (string)SignUp("Carla")["usid"];
-            using (Game game = Player.OnTitle())
+            game.Restart();
+            Player.Until(game, () => GameController.instance.uiManager.getCurrentUIHandler() is UIHome, "the title screen");
+            Click("btn_play");
+        }
+
+        [Fact]
+        public void AHelpCallReachesTheFriendsGameWhoseAnswerReachesTheCaller()
+        {
+            using (Game a = Player.OnIsland())
             {
-                Post("friend/add", "usid", carla, "friend_usid", Me);
-                Post("friend/confirmFriend", "usid", Me, "friend_usid", carla);
-                int call = (int)Post("friend/helpCall", "usid", carla)["data"]["helpCallId"];
-                foreach (Push p in Player.Server.TakePushes(Me))
-                    Manager.Instance.FeedReceived(new ReceivedNotification(p.title, p.text, 1, p.userData));
+                string usidA = Me, pseudoA = GameController.instance.playerProfileService.profileData.pseudo;
+                Click("btn_menu");
+                Click("btn_friends");
+                string code = a.Screen.Split('\n').First(l => l.StartsWith("text friendlyCode")).Split(' ').Last();
+                using (Game b = Player.OnIsland())
+                {
+                    Click("btn_menu");
+                    Click("btn_friends");
+                    Program.Set("code", code);
+                    Click("AddFriend");
+                    Assert.True(Shows(b, "button cancelInvitation " + pseudoA));
+                    Post("friend/confirmFriend", "usid", usidA, "friend_usid", Me);
+                    string pseudoB = GameController.instance.playerProfileService.profileData.pseudo;
+                    Player.ClosePopups(b);
+                    Click("helpcall");
+                    Assert.True(Shows(b, "friends.helpcall.sent".Translate()));
 
-                Click("btn_play");
-                Assert.True(Shows(game, "button MessageBanner: Carla"));
-                Click("MessageBanner");
-                Assert.IsType<UIHelpFriend>(GameController.instance.uiManager.currentScreenRef.decorator);
-                string send = "risk.edit.btnvalider".Translate();
-                Click(send);
-                Assert.True(Shows(game, "text Error: " + "help_mess_empty".Translate()));
+                    Play(a);
+                    Assert.True(Shows(a, "button MessageBanner: " + pseudoB));
+                    Click("MessageBanner");
+                    string send = "risk.edit.btnvalider".Translate();
+                    Click(send);
+                    Assert.True(Shows(a, "text Error: " + "help_mess_empty".Translate()));
+                    Program.Set("InputField", "Hold on!");
+                    Click(send);
+                    a.RunUntil(() => false, 1f);
 
-                Program.Set("InputField", "Hold on, Carla!");
-                Click(send);
-                List<Push> answer = null;
-                Assert.True(game.RunUntil(() => (answer = Player.Server.TakePushes(carla)).Count > 0, 10f));
-                Assert.Equal("Hold on, Carla!", answer[0].text);
-                Assert.Equal(call.ToString(), answer[0].userData["helpCallId"]);
+                    Play(b);
+                    Assert.True(Shows(b, "button MessageBanner: " + pseudoA));
+                }
+                // The push token test scene registers the token of the player saved on this device.
+                Program.Start(a.data, Player.Server.Url, "UTNotificationsTest");
+                Assert.True(Shows(a, "current usid : " + usidA) && Shows(a, "push id sent to BO"));
             }
         }
 
@@ -116,7 +135,6 @@ namespace Drarelin.Tests
             Assert.Equal(8, error(Post("friend/sendMessage", "usid", d, "friend_usid", e, "help_call_id", "999", "message", "hi"))); // INCORRECT_HELP_CALL
             Assert.True((bool)Post("friend/remove", "usid", e, "friend_usid", d)["success"]);
             Assert.Equal(7, error(Post("friend/sendMessage", "usid", d, "friend_usid", e, "message", "hi"))); // NOT_FRIENDS
-            Assert.Empty(Player.Server.TakePushes(e));
         }
 
         [Fact]
@@ -133,14 +151,6 @@ namespace Drarelin.Tests
                     Assert.True(game.RunUntil(() => log.Contains("success : True"), 10f));
                     Click("login");
                     Assert.True(game.RunUntil(() => log.Contains("info : INCORRECT PASSWORD"), 10f));
-                }
-                string fay = (string)SignUp("Fay")["usid"];
-                using (var game = new Game(Player.Server.Url, "UTNotificationsTest"))
-                {
-                    UnityEngine.Object.FindObjectOfType<UTNotificationsTestDrarelin>().selfUSID = fay;
-                    Manager.Instance.FeedRegistrationId("FCM", "token-13");
-                    Assert.True(Shows(game, "push id sent to BO"));
-                    Assert.Contains("\"push_id\":\"token-13\"", (string)Post("player/get_values", "usid", fay, "push_id", "?")["answer"]);
                 }
             }
             finally { Application.logMessageReceived -= add; }

@@ -1,7 +1,9 @@
 // Stand-in for UTNotifications' Manager: a device notification service that keeps the scheduled local
-// notifications in a list and logs them. Nothing reaches the app unless fed (Feed*, DeliverDue).
+// notifications in a list and logs them, and gives the device a push token kept in the data folder.
+// Nothing reaches the app unless fed (Feed*, DeliverDue): the start feeds the pushes it fetches.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 namespace UTNotifications
@@ -21,6 +23,8 @@ namespace UTNotifications
 
 		/// <summary>Stand-in only: the local notifications waiting on the device, by schedule order.</summary>
 		public readonly List<LocalNotification> scheduled = new List<LocalNotification>();
+		/// <summary>Stand-in only: what the device received while no app listened, handed on at the next Initialize.</summary>
+		readonly List<ReceivedNotification> waiting = new List<ReceivedNotification>();
 		public bool initialized { get; private set; }
 		public bool willHandleReceivedNotifications { get; private set; }
 		public int badge { get; private set; }
@@ -31,8 +35,24 @@ namespace UTNotifications
 		{
 			this.willHandleReceivedNotifications = willHandleReceivedNotifications;
 			initialized = true;
-			Debug.Log("[UTNotifications] initialized (no push provider on this device)");
+			string token = PushToken();
+			if (token == null)
+				File.WriteAllText(TokenPath, token = Guid.NewGuid().ToString("N"));
+			Debug.Log("[UTNotifications] initialized, push token " + token);
+			FeedRegistrationId("FCM", token);
+			ReceivedNotification[] received = waiting.ToArray();
+			waiting.Clear();
+			if (received.Length > 0)
+				FeedReceived(received);
 			return true;
+		}
+
+		static string TokenPath { get { return Path.Combine(Application.persistentDataPath, "push_token.txt"); } }
+
+		/// <summary>Stand-in only: this device's push token (in the data folder), null until Initialize made one.</summary>
+		public static string PushToken()
+		{
+			return File.Exists(TokenPath) ? File.ReadAllText(TokenPath) : null;
 		}
 
 		public bool NotificationsEnabled() { return notificationsEnabled; }
@@ -121,6 +141,10 @@ namespace UTNotifications
 			if (willHandleReceivedNotifications && OnNotificationsReceived != null)
 			{
 				OnNotificationsReceived(new List<ReceivedNotification>(notifications));
+			}
+			else
+			{
+				waiting.AddRange(notifications);
 			}
 		}
 
