@@ -52,6 +52,7 @@ public static class Program
         SceneManager.LoadScene(scene);
         pushes = null;
         nextPushes = 0f;
+        paused = false;
         Engine.Step();
     }
 
@@ -75,8 +76,8 @@ public static class Program
             case "tap": Touch(rest, true, true); break;
             case "down": Touch(rest, true, false); break;
             case "up": EasyTouch.FeedTouchUp(); break;
-            case "pause": Engine.SetApplicationPause(true); break;
-            case "resume": Engine.SetApplicationPause(false); break;
+            case "pause": Engine.SetApplicationPause(paused = true); break;
+            case "resume": Engine.SetApplicationPause(paused = false); break;
             case "debug": DebugCommands.Instance.Execute(rest); break;
             case "quit": return false;
             default: Console.WriteLine("? unknown action: " + words[0]); return true;
@@ -100,13 +101,16 @@ public static class Program
     static WWW pushes;
     static float nextPushes;
     static int pushId;
+    static bool paused;
 
     /// <summary>
     /// Every few seconds of game time the phone asks the push provider (the back office's
-    /// push/take) for the pushes queued for its token, and hands what comes to the app.
+    /// push/take) for the pushes queued for its token, and hands what comes to the app; while
+    /// the app is in the background they wait until it comes back.
     /// </summary>
     static void TakePushes()
     {
+        if (paused) return;
         if (pushes != null && pushes.isDone)
         {
             if (string.IsNullOrEmpty(pushes.error))
