@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Net.Http;
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
 using Xunit;
@@ -14,21 +13,9 @@ namespace Drarelin.Tests
         [Fact]
         public void PumpedFruitsCaughtInSequencesFillTheGaugeRaiseTheComboAMissDropsItAndTheCyclePays()
         {
-            using (Game game = Player.OnTitle())
+            // a player whose days have opened the smoothie, in its game from its card
+            using (Game game = MiniGameYogaOrchestraPecheTests.InGame(ActivityName.Smoothie, new List<double>()))
             {
-                // a player whose account began 167 days ago, from the smoothie's card
-                var form = new FormUrlEncodedContent(new Dictionary<string, string> {
-                    { "usid", Gc.playerProfileService.profileData.usid },
-                    { "creation_time", DateTimeOffset.UtcNow.AddDays(-167).ToUnixTimeSeconds().ToString() } });
-                using (var http = new HttpClient()) http.PostAsync(Player.Server.Url + "player/set_values", form).Result.EnsureSuccessStatusCode();
-                game.Restart();
-                Player.Until(game, () => Program.Click("btn_play"), "the title's play button");
-                Player.Until(game, () => Gc.IsInState<StateNavigate>(), "the island");
-                while (game.RunUntil(() => Gc.uiManager.popupManager.hasActivePopup, 1)) Player.Click(game, "btn1");
-                Program.Run("tap HitBoxes/Smoothie");
-                Player.Until(game, () => Gc.IsInState<StateActivityWide>(), "the card");
-                Player.Click(game, "btn_play");
-                Player.Until(game, () => ActivityManager.activityManagerList[ActivityName.Smoothie].behaviour != null, "the mini-game");
                 var s = (SmoothieBehaviour)ActivityManager.activityManagerList[ActivityName.Smoothie].behaviour;
                 var gains = new List<double>();
                 double expected = 0;

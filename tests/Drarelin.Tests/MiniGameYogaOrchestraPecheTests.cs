@@ -18,7 +18,7 @@ namespace Drarelin.Tests
         /// A player whose account began 167 days ago (every activity is open), in the mini-game of
         /// the given activity, entered from its card; gains records the activity's manual gains.
         /// </summary>
-        static Game InGame(ActivityName activity, List<double> gains)
+        internal static Game InGame(ActivityName activity, List<double> gains)
         {
             Game game = Player.OnTitle();
             var form = new FormUrlEncodedContent(new Dictionary<string, string> {
@@ -43,7 +43,7 @@ namespace Drarelin.Tests
 
         static ActivityBehaviour Behaviour(ActivityName activity) => ActivityManager.activityManagerList[activity].behaviour;
 
-        static void Do(string action)
+        internal static void Do(string action)
         {
             var old = Console.Out;
             var w = new System.IO.StringWriter();
