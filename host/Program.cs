@@ -120,8 +120,9 @@ public static class Program
                     Manager.Instance.FeedReceived(new ReceivedNotification((string)p["title"], (string)p["text"], ++pushId, p["userData"].ToObject<Dictionary<string, string>>()));
             pushes = null;
         }
+        if (pushes != null || Time.time < nextPushes) return;
         string token = Manager.PushToken();
-        if (pushes != null || token == null || Time.time < nextPushes) return;
+        if (token == null) return;
         nextPushes = Time.time + 3f;
         WWWForm form = new WWWForm();
         form.AddField("pushToken", token);

@@ -229,8 +229,8 @@ namespace Drarelin
 			else if (machineState == SmoothieMachineState.CATCH)
 			{
 				// the island's hit boxes in front of the view don't stop a tap on a fruit
-				KeyValuePair<bool, RaycastHit> res = game.cameraControl.CastScreenRay(gesture.position, ~game.cameraControl.activityHitBoxesMask.value);
-				SmoothieFruitBehaviour fruit = res.Key ? res.Value.collider.GetComponent<SmoothieFruitBehaviour>() : null;
+				GameObject hit = GetObjectUnderGesture(gesture, ~game.cameraControl.activityHitBoxesMask);
+				SmoothieFruitBehaviour fruit = hit != null ? hit.GetComponent<SmoothieFruitBehaviour>() : null;
 				if (fruit != null && fruit.state.GetCurrentState<FruitFallingState>() != null)
 				{
 					CatchFruit(fruit);

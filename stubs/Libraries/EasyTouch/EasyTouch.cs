@@ -82,8 +82,9 @@ namespace HedgehogTeam.EasyTouch
 			Vector3[] screen = new Vector3[4], corners = new Vector3[4];
 			foreach (Graphic g in FindObjectsOfType<Graphic>())
 			{
+				if (!g.raycastTarget || !g.isActiveAndEnabled) continue;
 				Canvas canvas = g.GetComponentInParent<Canvas>();
-				if (!g.isActiveAndEnabled || !g.raycastTarget || canvas == null || canvas.rootCanvas.renderMode == RenderMode.WorldSpace) continue;
+				if (canvas == null || canvas.rootCanvas.renderMode == RenderMode.WorldSpace) continue;
 				if (g.GetComponentsInParent<CanvasGroup>().Any(group => !group.blocksRaycasts)) continue;
 				((RectTransform)canvas.rootCanvas.transform).GetWorldCorners(screen);
 				((RectTransform)g.transform).GetWorldCorners(corners);
