@@ -805,10 +805,11 @@ public class AudioManager : MonoBehaviour {
     /// <summary>
     /// The order matters: done is set first, the source stopped, OnDone called, the wait coroutine
     /// halted, the instance removed, its source returned to the pool, and then overridden volumes
-    /// of the same type are restored.
+    /// of the same type are restored. An instance already cleared is left alone, since its source
+    /// is back in the pool and may play another sound.
     /// </summary>
     private void ClearSoundInstance(SoundInstance si) {
-        if (si == null) return;
+        if (si == null || !this.soundInstances.Contains(si)) return;
 
         si.done = true;
         
@@ -857,10 +858,11 @@ public class AudioManager : MonoBehaviour {
             var waitTime = clip.length;
             var startTime = Time.time;
 
-            // The wait counts scaled game time from Play. While paused is set, the instance is
-            // never marked done.
+            // The wait counts scaled game time from Play, less the time spent paused. While paused
+            // is set, the instance is never marked done.
             while(soundInstance.paused || ((Time.time - startTime) <= waitTime)) {
                 yield return null;
+                if(soundInstance.paused) startTime += Time.deltaTime;
             }
 
             soundInstance.done = true;

@@ -101,17 +101,21 @@ namespace Drarelin.Tests
 
                 SoundInstance bass = audio.PlaySound(AudioClip.Create("bass", 10 * 44100, 1, 44100, false), SoundName.BASS, SoundType.SFX, SoundPlayType.PARALLEL);
                 SoundInstance hit = audio.PlaySound(SoundName.FRAPPE_1, SoundPlayType.OVERRIDE_ALL_PREVIOUS_UNTIL_STOPPED);
-                bool ended = false;
-                hit.OnDone = () => ended = true;
+                int ended = 0;
+                hit.OnDone = () => ended++;
                 Engine.Step();
                 Assert.Equal(0f, bass.source.volume);
                 Assert.Equal(1f, island.source.volume);
                 Assert.Equal("SFX", hit.source.outputAudioMixerGroup.name);
-                Assert.True(game.RunUntil(() => ended, 3f));
+                Assert.True(game.RunUntil(() => ended == 1, 3f));
                 Assert.Equal(1f, bass.source.volume);
                 Assert.Contains(hit.source, audio.sourcePool);
                 Assert.Null(hit.source.outputAudioMixerGroup);
                 Assert.False(bass.done);
+                // a caller that kept the instance stops it late: it was already over and its source pooled
+                audio.StopSound(hit);
+                Assert.Equal(1, ended);
+                Assert.Single(audio.sourcePool, s => s == hit.source);
             }
         }
 
@@ -131,6 +135,8 @@ namespace Drarelin.Tests
                 Assert.False(note.done);
                 Assert.Equal(0f, note.source.time);
                 audio.PauseSounds(false);
+                Engine.Run(1.5f);
+                Assert.True(note.source.isPlaying);
                 Assert.True(game.RunUntil(() => note.done, 1f));
             }
         }
