@@ -59,7 +59,7 @@ public class MusicPattern : ScriptableObject, IMusicPattern {
 
 	public MusicPattern Clone()
 	{
-		var mp = new MusicPattern ();
+		var mp = ScriptableObject.CreateInstance<MusicPattern> ();
 		mp.mesure.AddRange (this.mesure);
 		mp.subdivision = this.subdivision;
 		mp.steps = this.steps;
