@@ -202,7 +202,9 @@ namespace Drarelin.Tests
                 Assert.Equal(price, gains.Sum(), 0.02 * price);
                 Assert.Null(p.wonObjectInSubObject);
                 Assert.Equal("", p.pecheUI.gainText.text);
+                GameObject ui = p.activityUI.gameObject;
                 Leave(game);
+                Assert.True(ui == null);
             }
         }
 
