@@ -56,17 +56,6 @@ public class ActivityUI : MonoBehaviour
             return;
         }
 
-        // If we're animating then shorcut it
-        if( this.SuccessTextTweenRef != null )
-        {
-            StopCoroutine( this.SuccessTextTweenRef ); 
-            this.SuccessTextTweenRef = null; 
-
-            this.bonusTextGroup.alpha = 0.0f; 
-            this.bonusTextRect.localScale = Vector3.one; 
-        }
-
-
         // Progress above 1 or below 0 gives an index outside bonusTexts.
         double       p = (double)progress * ( game.bonusTexts.Length - 1 ); 
         int          i = Mathf.FloorToInt( (float)p ); 
@@ -75,6 +64,16 @@ public class ActivityUI : MonoBehaviour
         // don't show the same text twice! :O 
         if( nextT.text != this.lastSuccesText )
         {
+            // If we're animating then shorcut it
+            if( this.SuccessTextTweenRef != null )
+            {
+                StopCoroutine( this.SuccessTextTweenRef ); 
+                this.SuccessTextTweenRef = null; 
+
+                this.bonusTextGroup.alpha = 0.0f; 
+                this.bonusTextRect.localScale = Vector3.one; 
+            }
+
             this.lastSuccesText = nextT.text; 
             // Stores the enumerator so a later call can stop this tween.
             StartCoroutine( this.SuccessTextTweenRef = SuccessTextTween( nextT ) ); 
