@@ -55,13 +55,13 @@ public class BalloonLD : ActivityLD {
 	public float gravity = 1.2f;
 
 	/// <summary>
-	/// Integer division: (6 + 13) / 2 gives 9, not 9.5. With RIG 1000, rigFactor 2, 1.5 coins/s,
-	/// multipliers 6 and 12, and GMfactor 0.75, the result is 2000 / 13.5 * 0.75 ≈ 111.1.
+	/// The average multiplier keeps its half: (6 + 13) / 2 gives 9.5. With RIG 1000, rigFactor 2,
+	/// 1.5 coins/s, multipliers 6 and 12, and GMfactor 0.75, the result is 2000 / 13.5 * 0.75 ≈ 111.1.
 	/// </summary>
 	public override double getPPC ()
 	{
 		// valeur global de rig / (nbCoinCollected * maxMult)
-		return (ActivityLD.getRIG () * globalGameSettings.rigFactor)/(nbCoinCollectedSeconds * ((maxMultiplier + maxMultiplierHard)/2))*GMfactor;
+		return (ActivityLD.getRIG () * globalGameSettings.rigFactor)/(nbCoinCollectedSeconds * ((maxMultiplier + maxMultiplierHard)/2.0))*GMfactor;
 	}
 	
 	/// <summary>

@@ -61,8 +61,8 @@ public class YogaLD : ActivityLD
 
  public override double getPPC()
  {
-   // Integer division: (6+12)/2 = 9; odd sums are truncated before the double divide.
-   return ActivityLD.getRIG() * this.globalGameSettings.rigFactor / ((maxMultiplier+maxMultiplierHard)/2);
+   // The average multiplier keeps its half: (6+12)/2 = 9, (6+13)/2 = 9.5.
+   return ActivityLD.getRIG() * this.globalGameSettings.rigFactor / ((maxMultiplier+maxMultiplierHard)/2.0);
  }
 
 }
