@@ -208,6 +208,7 @@ public class YogaBehaviour : ActivityBehaviour {
 	/// </summary>
 	public void StartRandomSound(SoundName soundName) {
 		StopRandomSound();
+		randomSound = soundName;
 		StartCoroutine(RandomSoundPhaseRef = RandomSoundPhase(soundName));
 	}
 
@@ -314,6 +315,7 @@ public class YogaBehaviour : ActivityBehaviour {
 				coinsGetLastSec -= gainsList[0];
 				gainsList.Remove(gainsList[0]);
 				gainsTimeList.Remove(gainsTimeList[0]);
+				i--;
 			}
 		}
 

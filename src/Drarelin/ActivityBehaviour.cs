@@ -307,6 +307,7 @@ namespace Drarelin
                     totalGainLastSecond -= gainsLastSecond[0];
                     gainsLastSecond.Remove(gainsLastSecond[0]);
                     gainsTimeLastSecond.Remove(gainsTimeLastSecond[0]);
+                    i--;
                 }
                 else
                 {

@@ -372,6 +372,7 @@ namespace Drarelin
 				if (coinCollectedList[0] + 3 < Time.fixedTime)
 				{
 					coinCollectedList.Remove(coinCollectedList[0]);
+					i--;
 				}
 			}
 
@@ -511,6 +512,7 @@ namespace Drarelin
                 }
 
                 montgolfiereGO.ResetPosition();
+                montgolfiereGO.animate = false;
                 montgolfiereGO = null;
             }
 
