@@ -303,12 +303,13 @@ namespace Drarelin
 							Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).lowFrapFx, boxeUI.rightCursor.transform );
 							Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).lowFrapFx, boxeUI.leftCursor.transform );
 							hasTapped = true;
+							frappeType = FrappeType.BOTH;
 							catAnimator.SetTrigger ( "right" );
 
 							if ( !notesList[0].name.Contains ( "berserk" ) )
 							{
-								verifiedNote ();
 								notesList[0].GetComponent<BoxeNoteManager>().hasBeenClicked = true;
+								verifiedNote ();
 							}
 							else 
 							{
@@ -330,30 +331,34 @@ namespace Drarelin
                     else if ( notesList.Count > 1 )
 					{
 						// Each side must hit one of the first two notes. The right side is tried
-						// only if the left side hit.
-						hasTapped = ( Tap ( 0, 0 ) || Tap ( 0, 1 ) ) && ( Tap ( 1, 0 ) || Tap ( 1, 1 ) );
+						// only if the left side hit, which may have removed one of them.
+						hasTapped = ( Tap ( 0, 0 ) || Tap ( 0, 1 ) ) && ( Tap ( 1, 0 ) || notesList.Count > 1 && Tap ( 1, 1 ) );
 					}
 				}
 			}
 
-			switch ( frappeType )
+			// A hit that Tap ( tapType, noteIndex ) found has played its own sound.
+			if ( !hasTapped || frappeType != FrappeType.NONE )
 			{
-				case FrappeType.NONE:
-				game.audioManager.PlaySound ( SoundName.FRAPPE_RATE );
-				game.audioManager.PlaySound ( SoundName.CHAT_FRAPPE_RATE );
-				break;
-				case FrappeType.LEFT:
-				game.audioManager.PlaySound ( SoundName.FRAPPE_1 );
-				break;
-				case FrappeType.RIGHT:
-				game.audioManager.PlaySound ( SoundName.FRAPPE_2 );
-				break;
-				case FrappeType.BOTH:
-				game.audioManager.PlaySound ( SoundName.FRAPPE_3 );
-				break;
-				case FrappeType.CHARGE:
-				game.audioManager.PlaySound ( SoundName.CHAT_CHARGE );
-				break;
+				switch ( frappeType )
+				{
+					case FrappeType.NONE:
+					game.audioManager.PlaySound ( SoundName.FRAPPE_RATE );
+					game.audioManager.PlaySound ( SoundName.CHAT_FRAPPE_RATE );
+					break;
+					case FrappeType.LEFT:
+					game.audioManager.PlaySound ( SoundName.FRAPPE_1 );
+					break;
+					case FrappeType.RIGHT:
+					game.audioManager.PlaySound ( SoundName.FRAPPE_2 );
+					break;
+					case FrappeType.BOTH:
+					game.audioManager.PlaySound ( SoundName.FRAPPE_3 );
+					break;
+					case FrappeType.CHARGE:
+					game.audioManager.PlaySound ( SoundName.CHAT_CHARGE );
+					break;
+				}
 			}
 
 			// Miss penalty: multiplier down by one and combo reset. It is skipped if verifiedNote
@@ -379,6 +384,7 @@ namespace Drarelin
 			float noteFlyPositionBottom = notesList[ noteIndex].GetComponent<RectTransform>().GetPosition ( CoordinateSystem.IgnoreAnchorsAndPivot ).y - boxeLD.tolerance;
 			float noteFlyPositionTop = notesList[ noteIndex].GetComponent<RectTransform>().GetPosition ( CoordinateSystem.IgnoreAnchorsAndPivot ).y + notesList[ noteIndex].GetComponent<RectTransform> ().rect.height + boxeLD.tolerance;
 
+			GameObject note = notesList[ noteIndex];
 			FrappeType frappeType = FrappeType.NONE;
 			bool validTap = false;
 			if ( notesList.Count > 0 )
@@ -394,6 +400,7 @@ namespace Drarelin
 							if ( !notesList[noteIndex].name.Contains ( "long" ) )
 							{
 								Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).lowFrapFx, boxeUI.leftCursor.transform );
+								frappeType = FrappeType.LEFT;
 
 								if ( notesList[noteIndex].name.Contains ( "mult" ) )
 								{
@@ -439,7 +446,7 @@ namespace Drarelin
 							}
 
 							validTap = true;
-							notesList[noteIndex].GetComponent<BoxeNoteManager>().hasBeenClicked = true;
+							note.GetComponent<BoxeNoteManager>().hasBeenClicked = true;
 							catAnimator.SetTrigger ( "left" );
 						}
 					}
@@ -453,6 +460,7 @@ namespace Drarelin
 							if ( !notesList[noteIndex].name.Contains ( "long" ) )
 							{
 								Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).lowFrapFx, boxeUI.rightCursor.transform );
+								frappeType = FrappeType.RIGHT;
 
 								if ( notesList[noteIndex].name.Contains ( "mult" ) )
 								{
@@ -495,7 +503,7 @@ namespace Drarelin
 
 							validTap = true;
 
-							BoxeNoteManager script = notesList[noteIndex].GetComponent<BoxeNoteManager>();
+							BoxeNoteManager script = note.GetComponent<BoxeNoteManager>();
 							if ( script != null )
 							{
 								script.hasBeenClicked = true;
@@ -509,6 +517,12 @@ namespace Drarelin
 						}
 					}
 				}
+			}
+
+			// A note that this side did not hit is no miss of the tap: Tap ( tapType ) plays that.
+			if ( !validTap )
+			{
+				return false;
 			}
 
 			switch ( frappeType )
@@ -660,9 +674,9 @@ namespace Drarelin
 			// The shown rate is passive coinPerSecond plus manual gains from the last second.
 			commonActivityUI.coinRateText.text = NumberFormat.formatBigNumber ( coinPerSecond + coinsGetLastSec, 2, 3 );
 
-			// True for roughly one frame per second of fixed time. Clearing hasDownTouch makes
-			// each second count once, and only if the player touched.
-			if ( Time.fixedTime % 1 <= Time.deltaTime && hasDownTouch )
+			// True on the first frame of each second of game time, at any frame rate. Clearing
+			// hasDownTouch makes each second count once, and only if the player touched.
+			if ( Mathf.Floor ( Time.time ) != Mathf.Floor ( Time.time - Time.deltaTime ) && hasDownTouch )
 			{
 				boxeService.onAcitivityTime++;
 				// Mathf.Lerp clamps t, so the cap goes from maxMultiplier to maxMultiplierHard and
@@ -847,7 +861,7 @@ namespace Drarelin
 			// it by mult. With S 40, D 15, L 20, M 25, short covers 0-44, long 45-69 and mult the
 			// rest.
 			int probaS = boxeLD.probaS + ( !goodPosDouble3 ? boxeLD.probaD / 3 : 0 );
-			int probaL = boxeLD.probaS + boxeLD.probaL + ( !goodPosDouble3 ? boxeLD.probaD * 2 / 3 : 0 );
+			int probaL = boxeLD.probaS + boxeLD.probaL + ( !goodPosDouble3 ? boxeLD.probaD * 2 / 3 : boxeLD.probaD );
 			int probaM = boxeLD.probaS + boxeLD.probaL + boxeLD.probaM + ( !goodPosDouble3 ? boxeLD.probaD : 0 );
 
 			// Spawns one berserk note per gauge fill. The timer must be at 0 and both lanes free.

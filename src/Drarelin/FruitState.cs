@@ -56,8 +56,7 @@ public class FruitRisingState : FruitState
 			fruit.transform.position += fruit.velocity * Time.deltaTime;
 			fruit.transform.Rotate(fruit.angularVelocityAxis, fruit.angularVelocity * Time.deltaTime, Space.Self);
 			
-			// Gravity is subtracted once per frame and is not scaled by deltaTime.
-			fruit.velocity -= SmoothieFruitBehaviour.gravity;
+			fruit.velocity -= SmoothieFruitBehaviour.gravity * Time.deltaTime;
 		}
     }
 }
@@ -92,7 +91,7 @@ public class FruitFallingState : FruitState
 		}
 
 		
-		Vector3 moveDir = Vector3.down * fruit.behaviour.smoothieLD.gravity*Time.fixedDeltaTime;
+		Vector3 moveDir = Vector3.down * fruit.behaviour.smoothieLD.gravity*Time.deltaTime;
 
 		fruit.transform.position += moveDir;
 		// Shifts the collider centre against the motion by the frame step plus 0.1, expressed in

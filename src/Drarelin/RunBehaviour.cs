@@ -386,7 +386,7 @@ public class RunBehaviour : ActivityBehaviour
 
 			if (clickList.Count > 0 && clickList[clickList.Count-1] + 0.5 < Time.fixedTime)
 			{
-				for (int i = 0; i < clickList.Count; i++)
+				while (clickList.Count > 0)
 				{
 					clickList.Remove(clickList[0]);
 				}
@@ -423,12 +423,12 @@ public class RunBehaviour : ActivityBehaviour
 				// a reward of 300 caught 0.5 s ago adds 300 × 1.0/1.5 = 200.
 				papillonReward += papillonValueList[i] * ((papillonClickList[i] + 1.5 - Time.fixedTime) / 1.5);
 			}
-			// When the timer runs out, the waiting butterfly at index 0 is dropped and a new round
-			// starts. This needs the list to be non-empty.
+			// When the timer runs out, the waiting butterfly, the last one added, is dropped and a new
+			// round starts; one launched before it flies on. This needs the list to be non-empty.
 			if (this.commonActivityUI.barUI.gameTimer.value <= 0)
 			{
 				game.audioManager.PlaySound(SoundName.JAUGE_PAPILLON_MANQUE, SoundPlayType.UNDEFINED);
-				Papillon p = papillons[0];
+				Papillon p = papillons[papillons.Count - 1];
 				this.DestroyPapillon(p);
 				papillons.Remove(p);
 				this.OnTimePapillon();
@@ -461,7 +461,8 @@ public class RunBehaviour : ActivityBehaviour
 
 			this.commonActivityUI.barUI.gameTimer.value -= Time.deltaTime;
 
-			if (Time.fixedTime % 1f <= Time.deltaTime)
+			// Once each time a whole second of game time passes, at any frame rate.
+			if (Mathf.Floor(Time.time) != Mathf.Floor(Time.time - Time.deltaTime))
 			{
 				// Activity time goes up only if the last tap was less than 1 s ago.
 				if (clickList.Count > 0 && clickList[clickList.Count - 1] + 1 > Time.fixedTime)

@@ -10,8 +10,8 @@ namespace Drarelin
 	/// </summary>
 	public class SmoothieFruitBehaviour : MonoBehaviour
 	{
-		/// <summary>Taken off the velocity once per frame while rising.</summary>
-		public static Vector3 gravity = Vector3.up * 0.5f;
+		/// <summary>Taken off the velocity each second while rising.</summary>
+		public static Vector3 gravity = Vector3.up * 15f;
 
 		public delegate void FruitEvent(SmoothieFruitBehaviour fruit);
 		public FruitEvent OnDeath;
