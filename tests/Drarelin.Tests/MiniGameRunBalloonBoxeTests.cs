@@ -235,6 +235,9 @@ namespace Drarelin.Tests
                 Func<IEnumerable<RectTransform>> notes = () => ui.noteSpawnZone.GetComponentsInChildren<BoxeNoteManager>().Select(n => n.GetComponent<RectTransform>());
                 var won = Gains(CountUpdateType.MANUAL_ADD);
                 var hit = new HashSet<string>();
+                var spawned = new Dictionary<RectTransform, string>();
+                var heard = new HashSet<SoundName>();
+                Func<SoundName, int> sounds = n => AudioManager.Instance.soundInstances.Count(i => i.sound.name == n);
                 bool berserk = false, combo = false;
                 // taps each note in the zone on its side, both sides at once for a double or the berserk bar (with doubles)
                 Action<bool, Func<bool>, string> play = (doubles, done, what) => Player.Until(game, () =>
@@ -242,6 +245,11 @@ namespace Drarelin.Tests
                     if (Gc.uiManager.popupManager.hasActivePopup) Program.Click("btn1");
                     RectTransform note = notes().Where(n => !n.GetComponent<BoxeNoteManager>().hasBeenClicked && bottom(n) < 430 && bottom(n) > 100).OrderBy(bottom).FirstOrDefault();
                     string kind = note == null ? null : Regex.Replace(note.name, @"note_|_?(Left|Right)|\(Clone\)", "");
+                    foreach (RectTransform n in notes()) if (!spawned.ContainsKey(n)) spawned[n] = n.name;
+                    // the notes above the tapped one, not clicked before its last press
+                    Func<List<BoxeNoteManager>> above = () => notes().Where(n => bottom(n) > bottom(note)).Select(n => n.GetComponent<BoxeNoteManager>()).Where(n => !n.hasBeenClicked).ToList();
+                    List<BoxeNoteManager> others = null;
+                    int misses = sounds(SoundName.FRAPPE_RATE);
                     if (kind == "double" || kind == "mult_berserk")
                     {
                         if (!doubles) kind = null;
@@ -249,10 +257,15 @@ namespace Drarelin.Tests
                         {
                             EasyTouch.FeedTouchDown(new Vector2(200, 400), 0);
                             Program.Frame();
+                            others = above();
                             EasyTouch.FeedTouchDown(new Vector2(900, 400), 1);
                         }
                     }
-                    else if (kind != null) EasyTouch.FeedTouchDown(new Vector2(note.name.Contains("Left") ? 200 : 900, 400));
+                    else if (kind != null)
+                    {
+                        others = above();
+                        EasyTouch.FeedTouchDown(new Vector2(note.name.Contains("Left") ? 200 : 900, 400));
+                    }
                     if (kind != null)
                     {
                         Program.Frame();
@@ -260,6 +273,9 @@ namespace Drarelin.Tests
                         EasyTouch.FeedTouchUp(0);
                         EasyTouch.FeedTouchUp(1);
                         if (note == null || note.GetComponent<BoxeNoteManager>().hasBeenClicked) hit.Add(kind);
+                        Assert.DoesNotContain(others, n => n != null && n.hasBeenClicked); // a hit takes the tapped note only
+                        if (kind == "" && note.GetComponent<BoxeNoteManager>().hasBeenClicked) Assert.Equal(misses, sounds(SoundName.FRAPPE_RATE));
+                        heard.UnionWith(new[] { SoundName.FRAPPE_1, SoundName.FRAPPE_2, SoundName.FRAPPE_3 }.Where(AudioManager.Instance.isPlaying));
                     }
                     Program.Frame();
                     berserk |= notes().Any(n => n.name.Contains("berserk"));
@@ -269,6 +285,10 @@ namespace Drarelin.Tests
                 play(true, () => hit.IsSupersetOf(new[] { "", "double", "long", "mult" }) && combo && berserk, "hits of each kind, a combo, the berserk bar");
                 Assert.NotEmpty(won);
                 Assert.All(won, w => Assert.True(w >= 1));
+                Assert.Equal(3, heard.Count); // hits sound on their side, both for a double
+                // about a quarter of the notes are long (BoxeLD's probaL), whether a double may come or not
+                int longs = spawned.Values.Count(n => n.Contains("long"));
+                Assert.True(longs * 5 > spawned.Count, longs + " long notes of " + spawned.Count);
 
                 // a left tap with no left note in reach of the zone (nor coming in the next frames)
                 play(false, () => service.ActivityMultiplier >= 2 && !Gc.uiManager.popupManager.hasActivePopup && !notes().Any(n => (n.name.Contains("Left") || n.name.Contains("berserk"))
