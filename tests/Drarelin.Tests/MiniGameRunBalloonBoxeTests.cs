@@ -139,6 +139,25 @@ namespace Drarelin.Tests
                 Assert.Contains(courseLD.getPapillonCaptureReward(kind, Math.Max(1, service.GetGlobalGPCMultiplier())), won);
                 Assert.Matches(new Regex(@"text Text: \+[1-9][0-9 ,.A-Z]*!"), game.Screen);
                 EasyTouch.FeedTouchUp();
+
+                // a flight longer than the round: when the round's time runs out, the waiting butterfly goes, the flying one flies on
+                courseLD.butterflyTweenTime = 30;
+                Func<GameObject[]> butterflies = () => UnityEngine.Object.FindObjectsOfType<BoxCollider>().Select(c => c.gameObject)
+                    .Where(go => go.name.StartsWith("Papillon") && go.name.EndsWith("(Clone)")).ToArray();
+                Player.Until(game, () => butterflies().Length == 1, "one butterfly waiting");
+                GameObject launched = butterflies()[0];
+                Player.Until(game, () =>
+                {
+                    if (Gc.uiManager.popupManager.hasActivePopup) Program.Click("btn1");
+                    for (int finger = 0; finger < 5; finger++) EasyTouch.FeedTap(new Vector2(540, 300), finger);
+                    Program.Frame();
+                    return butterflies().Length == 2;
+                }, "the launch");
+                UnityEngine.UI.Slider timer = run.commonActivityUI.barUI.gameTimer;
+                float left = timer.value;
+                Player.Until(game, () => { bool next = timer.value > left; left = timer.value; return next; }, "the next round");
+                Assert.False(launched == null);
+                Assert.Equal(2, butterflies().Length);
             }
         }
 
