@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using HedgehogTeam.EasyTouch;
 using UnityEngine;
 using Xunit;
@@ -33,21 +34,32 @@ namespace Drarelin.Tests
                 // combos: the multiplier as each fruit comes (the seventh's after that miss).
                 var seen = new List<SmoothieFruitBehaviour>();
                 var combos = new List<double>();
+                var heights = new Dictionary<SmoothieFruitBehaviour, float>();
+                var steps = new List<float>(); // a falling fruit's drop in a frame
                 Player.Until(game, () =>
                 {
                     if (Gc.uiManager.popupManager.hasActivePopup) Program.Click("btn1");
                     foreach (var f in UnityEngine.Object.FindObjectsOfType<SmoothieFruitBehaviour>())
+                    {
                         if (f.state.GetCurrentState<FruitFallingState>() != null && !seen.Contains(f))
                         {
                             seen.Add(f);
                             combos.Add(s.smoothieService.ActivityMultiplier);
                         }
+                        if (f.state.GetCurrentState<FruitFallingState>() == null) heights.Remove(f);
+                        else
+                        {
+                            if (heights.TryGetValue(f, out float y)) steps.Add(y - f.transform.position.y);
+                            heights[f] = f.transform.position.y;
+                        }
+                    }
                     SmoothieFruitBehaviour last = seen.Count > 0 ? seen[seen.Count - 1] : null;
                     if (seen.Count != 5 && last != null && last.state.GetCurrentState<FruitFallingState>() != null && last.transform.localPosition.y < -s.cameraHeightRange / 4)
                         EasyTouch.FeedTap(Camera.main.WorldToScreenPoint(last.makeupCollider.bounds.center));
                     return s.machineState == SmoothieMachineState.RESET;
                 }, "the cycle's end");
                 Assert.Equal(9, seen.Count);
+                Assert.Equal(s.smoothieLD.gravity * Time.deltaTime, steps.Max(), 4); // the LD's fall speed, a second of game time
                 Assert.True(combos[4] >= 2 && combos[6] == 1);
                 Assert.True(s.smoothieService.ActivityMultiplier >= 2);
                 Assert.True(s.smoothieUI.GetProgress() > 0);
