@@ -29,7 +29,26 @@ namespace Drarelin.Tests
 
                 Player.Until(game, () => s.machineState == SmoothieMachineState.PUMP, "the pump");
                 for (int i = 0; i < 9; i++) Program.Run("tap 540 700");
-                Player.Until(game, () => s.machineState == SmoothieMachineState.CATCH, "the fall");
+                // the throw at 60 frames a second: gravity slows a rising fruit by as much each second
+                float frame = Engine.frameTime;
+                var speeds = new Dictionary<SmoothieFruitBehaviour, float>();
+                var slowing = new List<float>();
+                Engine.frameTime = 1f / 60;
+                try
+                {
+                    Player.Until(game, () =>
+                    {
+                        foreach (var f in UnityEngine.Object.FindObjectsOfType<SmoothieFruitBehaviour>())
+                            if (f.state.GetCurrentState<FruitRisingState>() != null)
+                            {
+                                if (speeds.TryGetValue(f, out float v)) slowing.Add((v - f.velocity.y) / Time.deltaTime);
+                                speeds[f] = f.velocity.y;
+                            }
+                        return s.machineState == SmoothieMachineState.CATCH;
+                    }, "the fall");
+                }
+                finally { Engine.frameTime = frame; }
+                Assert.Equal(SmoothieFruitBehaviour.gravity.y, slowing.Max(), 2);
                 // The player taps each fruit in the lower half of the view, but lets the fifth fall;
                 // combos: the multiplier as each fruit comes (the seventh's after that miss).
                 var seen = new List<SmoothieFruitBehaviour>();
