@@ -474,9 +474,8 @@ namespace Drarelin {
 			dp.dateElement = d;
 			dp.onValidate = OnDatePicked;
 			dp.onCancel = OnDateCancel;
-			// The picker's "minimum" is, as the date field's, the latest date kept: the picker
-			// cannot move later than the date already shown.
-			dp.setMinimumDate(d.GetDate().Value);
+			// No earliest birth date; a date after today is brought back to today by the field.
+			dp.setMinimumDate(DateTime.MinValue);
 			dp.SetDate(d.GetDate().Value);
 			dprt.SetParent(this.transform, false);
 			dprt.SetAsLastSibling();

@@ -101,16 +101,15 @@ namespace Drarelin {
 				this.tempPeriod.period.startHour = h;
 				this.tempPeriod.period.startMinute = m;
 				
-				// When the end is not after the new start, the end is moved to start + 5 minutes.
-				// It is clamped to 60, so a start at 58 gives an end minute of 60. The end is left
-				// unchanged when startMinute is greater than endMinute.
+				// When the end is not after the new start, the end is moved to start + 5 minutes,
+				// into the next hour when the start minute is 55 or more.
 				if (tempPeriod.period.endHour <= tempPeriod.period.startHour)
 				{
 					Debug.Log("END HOUR <= START HOUR");
-					if (tempPeriod.period.startMinute <= tempPeriod.period.endMinute)
+					if (tempPeriod.period.endHour < tempPeriod.period.startHour || tempPeriod.period.startMinute >= tempPeriod.period.endMinute)
 					{
-						tempPeriod.period.endHour = tempPeriod.period.startHour;
-						tempPeriod.period.endMinute = Mathf.Clamp(tempPeriod.period.startMinute + 5, 0, 60);
+						tempPeriod.period.endHour = tempPeriod.period.startHour + (tempPeriod.period.startMinute + 5) / 60;
+						tempPeriod.period.endMinute = (tempPeriod.period.startMinute + 5) % 60;
 						Debug.Log("END MIN <= START MIN");
 						time2.SetTime(tempPeriod.period.endHour, tempPeriod.period.endMinute);
 					}
@@ -149,7 +148,7 @@ namespace Drarelin {
 			dp.dateElement = d;
 			dp.onValidate = OnDatePicked;
 			dp.onCancel = OnDateCancel;
-			dp.setMinimumDate(d.GetDate().Value);
+			dp.setMinimumDate(DateTime.Now);
 			dp.SetDate(d.GetDate().Value);
 			
 			dprt.SetParent(this.transform, false);
@@ -158,7 +157,8 @@ namespace Drarelin {
 		
 		private void OnDatePicked(UIElementDate el, DateTime d)
 		{
-			el.SetDate(d);
+			// The picker keeps the date from today on; a later day is kept as picked.
+			el.SetDate(d, true);
 			
 			this.KillDatePopup();
 		}
