@@ -57,8 +57,8 @@ public class UIProgressScreen : UIScreenDecorator
 		screen.factory.separatorimage();
 		
 
-		// Every game type other than DRARELIN gets the reduced layout.
-		if(game.gameSettings.gameType == GameType.DRARELIN)
+		// Only DRARELIN_PARK gets the reduced layout.
+		if(game.gameSettings.gameType != GameType.DRARELIN_PARK)
 		{
 			Setup_Drarelin();
 			
