@@ -56,18 +56,17 @@ public class UIElementBase : MonoBehaviour {
         }
         set {
             if (this._visible != value) {
-                this._visible = value;
                 if (value) {
                     Show();
                 } else {
                     Hide();
                 }
+                this._visible = value;
             }
         }
     }
     /// <summary>
-    /// Runs when visible is already false, so this check never passes from the setter; direct calls
-    /// only act while visible.
+    /// The setter runs it before visible changes; direct calls only act while visible.
     /// </summary>
     public virtual void Hide() {
         if (this.visible) {

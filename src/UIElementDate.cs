@@ -117,7 +117,7 @@ public class UIElementDate : UIElementBase {
     public override void SetError(string errorString) {
         base.SetError(errorString);
         this.errorText.text = errorString;
-        this.errorOutline.enabled = true;
+        this.errorOutline.enabled = !string.IsNullOrEmpty(errorString);
     }
 
     /// <summary>
@@ -164,7 +164,7 @@ public class UIElementDate : UIElementBase {
     public void removeLabel() {
         RectTransform r = this.dateText.GetComponent<RectTransform>();
         r.anchorMin = new Vector2(0, 0);
-        r.anchorMax = new Vector2(0.8f, 0);
+        r.anchorMax = new Vector2(0.8f, 1);
         Destroy(this.label.gameObject);
     }
 

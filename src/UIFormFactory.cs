@@ -15,6 +15,7 @@ public class UIFormFactory
 
     VerticalLayoutGroup vl;
     ContentSizeFitter csf;
+    bool addedLayout, addedFitter;
     public List<UIElementBase> elements;
     public UIScreenBody body;
 
@@ -35,13 +36,15 @@ public class UIFormFactory
     }
 
     /// <summary>
-    /// There is no form here, so vl and csf start null and setLayout adds them to parentRect's
-    /// GameObject.
+    /// There is no form here, so setLayout adds vl and csf to parentRect's GameObject when it has
+    /// none yet.
     /// </summary>
     public UIFormFactory(RectTransform parentRect)
     {
         form = null;
 		parent = parentRect;
+        vl = parent.GetComponent<VerticalLayoutGroup>();
+        csf = parent.GetComponent<ContentSizeFitter>();
         elements = new List<UIElementBase>();
     }
 
@@ -65,6 +68,7 @@ public class UIFormFactory
             {
                 vl = parent.gameObject.AddComponent<VerticalLayoutGroup>();
             }
+            addedLayout = true;
         }
         vl.spacing = layoutSpacing;
         vl.childAlignment = TextAnchor.UpperCenter;
@@ -85,6 +89,7 @@ public class UIFormFactory
             {
                 csf = parent.gameObject.AddComponent<ContentSizeFitter>();
             }
+            addedFitter = true;
         }
         csf.horizontalFit = ContentSizeFitter.FitMode.Unconstrained;
         // PreferredSize makes the parent's height follow the children's heights plus spacing and
@@ -521,6 +526,7 @@ public class UIFormFactory
         if (comp.input.placeholder is Text)
             ((Text)comp.input.placeholder).text = defaultValue;
 
+        elements.Add(comp);
         return comp;
     }
 
@@ -733,11 +739,11 @@ public class UIFormFactory
     /// </summary>
     public void Destroy()
     {
-        if (vl != null)
+        if (vl != null && addedLayout)
         {
             UnityEngine.Object.Destroy(vl);
         }
-        if (csf != null)
+        if (csf != null && addedFitter)
         {
             UnityEngine.Object.Destroy(csf);
         }
