@@ -34,7 +34,7 @@ public class FitSpritePerspective : MonoBehaviour {
 
         if (fill)
         {
-            if (frustumWidth > frustumHeight)
+            if (scaleX > scaleY)
             {
                 scale.Set(scaleX, scaleX);
             }
@@ -45,7 +45,7 @@ public class FitSpritePerspective : MonoBehaviour {
         }
         else
         {
-            if (scaleX * size.x < frustumWidth)
+            if (scaleX * size.y > frustumHeight)
             {
                 scale.Set(scaleY, scaleY);
             }
@@ -61,7 +61,7 @@ public class FitSpritePerspective : MonoBehaviour {
         // view.
         transform.position = cam.transform.position + cam.transform.forward * distance;
 
-        transform.rotation = Quaternion.LookRotation(-cam.transform.forward);
+        transform.rotation = Quaternion.LookRotation(cam.transform.forward);
 	}
 
     private float GetFrustrumHeight()
