@@ -18,6 +18,11 @@ public class VersionText : MonoBehaviour
         // Waits one frame so the controller's settings are in place before the release check reads
         // them.
         yield return null;
+        while (game == null)
+        {
+            yield return null;
+            game = GameController.instance;
+        }
 
         // Do not display in production
         if (game.gameSettings.releaseType == ReleaseType.RELEASE)

@@ -52,8 +52,11 @@ public class creditsContainerScript : MonoBehaviour
         // Input is let through so BackBtn can be clicked once the overlay clears.
         fadeImageGroup.interactable = false;
         fadeImageGroup.blocksRaycasts = false;
-        game.cameraControl.gameObject.SetActive(false);
-        game.uiManager.gameObject.SetActive(false);
+        if (game != null)
+        {
+            game.cameraControl.gameObject.SetActive(false);
+            game.uiManager.gameObject.SetActive(false);
+        }
         // Keeps the scenario bubble hidden for as long as the credits are shown.
         ScenarioBubble.instance.SetIsInCredits(true);
 
@@ -74,8 +77,11 @@ public class creditsContainerScript : MonoBehaviour
     public void StartFadeIn()
     {
         Credits.SetActive(false);
-        game.cameraControl.gameObject.SetActive(true);
-        game.uiManager.gameObject.SetActive(true);
+        if (game != null)
+        {
+            game.cameraControl.gameObject.SetActive(true);
+            game.uiManager.gameObject.SetActive(true);
+        }
         ScenarioBubble.instance.SetIsInCredits(false);
 
         StartCoroutine(Fade(true, StopCredits));
