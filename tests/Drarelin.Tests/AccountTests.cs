@@ -59,6 +59,9 @@ namespace Drarelin.Tests
                 Player.Set(game, "password", Player.Password);
                 Player.Set(game, "password_check", "secret2");
                 Player.Set(game, "mail", "nobody@example.com");
+                // the birth date picker goes back two years, and next time one forward
+                foreach (string b in new[] { "CalendarButton", "yearDown", "yearDown", "btn_ok", "CalendarButton", "yearUp", "btn_ok" }) Player.Click(game, b);
+                Assert.Contains("input dob: " + System.DateTime.Today.AddYears(-1).ToString("dd/MM/yyyy"), game.Screen);
                 Player.Set(game, "dob", "12/05/1990");
                 Player.Click(game, "gender.Toggle1");
                 Player.Click(game, "tos");
@@ -69,6 +72,23 @@ namespace Drarelin.Tests
                 Assert.Contains("text pseudo.Error: Required", screen);
                 Assert.Contains("text mail.Error: \n", screen);
                 Assert.Contains("input username: nobody", screen);
+
+                // the date field's error clears, it hides and shows, and stretches without its label
+                UIElementDate dob = Object.FindObjectOfType<UIElementDate>();
+                dob.SetError("x");
+                dob.SetError("");
+                Assert.False(dob.errorOutline.enabled);
+                dob.visible = false;
+                Assert.False(dob.gameObject.activeSelf);
+                dob.visible = true;
+                Assert.True(dob.gameObject.activeSelf);
+                dob.removeLabel();
+                Assert.Equal(new Vector2(0.8f, 1), dob.dateText.GetComponent<RectTransform>().anchorMax);
+                // an embedded input goes with the form's other elements
+                UIFormFactory factory = UIRegister.instance.GetFormBase(0).formFactory;
+                UIElementEmbedInput embed = factory.createEmbedInput("a", "b", "c");
+                factory.Clear();
+                Assert.True(embed == null);
             }
         }
 

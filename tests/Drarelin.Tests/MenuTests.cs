@@ -135,7 +135,31 @@ namespace Drarelin.Tests
                 Assert.IsType<UIRisksScreen>(Screen);
                 Click(game, "btn_back");
                 Assert.IsType<UIProgressScreen>(Screen);
+
+                // the B2B build shows the standard screen too
+                Click(game, "btn_close");
+                Gc.gameSettings.gameType = GameType.DRARELIN_B2B;
+                Click(game, T("menu.progress"));
+                Assert.Contains((3 * Profile.cigPerDay).ToString(), Texts(game).Split('\n'));
+                Click(game, T("risk.button"));
+                Assert.IsType<UIRisksScreen>(Screen);
             }
+        }
+
+        [Fact]
+        public void AFittedSpriteShowsWholeAndFacesTheCamera()
+        {
+            Engine.Reset(System.IO.Directory.CreateTempSubdirectory("drarelin-").FullName);
+            Camera cam = new GameObject("cam").AddComponent<Camera>();
+            GameObject go = new GameObject("backdrop");
+            go.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(100, 400), new Rect(0, 0, 100, 400), new Vector2(0.5f, 0.5f), 100);
+            FitSpritePerspective fit = go.AddComponent<FitSpritePerspective>();
+            (fit.cam, fit.distance, fit.fill) = (cam, 10, false);
+            Engine.Step();
+            // a 1x4 sprite in a portrait view: the height decides
+            Assert.Equal(2f * 10 * Mathf.Tan(30 * Mathf.Deg2Rad) / 4, go.transform.localScale.y, 3);
+            Assert.True(Vector3.Dot(go.transform.forward, cam.transform.forward) > 0.99f);
+            Engine.Quit();
         }
 
         static LocalNotification[] RiskNotifications()
@@ -171,10 +195,21 @@ namespace Drarelin.Tests
                 Click(game, "TimeButton");
                 TimePickerPopup picker = UnityEngine.Object.FindObjectOfType<TimePickerPopup>();
                 int hour = (picker.Hour + 1) % 24;
-                Click(game, "hourUp");
+                Click(game, "hourUp"); // to the end's hour, its minute after the end's :00
+                if (picker.Minute == 0) Click(game, "minuteUp");
                 Click(game, "btn_ok");
                 Assert.Null(UnityEngine.Object.FindObjectOfType<TimePickerPopup>());
+                DayPeriod times = ((UIRiskEditor)Screen).tempPeriod.period;
+                Assert.True(times.endHour * 60 + times.endMinute == times.startHour * 60 + times.startMinute + 5, times.endHour + ":" + times.endMinute);
+                // a later day, then back to today but no earlier
                 Click(game, "CalendarButton");
+                Assert.Equal(DateTime.Today, UnityEngine.Object.FindObjectOfType<DatePickerPopup>().Date);
+                Click(game, "dayUp");
+                Click(game, "dayUp");
+                Click(game, "btn_ok");
+                Assert.Contains("input dateInput: " + DateTime.Today.AddDays(2).ToString("dd/MM/yyyy"), game.Screen);
+                Click(game, "CalendarButton");
+                for (int i = 0; i < 3; i++) Click(game, "dayDown");
                 Assert.Equal(DateTime.Today, UnityEngine.Object.FindObjectOfType<DatePickerPopup>().Date);
                 Click(game, "btn_ok");
                 Click(game, T("risk.edit.btnvalider"));
