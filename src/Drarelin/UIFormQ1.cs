@@ -41,7 +41,7 @@ namespace Drarelin {
 		UIElementEmbedInput Embed(string name, string l1, string l2) {
 			UIElementEmbedInput e = Watch(formFactory.createEmbedInput(l1, l2, "0"));
 			e.setName(name);
-			e.TranslateNow(); // embedded inputs are not in formFactory.elements
+			e.TranslateNow();
 			return e;
 		}
 
