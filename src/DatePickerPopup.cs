@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Day, month and year, each with up and down buttons, never earlier than the minimum date. OK
+/// Day, month and year, each with up and down buttons, never later than the "minimum" date. OK
 /// reports (dateElement, date) to onValidate, cancel reports false to onCancel.
 /// </summary>
 public class DatePickerPopup : MonoBehaviour {
@@ -50,7 +50,8 @@ public class DatePickerPopup : MonoBehaviour {
 
     public void SetDate(DateTime d) {
         date = d.Date;
-        if (hasMinimumDate && date < minimumDate) date = minimumDate;
+        // as the date field reads it (UIElementDate.SetDate), the "minimum" is the latest date kept
+        if (hasMinimumDate && date > minimumDate) date = minimumDate;
         Display();
     }
 

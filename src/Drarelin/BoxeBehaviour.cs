@@ -337,28 +337,26 @@ namespace Drarelin
 				}
 			}
 
-			// A hit that Tap ( tapType, noteIndex ) found has played its own sound.
-			if ( !hasTapped || frappeType != FrappeType.NONE )
+			switch ( frappeType )
 			{
-				switch ( frappeType )
-				{
-					case FrappeType.NONE:
-					game.audioManager.PlaySound ( SoundName.FRAPPE_RATE );
-					game.audioManager.PlaySound ( SoundName.CHAT_FRAPPE_RATE );
-					break;
-					case FrappeType.LEFT:
-					game.audioManager.PlaySound ( SoundName.FRAPPE_1 );
-					break;
-					case FrappeType.RIGHT:
-					game.audioManager.PlaySound ( SoundName.FRAPPE_2 );
-					break;
-					case FrappeType.BOTH:
-					game.audioManager.PlaySound ( SoundName.FRAPPE_3 );
-					break;
-					case FrappeType.CHARGE:
-					game.audioManager.PlaySound ( SoundName.CHAT_CHARGE );
-					break;
-				}
+				case FrappeType.NONE:
+				// A hit that Tap ( tapType, noteIndex ) found has played its own sound.
+				if ( hasTapped ) break;
+				game.audioManager.PlaySound ( SoundName.FRAPPE_RATE );
+				game.audioManager.PlaySound ( SoundName.CHAT_FRAPPE_RATE );
+				break;
+				case FrappeType.LEFT:
+				game.audioManager.PlaySound ( SoundName.FRAPPE_1 );
+				break;
+				case FrappeType.RIGHT:
+				game.audioManager.PlaySound ( SoundName.FRAPPE_2 );
+				break;
+				case FrappeType.BOTH:
+				game.audioManager.PlaySound ( SoundName.FRAPPE_3 );
+				break;
+				case FrappeType.CHARGE:
+				game.audioManager.PlaySound ( SoundName.CHAT_CHARGE );
+				break;
 			}
 
 			// Miss penalty: multiplier down by one and combo reset. It is skipped if verifiedNote

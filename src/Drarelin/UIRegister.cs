@@ -474,8 +474,9 @@ namespace Drarelin {
 			dp.dateElement = d;
 			dp.onValidate = OnDatePicked;
 			dp.onCancel = OnDateCancel;
-			// No earliest birth date; a date after today is brought back to today by the field.
-			dp.setMinimumDate(DateTime.MinValue);
+			// The picker's "minimum" is, as the date field's, the latest date kept: no birth date
+			// after today.
+			dp.setMinimumDate(DateTime.Now);
 			dp.SetDate(d.GetDate().Value);
 			dprt.SetParent(this.transform, false);
 			dprt.SetAsLastSibling();

@@ -157,8 +157,7 @@ namespace Drarelin {
 		
 		private void OnDatePicked(UIElementDate el, DateTime d)
 		{
-			// The picker keeps the date from today on; a later day is kept as picked.
-			el.SetDate(d, true);
+			el.SetDate(d);
 			
 			this.KillDatePopup();
 		}

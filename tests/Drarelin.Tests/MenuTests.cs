@@ -201,15 +201,15 @@ namespace Drarelin.Tests
                 Assert.Null(UnityEngine.Object.FindObjectOfType<TimePickerPopup>());
                 DayPeriod times = ((UIRiskEditor)Screen).tempPeriod.period;
                 Assert.True(times.endHour * 60 + times.endMinute == times.startHour * 60 + times.startMinute + 5, times.endHour + ":" + times.endMinute);
-                // a later day, then back to today but no earlier
+                // an earlier day, then later again but not past today
                 Click(game, "CalendarButton");
                 Assert.Equal(DateTime.Today, UnityEngine.Object.FindObjectOfType<DatePickerPopup>().Date);
-                Click(game, "dayUp");
-                Click(game, "dayUp");
+                Click(game, "dayDown");
+                Click(game, "dayDown");
                 Click(game, "btn_ok");
-                Assert.Contains("input dateInput: " + DateTime.Today.AddDays(2).ToString("dd/MM/yyyy"), game.Screen);
+                Assert.Contains("input dateInput: " + DateTime.Today.AddDays(-2).ToString("dd/MM/yyyy"), game.Screen);
                 Click(game, "CalendarButton");
-                for (int i = 0; i < 3; i++) Click(game, "dayDown");
+                for (int i = 0; i < 3; i++) Click(game, "dayUp");
                 Assert.Equal(DateTime.Today, UnityEngine.Object.FindObjectOfType<DatePickerPopup>().Date);
                 Click(game, "btn_ok");
                 Click(game, T("risk.edit.btnvalider"));
