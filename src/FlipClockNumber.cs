@@ -121,6 +121,7 @@ public class FlipClockNumber : MonoBehaviour
 			SetNumber(Mathf.Lerp(startNum, target, t));
 			yield return null;
 		}
-		ExitTween(target);
+		// The roll to 10 ends on 0, so the next forward tween starts from 0.
+		ExitTween(targetNum);
 	}
 }

@@ -97,6 +97,7 @@ static class NumberFormat {
 		return formatPositiveStringNum(num.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 	public static string formatBigNumber(int num, int precision = 2, int maxPotenToNext = 3) {
+		if (num < 0) return "-" + formatPositiveStringNum((-(long)num).ToString());
 		return formatPositiveStringNum(num.ToString());
     }
 
@@ -167,8 +168,16 @@ static class NumberFormat {
 			string roundingCheckStr = str.Substring(clipLen-1, clipLen +1 > str.Length ? str.Length : 2 );
 			double roundingPart = double.Parse(roundingCheckStr);
 			// Rounds those two digits to one. "34" becomes 30 and prints as "3", and a half goes
-			// to even, so "45" becomes 40. "96" becomes 100, which the trim cuts to "1".
+			// to even, so "45" becomes 40. "96" becomes 100 and carries one into the kept digits
+			// ("1296" gives "130"); past all nines it gives "1000", one digit more, for the caller
+			// to carry into the integer part.
 			roundingPart = System.Math.Round(roundingPart/10) *10;
+			if (roundingPart >= 100) {
+				string carried = (long.Parse("1" + mainClippedStr) + 1).ToString();
+				if (carried[0] != '1') { str = "1" + new string('0', clipLen); return; }
+				mainClippedStr = carried.Substring(1);
+				roundingPart = 0;
+			}
 			
 			str = mainClippedStr + roundingPart.ToString("F99").TrimEnd(trim);
 			str = str.TrimEnd(trim);
@@ -231,8 +240,9 @@ static class NumberFormat {
         // Finds the named power at or below the exponent, taking consecutive array entries as a
         // range. Exponent 4 lies in 3..6, which gives "A" and a movement of 1, so "12345" ends as
         // "12,345 A".
-        for (int i = 0; i < bigNumberPOTens.Length-1; i++) {
-            int end = bigNumberPOTens[i + 1];
+        // The last name has no end, so exponents from 78 up take "V".
+        for (int i = 0; i < bigNumberPOTens.Length; i++) {
+            int end = i + 1 < bigNumberPOTens.Length ? bigNumberPOTens[i + 1] : int.MaxValue;
 
             if (scientificPart2 >= pointer && scientificPart2 < end) {
                 bigNumberNames.TryGetValue(pointer, out powerShortcat);
@@ -250,6 +260,10 @@ static class NumberFormat {
 
 		// Example: "1234567" reaches here as "1" and "234567" under "B", and prints as "1,234 B".
 		clipRoundDecimalsString(ref str2, precision);
+		if (str2.Length > precision) {
+			str1 = (long.Parse(str1) + 1).ToString();
+			str2 = str2.Substring(1);
+		}
         
         string prettyBigNum1Digit = str1;
         string prettyBigNum2Digit = str2;

@@ -79,7 +79,7 @@ public class ShopStock : MonoBehaviour {
                 continue;
             }
             
-            if(si.refObject.shopName == ShopItemNames.NONE)
+            if(si.refObject == null || si.refObject.shopName == ShopItemNames.NONE)
             {
                 continue;
             }
@@ -147,7 +147,7 @@ public class ShopStock : MonoBehaviour {
                 {
                     // Matches on item name and GameObject name, so several world objects sharing
                     // an item name keep separate state.
-                    if(si.ShopName == esi.ShopName && si.refObject.gameObject.name == esi.gameObjectName)
+                    if(si.ShopName == esi.ShopName && si.refObject != null && si.refObject.gameObject.name == esi.gameObjectName)
                     {
                         si.CopyFrom(esi);
                         c++;
@@ -189,7 +189,7 @@ public class ShopStock : MonoBehaviour {
         {
             ShopStockItem esiCopy = esi.Clone();
             // Recorded so LoadShopData can match the entry back to its world object.
-            esiCopy.gameObjectName = esi.refObject.gameObject.name;
+            esiCopy.gameObjectName = esi.refObject != null ? esi.refObject.gameObject.name : null;
             // the saved name is taken from staticData (ShopStockItem.OnSerializing), which Clone leaves out
             esiCopy.staticData = esi.staticData;
 
@@ -262,18 +262,19 @@ public class ShopStock : MonoBehaviour {
             return false;
         }
 
+        // Variant k + 1 is gradient k; the base variant 0 is not one of them.
         for (int k = 0; k < stockItem.staticData.variantData.gradients.Count; k++)
         {
-            if (stockItem.variantsBought.Contains(k))
-                return false;
+            if (!stockItem.variantsBought.Contains(k + 1))
+                return true;
         }
 
-        return true;
+        return false;
     }
 
 
     /// <summary>
-    /// Buys the base variant on the first entry of that name with nothing selected. Identical items
+    /// Buys the base variant on the first entry of that name with a world object and nothing selected. Identical items
     /// are therefore bought one object at a time.
     /// </summary>
     public bool TryBuy(ShopItemDescription si)
@@ -283,7 +284,7 @@ public class ShopStock : MonoBehaviour {
         foreach(ShopStockItem ssi in stock)
         {
 
-            if( ssi.currentVariant < 0 && ssi.ShopName == si.name)
+            if( ssi.currentVariant < 0 && ssi.ShopName == si.name && ssi.refObject != null)
             {
                 buyableStockItem = ssi;
                 break;

@@ -40,13 +40,14 @@ namespace Drarelin
 		protected Quaternion startRotation;
 		protected GameController game;
 		/// <summary>
-		/// True when either model is assigned; then both must be set, since SetAvailable calls
-		/// SetActive on each.
+		/// True when both models are assigned, since SetAvailable calls SetActive on each; with
+		/// only one, it is logged and nothing is switched.
 		/// </summary>
 		bool SwitchGameObjectOnAvailabilityChange;
 		
 		private void Log( string str )
 		{
+			Debug.LogWarning( "[BaseActivityObject] " + name + " " + str );
 		}
 
 		public virtual void Awake()
@@ -68,7 +69,7 @@ namespace Drarelin
 					Log("missing disabledActivityGameObject");
 				}
 
-				SwitchGameObjectOnAvailabilityChange = true;
+				SwitchGameObjectOnAvailabilityChange = availableActivityGameObject != null && disabledActivityGameObject != null;
 				
 			}
 			
@@ -102,11 +103,10 @@ namespace Drarelin
 				if( r == null )
 					continue;
 				
-				MeshFilter filter = r.GetComponent< MeshFilter >();
-				
-				if( filter != null )
+				// A skinned renderer holds its own mesh, with no MeshFilter.
+				if( r.sharedMesh != null )
 				{
-					localBounds.Encapsulate( filter.mesh.bounds );
+					localBounds.Encapsulate( r.sharedMesh.bounds );
 				}
 				
 				materials.Add( r.sharedMaterial );

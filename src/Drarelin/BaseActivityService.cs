@@ -238,9 +238,10 @@ public class BaseActivityService : Service {
 
         if (diffSeconds2 < 0) {
             Debug.LogWarning ("[Service] " + this.activityName + " seconds slept is negative ??? " + diffSeconds2);
+            // A clock moved back earns nothing, rather than taking coins away.
+            diffSeconds2 = 0;
         }
 
-        // A negative diff is only logged, so it would remove coins here.
         double earnings = perSec * diffSeconds2;
 
         this.coinService.AddCoins (this.activityName, earnings, CountUpdateType.FORCE_UPDATE);

@@ -64,7 +64,8 @@ namespace Drarelin
 				OnCountUpdate (COINS,remove, CountUpdateType.REMOVE, sourceActivity);
 			}
 			dirtyCount = true;
-			lastinc = remove;
+			// Negative, so the next regular update reports a loss.
+			lastinc = -remove;
 		}
 
 		public override void Initialize() {

@@ -199,8 +199,8 @@ namespace Drarelin
 
         void SetPriceDisplay()
         {
-            // True here means owned, or variant 0. It shows the select label and hides the coin
-            // icon; it is not an affordability check.
+            // True here means owned, or variant 0. It shows the select label, hides the coin icon
+            // and lets the button select; it is not an affordability check.
             bool canBuy = stockItem.variantsBought.Contains(currentVariant);
 
             if (currentVariant == 0)
@@ -221,6 +221,7 @@ namespace Drarelin
             {
                 pop.price.color = pop.priceTextColor;
                 pop.price.text = "btn_select".Translate(TranslationFailDefault.WARNING);
+                pop.buyButton.interactable = true;
             }
             else
             {

@@ -59,6 +59,12 @@ namespace Drarelin.Tests
                     return Gc.IsInState<StateNavigate>();
                 }, 10);
                 Assert.Equal(new[] { 222, 221, 220, 219 }, shown);
+
+                FlipClockNumber units = Island.instance.counter.digits[0];
+                Island.instance.counter.SetNumber(220); // counting up, as after a relapse: the units roll from 9 to 0
+                Assert.True(game.RunUntil(() => !units.tweening, 1));
+                Island.instance.counter.SetNumber(221); // then one flip forward, not nine back
+                Assert.True(game.RunUntil(() => !units.tweening, 0.5f));
             }
         }
 
@@ -132,6 +138,16 @@ namespace Drarelin.Tests
         }
 
         [Fact]
+        public void TheCoinCountRoundsUpAndNamesTheBiggestPowers()
+        {
+            var format = typeof(GameController).Assembly.GetType("NumberFormat").GetMethod("formatBigNumber", new[] { typeof(double), typeof(int), typeof(int) });
+            Func<double, string> shown = n => (string)format.Invoke(null, new object[] { n, 3, 3 });
+            Assert.Equal("1,300 B", shown(1299600));
+            Assert.Equal("2,000 B", shown(1999600));
+            Assert.Equal("15 V", shown(1.5e79));
+        }
+
+        [Fact]
         public void ActivitiesEarnCoinsEverySecondAwayAndOverARestart()
         {
             using (Game game = OnIsland())
@@ -149,6 +165,12 @@ namespace Drarelin.Tests
                 Do("resume");
                 double perSecondAway = services.Sum(s => s.activityManager.activityLDParams.getActivityPPS());
                 Assert.InRange(Coins.COINS - coins, 3600 * perSecondAway, 3601 * perSecondAway); // an hour, and a tick on waking
+
+                Do("pause");
+                foreach (var s in services) s.lastSleepTime = s.lastSleepTime.AddHours(1); // the clock moved back an hour
+                coins = Coins.COINS;
+                Do("resume");
+                Assert.InRange(Coins.COINS - coins, 0, perSecond + 0.01);
 
                 OpenCard(game, "Course");
                 Do("click btn_upgrade");

@@ -77,7 +77,11 @@ namespace Drarelin.Tests
                 Assert.True(Program.Click("btn_buy"));
                 Assert.Equal(coins - 50000, Coins.COINS);
                 Assert.Equal(new[] { 0, 1 }, plant.variantsBought);
+                Assert.True(ShopStock.instance.HasVariantsAvailable(ShopItemNames.P_Plante_A)); // the blue is left
 
+                Player.Click(game, "Variant2"); // 500 000: too many
+                Player.Click(game, "Variant0");
+                Assert.Contains("button btn_buy: " + "btn_select".Translate(TranslationFailDefault.WARNING), game.Screen);
                 Player.Click(game, "Variant2"); // tried on, not bought, then left: the look from before comes back
                 Assert.Equal("bleu", look.sharedMaterial.GetTexture("_Diffuse_tex").name);
                 Player.Click(game, "ShopVariantPop");
