@@ -68,8 +68,8 @@ public class ShopStock : MonoBehaviour {
             }
         }
 
-        // Keyed by the world object's name. NONE entries are skipped, and on a duplicate key the
-        // first entry is kept.
+        // Keyed by the world object's name. NONE entries and entries without a world object are
+        // skipped, and on a duplicate key the first entry is kept.
         dic = new Dictionary<ShopItemNames, ShopStockItem>();
         foreach(ShopStockItem si in stock)
         {
