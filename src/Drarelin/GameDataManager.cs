@@ -100,6 +100,7 @@ namespace Drarelin
 			save = new LocalSaveFile (folder, gameDataCacheFileName, SaveManager.ENCRYPT );
 			if (save.LoadFromFile ()) {
 				PostLoad ();// use GameData as current (copy local save file to GameData)
+				ValidateGameData ();
 			} else {
 				if (staticLocalCache != null) {
 					SetToLocalStaticData (); // use the embedded data in staticLocalCache
@@ -319,8 +320,7 @@ namespace Drarelin
 		}
 
 		/// <summary>
-		/// Stops any running sync first. StopAllCoroutines also stops a ThreadedEval running on
-		/// this object.
+		/// Stops any running sync first. A ThreadedEval running on this object goes on.
 		/// </summary>
 		public void SyncGameData(Action onComplete, Action<float> onProgress)
 		{
@@ -329,7 +329,7 @@ namespace Drarelin
 		}
 
 		public void StopSyncGameData() {
-			StopAllCoroutines ();
+			if (GetGameData_C != null) StopCoroutine (GetGameData_C);
 		}
 		
 		IEnumerator GetGameData_C;
@@ -472,9 +472,8 @@ namespace Drarelin
 				PostLoad ();
 			} else {
 				save.lastSavedTimestamp = lastSavedTimestamp; //restore last timestamp so that we can try again on next start 
-				// Throwing skips BreakAction, so autoSave stays off and neither onComplete nor
-				// OnLoaded is invoked.
-				throw new InvalidOperationException ("COULDN'T WRITE LOCAL SAVE FILE.");
+				BreakAction ("COULDN'T WRITE LOCAL SAVE FILE.");
+				yield break;
 			}
 			
 			BreakAction("Coroutine ended (full success).");
@@ -593,8 +592,8 @@ namespace Drarelin
 		}
 
 		/// <summary>
-		/// answersKey translates to a JSON string of labels and values. isValid is set to true only
-		/// when that string parses.
+		/// answersKey translates to a JSON string of labels and values. isValid tells whether the
+		/// latest string parsed to answers.
 		/// </summary>
 		public override void Translate()
 		{
@@ -606,8 +605,9 @@ namespace Drarelin
 			try{
 				AnswersAndValuesPairs pairs = JsonConvert.DeserializeObject<AnswersAndValuesPairs>( json );
 				answers = pairs;
-				isValid = true;
+				isValid = pairs != null;
 			}catch(Exception){
+				isValid = false;
 				Debug.LogError("[ImpactMeasureQuestionData] error parsing answers for "+id+" ("+json+")");
 			}
 		}

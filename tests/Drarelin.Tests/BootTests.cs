@@ -40,6 +40,29 @@ namespace Drarelin.Tests
         }
 
         [Fact]
+        public void AnUpdateDownloadsTheDataAgainAndAFullDiskDoesNotHoldTheStart()
+        {
+            using (var game = new Game(Player.Server.Url))
+            {
+                Player.Until(game, () => Controller.IsInState<StateLangSelect>(), "the language screen");
+                LocalSaveFile save = GameDataManager.instance.save;
+                save.version = 0; // a save of an older version, with a timestamp newer than the server's
+                save.lastSavedTimestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+                Assert.True(save.WriteToFile());
+                game.Restart();
+                Player.Until(game, () => Controller.IsInState<StateLangSelect>(), "the language screen");
+                Assert.Equal(GameDataManager.requiredLocalSaveVersion, GameDataManager.instance.save.version);
+
+                // the save can't be written any more: the start goes on from the data at hand
+                string path = GameDataManager.instance.save.path;
+                File.Delete(path);
+                Directory.CreateDirectory(path);
+                game.Restart();
+                Assert.True(game.RunUntil(() => Controller.IsInState<StateLangSelect>(), 10f));
+            }
+        }
+
+        [Fact]
         public void WithoutAnAnswerTheGameStartsFromTheShippedData()
         {
             // nothing listens: the request fails at once
