@@ -95,7 +95,7 @@ namespace Drarelin
             }
             if (!string.IsNullOrEmpty(message2Key))
             {
-                message2 = message2Key.Translate(TranslationFailDefault.NULL);
+                message2 = message2Key.Translate(TranslationFailDefault.NULL) ?? message2;
             }
         }
 
@@ -183,7 +183,7 @@ namespace Drarelin
             get
             {
                 // -1 means no result has been cached yet.
-                if (condition.cacheExists != 0)
+                if (condition != null && condition.cacheExists != 0)
                 {
                     return condition.cachedResult;
                 }
@@ -194,12 +194,12 @@ namespace Drarelin
         public virtual bool EvaluateCondition(bool useCachedValue, bool verbose = false)
         {
             // hasConditions is set only by InitializeConditions, so an event that is not
-            // initialized passes here without evaluation.
-            if (!hasConditions)
+            // initialized is initialized below first.
+            if (initialized && !hasConditions)
             {
                 return true;
             }
-            if (useCachedValue)
+            if (useCachedValue && initialized)
             {
                 if (condition.cacheExists != 0)
                 {
@@ -210,6 +210,10 @@ namespace Drarelin
             {
                 Debug.LogWarning(this + " is being setup for evaluation without initialization. running init now.");
                 Initialize();
+                if (!hasConditions)
+                {
+                    return true;
+                }
             }
             // The arguments are set up before calculate, so the result uses their current values.
             RefreshArgumentValues();

@@ -187,6 +187,7 @@ public class RDVController : MonoBehaviour
             rdvToDispose.Destroy();
             rdvCheckList.Remove(rdvToDispose);
         }
+        rdvGarbage.Clear();
         #endregion
         #region load rdv from json data
         foreach (RDVEventData data in GameDataManager.instance.gameData.rdvs)

@@ -118,6 +118,7 @@ namespace Drarelin
 			eventGC.Clear();
 			cigNotSmokedEvents.Clear();
 			modeDEvents.Clear();
+			anyAtLaunch.Clear();
 			randomEvents.Clear();
 			realDateEvents.Clear();
 			economyEvents.Clear();
@@ -313,11 +314,14 @@ namespace Drarelin
 			}
 
 			Debug.LogWarning("[SchedulerEventManager] warning, success sont pas forcement a montrer");
-			// This also runs when triggerPopups is false, so every success whose condition holds
-			// is consumed, whether or not a popup was shown.
-			foreach(PopupEventData ev in craquableSuccess)//mark all as seen, eveyone appers only once
+			// Only when popups are triggered: a success whose condition holds is kept for the next
+			// evaluation that can show it.
+			if(triggerPopups)
 			{
-				MarkEventAsSeen(ev);
+				foreach(PopupEventData ev in craquableSuccess)//mark all as seen, eveyone appers only once
+				{
+					MarkEventAsSeen(ev);
+				}
 			}
 
 			//all events except date specific conseils (when at least a new day or one step psssed)
@@ -335,9 +339,14 @@ namespace Drarelin
 					craquableEventsF.Add(p);
 				}
 			}
+			if(triggerPopups)
+			{
+				eventToTrigger = PickRandomFromList(craquableEventsF, false);
+			}
 			if(triggerPopups && eventToTrigger!=null)
 			{
 				TriggerGameEventPopups( eventToTrigger );
+				eventToTrigger.seen = true; // the economy and cigarette passes below skip it
 			}
 
 			// Every unseen mode D event whose condition holds is shown, not just one. When

@@ -79,12 +79,41 @@ namespace Drarelin.Tests
                 Assert.True(seen.ContainsEvent(SchedulerEventType.Success, 1));
                 Assert.False(seen.ContainsEvent(SchedulerEventType.Success, 2));
                 Assert.DoesNotContain(T("event.hs2.title"), CloseAll(game));
+                var notYetBuilt = new PopupEventData { conditionExpr = "jours >= 3", args = { new ConditionArgument { argName = "jours", type = ConditionArgumentType.DateOffset } } };
+                Assert.False(notYetBuilt.EvaluateCondition(false)); // built on the way, then evaluated
 
                 StartedDaysAgo(1.5);
                 Relaunch(game);
                 List<string> shown = CloseAll(game);
                 Assert.Contains(T("event.hs2.title"), shown);
                 Assert.DoesNotContain(T("event.hs1.title"), shown);
+            }
+        }
+
+        [Fact]
+        public void ALaunchAdviceAndASuccessReachedAtALanguageChangeShowThoughASyncStarts()
+        {
+            using (Game game = Player.OnIsland())
+            {
+                CloseAll(game);
+                SchedulerEventManager scheduler = Gc.scheduleService.scheduler;
+                GameDataManager.instance.gameData.advices.Add(new PopupEventData { id = 19, eventType = SchedulerEventType.Conseil,
+                    triggerType = SchedulerEventTriggerType.MODE_F, titleKey = "event.any.title", conditionExpr = "jours >= 1",
+                    args = { new ConditionArgument { argName = "jours", type = ConditionArgumentType.DateOffset } } });
+                PlayerProfileData profile = Gc.playerProfileService.profileData;
+                profile.startSevrageDate = profile.startSevrageDate.AddDays(-1.5); // "jours >= 1" holds now
+                profile.moneySavedPerDay = 0; // and no economy advice
+                LangService.instance.SetCurrentLanguageByLabel("Français");
+                Assert.False(scheduler.schedulerEventHistoryIndices.ContainsEvent(SchedulerEventType.Success, 2));
+
+                // the launch's evaluation, while a sync of the game data starts
+                bool done = false;
+                Gc.gameDataManager.ThreadedGameDataEval(scheduler.GetLaunchEvents(), () => { scheduler.EvaluateEvents(true); done = true; });
+                Gc.gameDataManager.SyncGameData(null, null);
+                Player.Until(game, () => done, "the end of the evaluation");
+                List<string> shown = CloseAll(game);
+                Assert.Contains(T("event.hs2.title"), shown);
+                Assert.Contains("event.any.title", shown);
             }
         }
 
@@ -133,6 +162,9 @@ namespace Drarelin.Tests
                 Click(game, "btn1");
                 Assert.Equal(multiplier + 3, BaseActivityService.GlobalGPCMultiplier);
                 Assert.Single(Gc.rdvController.GetRunning(), r => r.GPCMultiplierValue == 3);
+                LangService.instance.SetCurrentCountry(0); // the meetings are built again for the country
+                game.RunUntil(() => false, 1.5f);
+                Assert.Equal(multiplier + 3, BaseActivityService.GlobalGPCMultiplier);
 
                 game.Restart();
                 Assert.Equal(multiplier, BaseActivityService.GlobalGPCMultiplier);
