@@ -353,11 +353,10 @@ public class NotificationController : MonoBehaviour
 
                     pd.source = NotificationSource.RECEIVED;//quand il est receive mais pas encore cliqué
 
-                    // This return leaves the whole handler, so later items in the same batch are
-                    // not processed.
+                    // Only this item is skipped; later items in the same batch are still processed.
                     if (pd.action == PushNotificationAction.UNKNOWN)
                     {
-                        return;
+                        continue;
                     }
                     Log("PUSH RECEIVED : " + pd);
                     if (OnPushReceived != null)

@@ -76,12 +76,20 @@ public class UTNotificationsTestDrarelin : MonoBehaviour
 
         if (result)
         {
-            notificationsManager.NotificationsEnabled();
-            notificationsManager.PushNotificationsEnabled();
+            notificationsManager.SetNotificationsEnabled(true);
+            notificationsManager.SetPushNotificationsEnabled(true);
             notificationsManager.SetBadge(0);
             // This flag is set only when Initialize returned true.
             initialized = true;
         }
+    }
+
+    void OnDestroy()
+    {
+        if (notificationsManager == null) return;
+        notificationsManager.OnSendRegistrationId -= NotificationsManager_OnSendRegistrationId;
+        notificationsManager.OnNotificationsReceived -= NotificationsManager_OnNotificationsReceived;
+        notificationsManager.OnNotificationClicked -= NotificationsManager_OnNotificationClicked;
     }
 
     void OnApplicationPause (bool pause)
@@ -151,6 +159,7 @@ public class UTNotificationsTestDrarelin : MonoBehaviour
         {
             Log("failed sending push id to BO : " + www.error);
         }
+        www.Dispose();
 
         yield break;
     }

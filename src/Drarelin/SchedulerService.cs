@@ -709,6 +709,7 @@ namespace Drarelin
 			OnSchedulerLoaded.Dispose ();
 			OnRDVPeriodsChange.Dispose ();
 			game.OnAppActive.RemoveEventListener(OnAppActive);
+			if (LangService.instance != null) LangService.instance.OnAnyLocalizationChange.RemoveEventListener (SetInfoNotifications);
 
 			// Removing a handler that is not subscribed does nothing, so all three can be removed
 			// whichever stage was reached.

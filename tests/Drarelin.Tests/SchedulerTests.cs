@@ -196,8 +196,9 @@ namespace Drarelin.Tests
                 Assert.Equal(new[] { "notif.a" }, shown.Select(n => n.title));
                 Assert.DoesNotContain(notifications.register.notifications, n => n.category == NotificationCategory.Default);
 
-                Manager.Instance.FeedReceived(new ReceivedNotification("push", "text", 901, new Dictionary<string, string> { { "action", "SELFIE" } }));
-                Manager.Instance.FeedReceived(new ReceivedNotification("push", "text", 902, new Dictionary<string, string> { { "action", "2" } }));
+                // one batch: the push with an unknown action is skipped, the next one still comes
+                Manager.Instance.FeedReceived(new ReceivedNotification("push", "text", 901, new Dictionary<string, string> { { "action", "SELFIE" } }),
+                    new ReceivedNotification("push", "text", 902, new Dictionary<string, string> { { "action", "2" } }));
                 Assert.Equal(new[] { PushNotificationAction.CONFIRM_FRIEND_CONFIRMATION }, pushes.Select(p => p.action));
             }
         }
