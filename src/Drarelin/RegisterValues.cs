@@ -46,7 +46,7 @@ public class RegisterValues
 
 	public override string ToString()
 	{
-		return "[Register Values] " + username + " " + password + " " + pseudo + " " + mail + " " + date;
+		return "[Register Values] " + username + " " + pseudo + " " + mail + " " + date;
 	}
 }
 }

@@ -303,7 +303,7 @@ namespace Drarelin
 			// LOAD RESPONSE DATA
 			game.playerProfileService.profileData.FromLoginResponse( loginResponse );
 
-			onlineService.isConnected = true;
+			if ( loginResponse != null ) onlineService.isConnected = true;
 
 			// Choices from StateLangSelect are applied here. The label is cleared after use; the
 			// country is left as set.
@@ -403,7 +403,11 @@ namespace Drarelin
 				string url = game.gameSettings.server + "medias/companies/" + game.playerProfileService.profileData.company_logoUrl;
 				WWW www = new WWW(url);
 				yield return www;
-				popUp.topImage = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+				if (string.IsNullOrEmpty(www.error))
+				{
+					popUp.topImage = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+				}
+				www.Dispose();
 			}
 			else
 			{

@@ -58,6 +58,7 @@ namespace Drarelin.Tests
                 Player.Set(game, "username", "nobody");
                 Player.Set(game, "password", Player.Password);
                 Player.Set(game, "password_check", "secret2");
+                Assert.DoesNotContain(Player.Password, UIRegister.instance.values.ToString()); // as a log would print the form
                 Player.Set(game, "mail", "nobody@example.com");
                 Player.Set(game, "dob", "12/05/1990");
                 Player.Click(game, "gender.Toggle1");
