@@ -39,7 +39,7 @@ public class StorySceneHelper : MonoBehaviour {
 
 		foreach(StoryElementData story in player.storyElements) {
 			story.Initialize(); // not much to do here yet
-			story.conversationObject = SConversationParser.Parse(testConversation); // Initialize sets conversation to the translated messageKey
+			story.conversationObject = SConversationParser.Parse(story == se ? testConversation : story.conversation); // Initialize sets conversation to the translated messageKey
 		}
 
 		Debug.Log("[StorySceneHelper] Starting to play story...");

@@ -172,6 +172,14 @@ namespace Drarelin.Tests
                     Program.Run("tap 100 100");
                     Assert.True(game.RunUntil(() => log.Contains("[StorySceneHelper] Done playing."), 1f));
                 }
+                // a story the player already holds keeps its own conversation
+                using (var game = new Game(null, "StoryScene"))
+                {
+                    var story = new StoryElementData { id = 42, messageKey = "event.story42.msg" };
+                    GameObject.Find("StoryScene").GetComponent<SConversationPlayer>().storyElements.Add(story);
+                    Assert.True(game.RunUntil(() => story.isInitialized, 1f));
+                    Assert.Equal(SConversationParser.Parse(story.conversation).lines[0].text, story.conversationObject.lines[0].text);
+                }
             }
             finally { Application.logMessageReceived -= add; }
         }
