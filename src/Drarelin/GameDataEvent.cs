@@ -95,7 +95,7 @@ namespace Drarelin
             }
             if (!string.IsNullOrEmpty(message2Key))
             {
-                message2 = message2Key.Translate(TranslationFailDefault.NULL) ?? message2;
+                message2 = message2Key.Translate(TranslationFailDefault.NULL);
             }
         }
 
