@@ -58,6 +58,7 @@ namespace Drarelin.Tests
                 Player.Set(game, "username", "nobody");
                 Player.Set(game, "password", Player.Password);
                 Player.Set(game, "password_check", "secret2");
+                Assert.DoesNotContain(Player.Password, UIRegister.instance.values.ToString()); // as a log would print the form
                 Player.Set(game, "mail", "nobody@example.com");
                 // the birth date picker goes back two years, and next time one forward
                 foreach (string b in new[] { "CalendarButton", "yearDown", "yearDown", "btn_ok", "CalendarButton", "yearUp", "btn_ok" }) Player.Click(game, b);
