@@ -393,7 +393,7 @@ namespace Drarelin
 
 				switch (e.type) {
 				case LocalNotificationEventType.ELAPSED_DAYS:
-					date = startDate.AddSeconds (e.displayConditions);
+					date = startDate.AddDays (e.displayConditions);
 					break;
 				case LocalNotificationEventType.DAYS_INACTIVE:
 					date = DateTime.Now.AddDays (e.displayConditions);
