@@ -194,25 +194,21 @@ namespace Drarelin
         public virtual bool EvaluateCondition(bool useCachedValue, bool verbose = false)
         {
             // hasConditions is set only by InitializeConditions, so an event that is not
-            // initialized is initialized below first.
-            if (initialized && !hasConditions)
-            {
-                return true;
-            }
-            if (useCachedValue && initialized)
-            {
-                if (condition.cacheExists != 0)
-                {
-                    return condition.cachedResult == 1;
-                }
-            }
+            // initialized is initialized first.
             if (!initialized)
             {
                 Debug.LogWarning(this + " is being setup for evaluation without initialization. running init now.");
                 Initialize();
-                if (!hasConditions)
+            }
+            if (!hasConditions)
+            {
+                return true;
+            }
+            if (useCachedValue)
+            {
+                if (condition.cacheExists != 0)
                 {
-                    return true;
+                    return condition.cachedResult == 1;
                 }
             }
             // The arguments are set up before calculate, so the result uses their current values.
