@@ -370,10 +370,10 @@ namespace Drarelin
 				break;
 			}
 			string getDataUrl = DataBaseWeblink.returnValue (WWWAPIData.getData, true);
-			getDataUrl = string.Format (getDataUrl, new object[] {appintid.ToString ()});
+			getDataUrl = string.Format (getDataUrl, appintid);
 
 			string dataTimestampUrl = DataBaseWeblink.returnValue (WWWAPIData.getLastChangedTimestamp, true);
-			dataTimestampUrl = string.Format (dataTimestampUrl, new object[] {appintid.ToString ()});
+			dataTimestampUrl = string.Format (dataTimestampUrl, appintid);
 
 			WWW timestampw = new WWW (dataTimestampUrl);
 			yield return timestampw;

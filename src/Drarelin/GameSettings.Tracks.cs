@@ -48,18 +48,18 @@ namespace Drarelin {
 
 			double ctime = Hedgehog.Utilities.UT.localTimeOfDay;
 			for(int i = 0; i < courseSoundTimings.Length; i ++) {
-				var restmp = courseSoundTimings[i];
+				var timing = courseSoundTimings[i];
 
 				// Returns the first entry whose bound is above the current time, but never the
 				// first entry. Times before the first bound or after the last one give null.
-				if(ctime < restmp.maxDayPercent) {
+				if(ctime < timing.maxDayPercent) {
 					if(last != null) {
-						next = restmp;
+						next = timing;
 					}
 					break;
 				}
 
-				last = restmp;
+				last = timing;
 			}
 			
 			return next;
@@ -74,8 +74,7 @@ namespace Drarelin {
             // Clears the played-today flag on every timing.
             for (int i = 0; i < len; i++)
             {
-                var restmp = courseSoundTimings[i];
-                restmp.playedBeforeInTheDay = false;
+                courseSoundTimings[i].playedBeforeInTheDay = false;
             }
         }
 	}

@@ -164,7 +164,7 @@ namespace Drarelin
             }
 
             if (startIfNull)
-                return (T)(object)StartService(serviceName);
+                return (T)StartService(serviceName);
 
             return null;
         }

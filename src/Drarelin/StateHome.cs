@@ -53,11 +53,11 @@ namespace Drarelin
 			// A cookie counts only if the file loaded and holds a non-empty user ID. Otherwise
 			// NoCookie deletes the local save.
 			bool wasFound = game.loginCookie.LoadFromFile();
-			bool tmp = !string.IsNullOrEmpty(game.loginCookie.lastUserID);
+			bool hasUserId = !string.IsNullOrEmpty(game.loginCookie.lastUserID);
 
 			StartCoroutine(game.CheckVersion());
 
-            if (wasFound && tmp)
+            if (wasFound && hasUserId)
 			{
 
                 hasCookie = true;
