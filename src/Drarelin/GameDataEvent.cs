@@ -172,9 +172,9 @@ namespace Drarelin
         public void RefreshArgumentValues()
         {
             if (!initialized) { Initialize(); }
-            foreach (ConditionArgument dataType in args)
+            foreach (ConditionArgument argument in args)
             {
-                dataType.SetupForEvaluation();
+                argument.SetupForEvaluation();
             }
         }
 
@@ -237,11 +237,11 @@ namespace Drarelin
         /// </summary>
         public void SetArgumentValue(string argName, double value)
         {
-            foreach (ConditionArgument dataType in args)
+            foreach (ConditionArgument argument in args)
             {
-                if (dataType.argName == argName)
+                if (argument.argName == argName)
                 {
-                    dataType.argObject.setArgumentValue(value);
+                    argument.argObject.setArgumentValue(value);
                 }
             }
         }
@@ -260,11 +260,11 @@ namespace Drarelin
         /// </summary>
         public ConditionArgument GetArgumentByName(string argName)
         {
-            foreach (ConditionArgument datatype in args)
+            foreach (ConditionArgument argument in args)
             {
-                if (datatype.argName.ToLower() == argName.ToLower())
+                if (argument.argName.ToLower() == argName.ToLower())
                 {
-                    return datatype;
+                    return argument;
                 }
             }
             return null;
@@ -275,9 +275,9 @@ namespace Drarelin
         /// </summary>
         public bool HasArgument(string argName)
         {
-            foreach (ConditionArgument dataType in args)
+            foreach (ConditionArgument argument in args)
             {
-                if (dataType.argName == argName)
+                if (argument.argName == argName)
                 {
                     return true;
                 }
@@ -292,9 +292,9 @@ namespace Drarelin
         /// </summary>
         public bool IsEconomyEvent()
         {
-            foreach (ConditionArgument dataType in args)
+            foreach (ConditionArgument argument in args)
             {
-                if (dataType.dataConditionType == PlayerDataConditionType.Economy)
+                if (argument.dataConditionType == PlayerDataConditionType.Economy)
                 {
                     return true;
                 }
@@ -304,9 +304,9 @@ namespace Drarelin
 
         public bool NumCigNotSmoked()
         {
-            foreach (ConditionArgument dataType in args)
+            foreach (ConditionArgument argument in args)
             {
-                if (dataType.dataConditionType == PlayerDataConditionType.NumCigNotSmoked)
+                if (argument.dataConditionType == PlayerDataConditionType.NumCigNotSmoked)
                 {
                     return true;
                 }
