@@ -67,7 +67,7 @@ public class NotificationController : MonoBehaviour
     public OnPushNotificationEvent OnPushClicked;
     [HideInInspector]
     private bool captureStartNotifications = false;
-    public List<NotificationData> localNotificationsdAtLaunch = new List<NotificationData>();
+    public List<NotificationData> localNotificationsAtLaunch = new List<NotificationData>();
     public List<PushNotificationData> pushNotificationsAtLaunch = new List<PushNotificationData>();
     // Here we listen for notification Plugin events and relay notifications to SDK
     private void OnSendRegistrationID(string providerName, string registrationId)
@@ -161,8 +161,8 @@ public class NotificationController : MonoBehaviour
 
     public void InitializeUtNotificationPlugin()
     {
-        bool inititialized = Manager.Instance.Initialize(true, 0, false);
-        Debug.Log("[NotificationController] UT init : " + inititialized);
+        bool initialized = Manager.Instance.Initialize(true, 0, false);
+        Debug.Log("[NotificationController] UT init : " + initialized);
     }
 
     /// <summary>
@@ -171,7 +171,7 @@ public class NotificationController : MonoBehaviour
     public void StartCapturingStartNotifications()
     {
         pushNotificationsAtLaunch.Clear();
-        localNotificationsdAtLaunch.Clear();
+        localNotificationsAtLaunch.Clear();
         captureStartNotifications = true;
         InitializeUtNotificationPlugin();
 
@@ -181,7 +181,7 @@ public class NotificationController : MonoBehaviour
     /// </summary>
     public void StopCapturingStartNotifications()
     {
-        Log("capture stop l:" + localNotificationsdAtLaunch.Count + " p:" + pushNotificationsAtLaunch.Count);
+        Log("capture stop l:" + localNotificationsAtLaunch.Count + " p:" + pushNotificationsAtLaunch.Count);
         captureStartNotifications = false;
         PrioritizeClickedAtStart();
 
@@ -191,7 +191,7 @@ public class NotificationController : MonoBehaviour
     {
         if (captureStartNotifications)
         {
-            localNotificationsdAtLaunch.Add(nd);
+            localNotificationsAtLaunch.Add(nd);
             Log("notif received launch " + nd.title);
         }
     }
@@ -199,7 +199,7 @@ public class NotificationController : MonoBehaviour
     {
         if (captureStartNotifications)
         {
-            localNotificationsdAtLaunch.Add(nd);
+            localNotificationsAtLaunch.Add(nd);
             Log("notif clicked launch " + nd.title);
         }
     }
@@ -266,31 +266,31 @@ public class NotificationController : MonoBehaviour
     void PrioritizeClickedAtStart()
     {
         //en doublon, on vire ceux qui ne sont pas les clicked
-        List<NotificationData> ndddel = new List<NotificationData>();
+        List<NotificationData> ndToRemove = new List<NotificationData>();
         int c = 0;
         int d = 0;
-        foreach (NotificationData ndata in localNotificationsdAtLaunch)
+        foreach (NotificationData ndata in localNotificationsAtLaunch)
         {
             if (ndata.source == NotificationSource.CLICKED)
             {
-                foreach (NotificationData ndata2 in localNotificationsdAtLaunch)
+                foreach (NotificationData ndata2 in localNotificationsAtLaunch)
                 {
                     if (ndata.id == ndata2.id && ndata2.source != NotificationSource.CLICKED)
                     {
-                        ndddel.Add(ndata2);
+                        ndToRemove.Add(ndata2);
                         c++;
                         break;
                     }
                 }
             }
         }
-        foreach (NotificationData ndata in ndddel)
+        foreach (NotificationData ndata in ndToRemove)
         {
-            localNotificationsdAtLaunch.Remove(ndata);
+            localNotificationsAtLaunch.Remove(ndata);
         }
 
 
-        List<PushNotificationData> NDPddel = new List<PushNotificationData>();
+        List<PushNotificationData> pdToRemove = new List<PushNotificationData>();
         foreach (PushNotificationData ndata in pushNotificationsAtLaunch)
         {
             if (ndata.source == NotificationSource.CLICKED)
@@ -299,14 +299,14 @@ public class NotificationController : MonoBehaviour
                 {
                     if (ndata.id == ndata2.id && ndata2.source != NotificationSource.CLICKED)
                     {
-                        NDPddel.Add(ndata2);
+                        pdToRemove.Add(ndata2);
                         d++;
                         break;
                     }
                 }
             }
         }
-        foreach (PushNotificationData ndata in NDPddel)
+        foreach (PushNotificationData ndata in pdToRemove)
         {
             pushNotificationsAtLaunch.Remove(ndata);
         }

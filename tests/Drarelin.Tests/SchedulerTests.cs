@@ -136,7 +136,7 @@ namespace Drarelin.Tests
                 Click(game, "btn_play");
                 Assert.True(game.RunUntil(() => gc.isGameRunning, 30));
 
-                NotificationData tapped = Assert.Single(NotificationController.instance.localNotificationsdAtLaunch);
+                NotificationData tapped = Assert.Single(NotificationController.instance.localNotificationsAtLaunch);
                 Assert.Equal(NotificationSource.CLICKED, tapped.source);
                 PushNotificationData push = Assert.Single(pushes);
                 Assert.Equal(PushNotificationAction.ADD_FRIEND_CONFIRMATION, push.action);
