@@ -233,7 +233,7 @@ namespace Drarelin
 					p.seen = true;
 				}
 
-				allEvents.Add((GameDataEvent)p);
+				allEvents.Add(p);
 				
 			}//evtForeach
 

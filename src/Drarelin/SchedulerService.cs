@@ -30,8 +30,8 @@ namespace Drarelin
 		/// Added, in days, to both UTC and local "now" in GetUTCTime/GetLOCALTime. Notification
 		/// scheduling and GetNumDaysWithoutSmoking read DateTime.Now directly and ignore it.
 		/// </summary>
-		public double dateOffset = (double)0;
-		public double lastDayDouble = (double)0;
+		public double dateOffset = 0;
+		public double lastDayDouble = 0;
 		public SignalDispatcher OnSchedulerLoaded;
 		public SignalDispatcher OnRDVPeriodsChange = new SignalDispatcher();
 		public SchedulerService.DateChangeDelegate OnDayChange;
