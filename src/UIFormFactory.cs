@@ -106,7 +106,7 @@ public class UIFormFactory
         T[] bodies = Resources.LoadAll<T>("ui/screen_bodies/");
 		Debug.Log(bodies.Length);
         T prefab = bodies[0];
-        GameObject g = UnityEngine.Object.Instantiate(prefab.gameObject) as GameObject;
+        GameObject g = UnityEngine.Object.Instantiate(prefab.gameObject);
         T comp = g.GetComponent<T>();
         // false keeps the prefab's local anchors and size instead of its world position.
         comp.rect.SetParent(parent, false);
@@ -292,7 +292,7 @@ public class UIFormFactory
         {
             string id = ids[i];
             string label = labels[i];
-            GameObject singleobj = UnityEngine.Object.Instantiate(prefab.gameObject) as GameObject;
+            GameObject singleobj = UnityEngine.Object.Instantiate(prefab.gameObject);
             singleobj.name = id;
             singleobj.transform.SetParent(parent, false);
             RectTransform rt = singleobj.GetComponent<RectTransform>();
@@ -369,7 +369,7 @@ public class UIFormFactory
         {
             string id = ids[i];
             string label = labels[i];
-            GameObject singleobj = UnityEngine.Object.Instantiate(prefab.gameObject) as GameObject;
+            GameObject singleobj = UnityEngine.Object.Instantiate(prefab.gameObject);
             singleobj.name = id;
             singleobj.transform.SetParent(parent, false);
             RectTransform rt = singleobj.GetComponent<RectTransform>();
@@ -419,7 +419,7 @@ public class UIFormFactory
             if (sprite != null)
             {
                 // Assigns a clone made by Instantiate rather than the loaded asset itself.
-                comp.icon.sprite = UnityEngine.Object.Instantiate(sprite) as Sprite;
+                comp.icon.sprite = UnityEngine.Object.Instantiate(sprite);
             }
             else
             {
@@ -433,7 +433,7 @@ public class UIFormFactory
     public UIElementLabeledInput createInput(string label, string defaultValue)
     {
         GameObject obj = LoadPrefab("labeledinput");
-        UIElementLabeledInput comp = (UIElementLabeledInput)obj.GetComponentInChildren<UIElementLabeledInput>(true);
+        UIElementLabeledInput comp = obj.GetComponentInChildren<UIElementLabeledInput>(true);
         // defaultValue becomes placeholder text, not entered text, and only when the placeholder
         // is a legacy Text.
         if (comp.inputField.placeholder is Text)
@@ -512,14 +512,14 @@ public class UIFormFactory
         if ((string.Compare(l1, string.Empty)) != 0)
         {
             GameObject obj = LoadPrefab("embedinput", false);
-            comp = (UIElementEmbedInput)obj.GetComponentInChildren<UIElementEmbedInput>(true);
+            comp = obj.GetComponentInChildren<UIElementEmbedInput>(true);
             comp.label1.text = l1;
             comp.label2.text = l2;
         }
         if ((string.Compare(l1, string.Empty)) == 0)
         {
             GameObject obj = LoadPrefab("monoembedinput", false);
-            comp = (UIElementEmbedInput)obj.GetComponentInChildren<UIElementEmbedInput>(true);
+            comp = obj.GetComponentInChildren<UIElementEmbedInput>(true);
             comp.label2.text = l2;
         }
 
@@ -634,7 +634,7 @@ public class UIFormFactory
             Debug.LogWarning("[UIFormFactory] found more than one " + typeof(T) + " in resources!");
         }
         T unit = found[0];
-        GameObject obj = UnityEngine.Object.Instantiate(unit.gameObject) as GameObject;
+        GameObject obj = UnityEngine.Object.Instantiate(unit.gameObject);
         obj.transform.SetParent(parent, false);
         if (!string.IsNullOrEmpty(name))
             obj.name = name;
@@ -660,7 +660,7 @@ public class UIFormFactory
     public GameObject LoadPrefab(string name, bool forceHeight = true)
     {
         UIElementBase prefab = GetElementResource(name);
-        GameObject obj = UnityEngine.Object.Instantiate(prefab.gameObject) as GameObject;
+        GameObject obj = UnityEngine.Object.Instantiate(prefab.gameObject);
         obj.name = name;
         obj.transform.SetParent(parent, false);
         if (forceHeight)

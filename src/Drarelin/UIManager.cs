@@ -59,7 +59,7 @@ namespace Drarelin {
 				Debug.LogWarning("[UIManager] no UI for state " + newState);
 				return;
 			}
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			go.name = newState.ToString();
 			go.transform.SetParent(handlerCanvas, false);
 			currentHandler = go.GetComponent<UIHandler>();
@@ -98,7 +98,7 @@ namespace Drarelin {
 		public T CreateScreen<T>(string prefabName, bool fadeIn) where T : UIScreen {
 			KillScreen(false);
 			GameObject prefab = Resources.Load<GameObject>(screensPath + prefabName);
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			go.name = prefabName;
 			go.transform.SetParent(screenCanvas, false);
 			T screen = go.GetComponent<T>();
@@ -179,7 +179,7 @@ namespace Drarelin {
 		public ActivityPopup CreateActivityPanel(bool visible) {
 			DestroyActivityPopup();
 			GameObject prefab = Resources.Load<GameObject>(activityPanelPath);
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			go.name = "ActivityPopup";
 			go.transform.SetParent(activityPanelCanvas != null ? activityPanelCanvas : screenCanvas, false);
 			go.SetActive(visible);

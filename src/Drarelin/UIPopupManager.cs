@@ -67,7 +67,7 @@ namespace Drarelin {
 				return;
 			}
 			current = data;
-			GameObject go = Instantiate(prefab) as GameObject;
+			GameObject go = Instantiate(prefab);
 			go.name = asset;
 			go.transform.SetParent(transform, false);
 			data.popRef = go;
