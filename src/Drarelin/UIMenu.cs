@@ -203,7 +203,7 @@ namespace Drarelin {
 		}
 
 		void OnBtnProgress(){
-			UIProgressScreen newScreen = game.uiManager.CreateScreen<UIProgressScreen>();
+			game.uiManager.CreateScreen<UIProgressScreen>();
 			AnalyticsManager.SendPageView("", "Progress");
 		}
 		void OnBtnSuccess(){

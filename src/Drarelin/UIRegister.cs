@@ -304,13 +304,11 @@ namespace Drarelin {
 		private void OnNextIsValid() {
 			UIFormBase form = this.GetFormBase(this.pageIndex);
 			if (game.gameSettings.gameType == GameType.DRARELIN_PARK && form as UIFormCustomize) {
-				UIFormCustomize s = form as UIFormCustomize;
 				EndForms();
 				return;
 			}
 		
 			if (form as UIFormTestResults) {
-				UIFormTestResults s = form as UIFormTestResults;
 				EndForms();
 				return;
 			}
