@@ -281,17 +281,17 @@ namespace Drarelin {
 		/// </summary>
 		void CenterScrollView(Transform wrongInput)
 		{
-			GameObject ProfilePanel = null;
+			GameObject registerForm = null;
 			if (GameObject.Find("RegisterForm1") != null)
 			{
-				ProfilePanel = GameObject.Find("RegisterForm1");
+				registerForm = GameObject.Find("RegisterForm1");
 			}
 			if (GameObject.Find("RegisterForm park") != null)
 			{
-				ProfilePanel = GameObject.Find("RegisterForm park");
+				registerForm = GameObject.Find("RegisterForm park");
 			}
-			float maxY =ProfilePanel.transform.GetChild(0).position.y;
-			float minY = ProfilePanel.transform.GetChild(ProfilePanel.transform.childCount-1).position.y;
+			float maxY =registerForm.transform.GetChild(0).position.y;
+			float minY = registerForm.transform.GetChild(registerForm.transform.childCount-1).position.y;
 			float posYWrong = wrongInput.position.y;
 			float centerY = (posYWrong - minY)/(maxY-minY);
 			mainScroll.verticalNormalizedPosition = centerY;
@@ -338,14 +338,14 @@ namespace Drarelin {
 		/// </summary>
 		public SmokerProfile GetSmokerProfile() {
 			int smokingScore = CollectTestQuestionScore();
-			SmokerProfile smoketsyle = SmokerProfile.NO_DEPENDENCY;
-			if (smokingScore >= 7) smoketsyle = SmokerProfile.HIGH_DEPENDENCY;
-			else if (smokingScore >= 5) smoketsyle = SmokerProfile.MEDIUM_DEPENDENCY;
+			SmokerProfile smokerProfile = SmokerProfile.NO_DEPENDENCY;
+			if (smokingScore >= 7) smokerProfile = SmokerProfile.HIGH_DEPENDENCY;
+			else if (smokingScore >= 5) smokerProfile = SmokerProfile.MEDIUM_DEPENDENCY;
 			else if (smokingScore >= 3) {
-				smoketsyle = SmokerProfile.LOW_DEPENDENCY;
+				smokerProfile = SmokerProfile.LOW_DEPENDENCY;
 			}
 
-			return smoketsyle;
+			return smokerProfile;
 
 		}
 
