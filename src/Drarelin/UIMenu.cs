@@ -177,8 +177,8 @@ namespace Drarelin {
 			GameObject imageProfilPatch = GameObject.Find("ImageProfilPatch");
 			float profileHue = game.playerProfileService.profileData.drarelinHue;
 			// ugly work around to access material's public properties
-			var projectSat = DrarelinController.instance.drarelinMaterial.GetFloat("_sat");
-			imageProfilPatch.GetComponent<Image>().color = Color.HSVToRGB(profileHue, projectSat, 1);
+			var materialSat = DrarelinController.instance.drarelinMaterial.GetFloat("_sat");
+			imageProfilPatch.GetComponent<Image>().color = Color.HSVToRGB(profileHue, materialSat, 1);
 			isColorSet = true;
 		}
 
