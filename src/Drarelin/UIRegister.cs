@@ -501,9 +501,9 @@ namespace Drarelin {
 		/// </summary>
 		public T GetFormBase<T>() where T : UIFormBase{
 			var type = typeof(T);
-			foreach (UIRegisterPage form in pages) {
-				if (form != null && form.form != null && form.form.GetType() == type) {
-					return form.form as T;
+			foreach (UIRegisterPage page in pages) {
+				if (page != null && page.form != null && page.form.GetType() == type) {
+					return page.form as T;
 				}
 			}
 			Debug.LogWarning("[UIRegister] GetFormBase not found " + type);
