@@ -375,9 +375,9 @@ namespace Drarelin {
 
 		void OnMenuButton() {
 			game.audioManager.PlaySound(SoundName.BTN_MENU_DOWN);
-			game.tutorial.TriggerTutorial(TutoElementType.MENU_BUTTON_FIRST_CLICK, OnMenuButton2);
+			game.tutorial.TriggerTutorial(TutoElementType.MENU_BUTTON_FIRST_CLICK, ToggleMenu);
 		}
-		void OnMenuButton2()
+		void ToggleMenu()
 		{
 			// Clicks are ignored while the panel is sliding.
 			if(deployingMenu) {
