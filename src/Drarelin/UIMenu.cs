@@ -177,8 +177,8 @@ namespace Drarelin {
 			GameObject imageProfilPatch = GameObject.Find("ImageProfilPatch");
 			float profileHue = game.playerProfileService.profileData.drarelinHue;
 			// ugly work around to access material's public properties
-			var projectSat = DrarelinController.instance.drarelinMaterial.GetFloat("_sat");
-			imageProfilPatch.GetComponent<Image>().color = Color.HSVToRGB(profileHue, projectSat, 1);
+			var materialSat = DrarelinController.instance.drarelinMaterial.GetFloat("_sat");
+			imageProfilPatch.GetComponent<Image>().color = Color.HSVToRGB(profileHue, materialSat, 1);
 			isColorSet = true;
 		}
 
@@ -203,7 +203,7 @@ namespace Drarelin {
 		}
 
 		void OnBtnProgress(){
-			UIProgressScreen newScreen = game.uiManager.CreateScreen<UIProgressScreen>();
+			game.uiManager.CreateScreen<UIProgressScreen>();
 			AnalyticsManager.SendPageView("", "Progress");
 		}
 		void OnBtnSuccess(){
@@ -375,9 +375,9 @@ namespace Drarelin {
 
 		void OnMenuButton() {
 			game.audioManager.PlaySound(SoundName.BTN_MENU_DOWN);
-			game.tutorial.TriggerTutorial(TutoElementType.MENU_BUTTON_FIRST_CLICK, OnMenuButton2);
+			game.tutorial.TriggerTutorial(TutoElementType.MENU_BUTTON_FIRST_CLICK, ToggleMenu);
 		}
-		void OnMenuButton2()
+		void ToggleMenu()
 		{
 			// Clicks are ignored while the panel is sliding.
 			if(deployingMenu) {
