@@ -69,7 +69,7 @@ namespace BackOffice
 			foreach (string f in Fields)
 			{
 				string v;
-				if (form.TryGetValue(f, out v) && SetError(f, v) == null) a[f] = v.Trim();
+				if (form.TryGetValue(f, out v) && ValueError(f, v) == null) a[f] = v.Trim();
 			}
 			a["creation_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString(CultureInfo.InvariantCulture);
 			a["friendly_code"] = NewFriendlyCode();
@@ -122,7 +122,7 @@ namespace BackOffice
 		/// <summary>The error text (ResponseErrors) refusing this value, null when it is fine; self is the account that keeps it.</summary>
 		public string Check(string field, string value, Account self)
 		{
-			string error = SetError(field, value);
+			string error = ValueError(field, value);
 			if (error != null) return error;
 			value = value.Trim();
 			Account owner;
@@ -142,7 +142,7 @@ namespace BackOffice
 		}
 
 		/// <summary>The checks that don't look at the other accounts.</summary>
-		static string SetError(string field, string value)
+		static string ValueError(string field, string value)
 		{
 			value = (value ?? "").Trim();
 			switch (field)

@@ -33,34 +33,34 @@ namespace UnityEngine
             }
         }
 
-        static Store S { get { if (store == null) Load(); return store; } }
+        static Store Loaded { get { if (store == null) Load(); return store; } }
 
         static void Set<T>(Dictionary<string, T> into, string key, T value)
         {
             lock (gate)
             {
-                S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key);
+                Loaded.ints.Remove(key); Loaded.floats.Remove(key); Loaded.strings.Remove(key);
                 into[key] = value;
                 Save();
             }
         }
 
-        public static void SetInt(string key, int value) { Set(S.ints, key, value); }
-        public static void SetFloat(string key, float value) { Set(S.floats, key, value); }
-        public static void SetString(string key, string value) { Set(S.strings, key, value ?? ""); }
+        public static void SetInt(string key, int value) { Set(Loaded.ints, key, value); }
+        public static void SetFloat(string key, float value) { Set(Loaded.floats, key, value); }
+        public static void SetString(string key, string value) { Set(Loaded.strings, key, value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { lock (gate) return S.ints.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static int GetInt(string key, int defaultValue) { lock (gate) return Loaded.ints.TryGetValue(key, out var v) ? v : defaultValue; }
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { lock (gate) return S.floats.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static float GetFloat(string key, float defaultValue) { lock (gate) return Loaded.floats.TryGetValue(key, out var v) ? v : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { lock (gate) return S.strings.TryGetValue(key, out var v) ? v : defaultValue; }
+        public static string GetString(string key, string defaultValue) { lock (gate) return Loaded.strings.TryGetValue(key, out var v) ? v : defaultValue; }
 
-        public static bool HasKey(string key) { lock (gate) return S.ints.ContainsKey(key) || S.floats.ContainsKey(key) || S.strings.ContainsKey(key); }
+        public static bool HasKey(string key) { lock (gate) return Loaded.ints.ContainsKey(key) || Loaded.floats.ContainsKey(key) || Loaded.strings.ContainsKey(key); }
 
         public static void DeleteKey(string key)
         {
-            lock (gate) { S.ints.Remove(key); S.floats.Remove(key); S.strings.Remove(key); Save(); }
+            lock (gate) { Loaded.ints.Remove(key); Loaded.floats.Remove(key); Loaded.strings.Remove(key); Save(); }
         }
 
         public static void DeleteAll()
@@ -75,7 +75,7 @@ namespace UnityEngine
             {
                 Directory.CreateDirectory(Application.dataFolder);
                 string tmp = FilePath + ".tmp";
-                File.WriteAllText(tmp, JsonConvert.SerializeObject(S, Formatting.Indented));
+                File.WriteAllText(tmp, JsonConvert.SerializeObject(Loaded, Formatting.Indented));
                 File.Move(tmp, FilePath, true);
             }
         }
