@@ -328,14 +328,14 @@ namespace Drarelin
             }
 
             //Update GPC Count
-            float temp = 1;
+            float comboHoldTime = 1;
             float lerpFactor = 8;
             // Combo display phases are timed from lastComboChange, which MultiplierChange sets.
-            // For the first second (temp) it holds at scaleTarget. Then comes a 0.25 s window in
+            // For the first second (comboHoldTime) it holds at scaleTarget. Then comes a 0.25 s window in
             // which the Lerp factor is elapsed * 8. Because Lerp clamps, the display settles after
             // 0.125 s. After that the fonts return to the default. Example: change at 10.0, at
             // 11.1 the factor is 0.1 * 8 = 0.8.
-            if(Time.fixedTime - temp - lastComboChange < 0)
+            if(Time.fixedTime - comboHoldTime - lastComboChange < 0)
             {
                 this.commonActivityUI.barUI.currentGameMultContainer.transform.localScale = scaleTarget * Vector3.one;
                 this.commonActivityUI.barUI.currentGameMult.color = Color.white;
@@ -360,19 +360,19 @@ namespace Drarelin
                 }
                     
             }
-            else if(Time.fixedTime - temp - lastComboChange <= 0.25f)
+            else if(Time.fixedTime - comboHoldTime - lastComboChange <= 0.25f)
             {
-                this.commonActivityUI.barUI.currentGameMultContainer.transform.localScale = Vector3.Lerp(scaleTarget * Vector3.one, Vector3.one, (Time.fixedTime - temp - lastComboChange) * lerpFactor);
+                this.commonActivityUI.barUI.currentGameMultContainer.transform.localScale = Vector3.Lerp(scaleTarget * Vector3.one, Vector3.one, (Time.fixedTime - comboHoldTime - lastComboChange) * lerpFactor);
                 if(scaleTarget > 1)
                 {
-                    this.commonActivityUI.barUI.currentGameMultContainer.transform.rotation = Quaternion.Euler(Vector3.Lerp(new Vector3(0f,0f,-15f), Vector3.zero, (Time.fixedTime - temp - lastComboChange) * lerpFactor));
+                    this.commonActivityUI.barUI.currentGameMultContainer.transform.rotation = Quaternion.Euler(Vector3.Lerp(new Vector3(0f,0f,-15f), Vector3.zero, (Time.fixedTime - comboHoldTime - lastComboChange) * lerpFactor));
                 }
                 else
                 {
                     // This branch runs only when scaleTarget <= 1, so upCombo is picked only when
                     // scaleTarget is exactly 1.
-                    this.commonActivityUI.barUI.currentGameMult.color = Color.Lerp(scaleTarget < 1 ? this.commonActivityUI.barUI.downCombo : this.commonActivityUI.barUI.upCombo, Color.white, (Time.fixedTime - temp - lastComboChange) * lerpFactor);
-                    this.commonActivityUI.barUI.currentGameMultUnit.color = Color.Lerp(scaleTarget < 1 ? this.commonActivityUI.barUI.downCombo : this.commonActivityUI.barUI.upCombo, Color.white, (Time.fixedTime - temp - lastComboChange) * lerpFactor);
+                    this.commonActivityUI.barUI.currentGameMult.color = Color.Lerp(scaleTarget < 1 ? this.commonActivityUI.barUI.downCombo : this.commonActivityUI.barUI.upCombo, Color.white, (Time.fixedTime - comboHoldTime - lastComboChange) * lerpFactor);
+                    this.commonActivityUI.barUI.currentGameMultUnit.color = Color.Lerp(scaleTarget < 1 ? this.commonActivityUI.barUI.downCombo : this.commonActivityUI.barUI.upCombo, Color.white, (Time.fixedTime - comboHoldTime - lastComboChange) * lerpFactor);
                 }
             }
             else
