@@ -165,7 +165,7 @@ public class OrchestraBehaviour : Drarelin.ActivityBehaviour {
 
 		// The rate text is refreshed at most every 0.1 s.
 		if (lastRateUpdate + 0.1f < Time.fixedTime) {
-			commonActivityUI.coinRateText.text = NumberFormat.formatBigNumber(coinPerSecond + coinsGetLastSec, 2, 3).ToString ();
+			commonActivityUI.coinRateText.text = NumberFormat.formatBigNumber(coinPerSecond + coinsGetLastSec, 2, 3);
 			lastRateUpdate = Time.fixedTime;
 		}
 

@@ -114,7 +114,7 @@ public class OrchestraCircle: MonoBehaviour
 		Radius /= 2;
 		Radius += orchestraUI.notesRadiusAddition;
 		Vector2 tempCenter = centerImageRect.GetPosition(CoordinateSystem.ScreenSpacePixels, false);
-		Vector2 toCenter = tempCenter - (Vector2)screenClickPos;
+		Vector2 toCenter = tempCenter - screenClickPos;
 		if(toCenter.magnitude <= Radius)
 		{
 			return toCenter.magnitude;

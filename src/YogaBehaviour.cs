@@ -327,8 +327,8 @@ public class YogaBehaviour : ActivityBehaviour {
 			yogaService.onAcitivityTime ++;
 			cat.serviceOnAcitivityTime = yogaService.onAcitivityTime;
 
-			yogaService.maxActivityMultiplier = (int)Mathf.Lerp(yogaLD.maxMultiplier, yogaLD.maxMultiplierHard, (float)yogaService.onAcitivityTime/yogaLD.difficultyTimerMaxValue);
-			commonActivityUI.barUI.jauge.maxValue = Mathf.Lerp(yogaLD.toAchiveDivin, yogaLD.toAchiveDivinHard, (float)yogaService.onAcitivityTime/yogaLD.difficultyTimerMaxValue);
+			yogaService.maxActivityMultiplier = (int)Mathf.Lerp(yogaLD.maxMultiplier, yogaLD.maxMultiplierHard, yogaService.onAcitivityTime/yogaLD.difficultyTimerMaxValue);
+			commonActivityUI.barUI.jauge.maxValue = Mathf.Lerp(yogaLD.toAchiveDivin, yogaLD.toAchiveDivinHard, yogaService.onAcitivityTime/yogaLD.difficultyTimerMaxValue);
 			
 			hasDownTouch = false;
 		} 

@@ -143,7 +143,7 @@ namespace Drarelin
             if (!string.IsNullOrEmpty(this.commonActivityUIResourceName))
             {
                 GameObject commonUIPrefab = Resources.Load<GameObject>("activity/" + this.commonActivityUIResourceName);
-                commonUIPrefab = GameObject.Instantiate(commonUIPrefab) as GameObject;
+                commonUIPrefab = GameObject.Instantiate(commonUIPrefab);
                 commonActivityUI = commonUIPrefab.GetComponent<CommonActivityUI>();
                 commonActivityUIRect = commonActivityUI.GetComponent<RectTransform>();
                 commonActivityUI.GetComponent<RectTransform>().SetParent(game.uiManager.freeCanvas, false);

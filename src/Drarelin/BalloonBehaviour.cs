@@ -107,7 +107,7 @@ namespace Drarelin
             base.OnUpgrade();
             LevelCoinPatterns lcmp = balloonLD.GetPatternsForLevel((int)balloonService.onAcitivityTime);
 
-            balloonService.maxActivityMultiplier = Mathf.Lerp((float)balloonLD.maxMultiplier, (float)balloonLD.maxMultiplierHard, balloonService.onAcitivityTime / balloonLD.difficultyTimerMaxValue);
+            balloonService.maxActivityMultiplier = Mathf.Lerp(balloonLD.maxMultiplier, balloonLD.maxMultiplierHard, balloonService.onAcitivityTime / balloonLD.difficultyTimerMaxValue);
         }
 
         /// <summary>
@@ -388,7 +388,7 @@ namespace Drarelin
                     // Mathf.Lerp clamps t to 0..1 and the cast truncates. With maxMultiplier 5,
                     // maxMultiplierHard 10 and 30 of 60 timer seconds, this gives 7.5, stored as
                     // 7.
-                    balloonService.maxActivityMultiplier = (int)Mathf.Lerp((float)balloonLD.maxMultiplier, (float)balloonLD.maxMultiplierHard, balloonService.onAcitivityTime / balloonLD.difficultyTimerMaxValue);
+                    balloonService.maxActivityMultiplier = (int)Mathf.Lerp(balloonLD.maxMultiplier, balloonLD.maxMultiplierHard, balloonService.onAcitivityTime / balloonLD.difficultyTimerMaxValue);
                     hasDownTouch = false;
                 }
 			}

@@ -866,7 +866,7 @@ namespace Drarelin
 			// Filling the timer here is what later ends berserk mode in PlayUpdate.
 			if ( berserkMod && ( notesList.Count == 0 || !notesList[ 0].name.Contains ( "berserk" ) ) && commonActivityUI.barUI.gameTimer.value == 0 && ( goodPosDouble3 || notesList.Count == 0 ) )
 			{
-				produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 8], boxeUI.noteSpawnZone.transform ) as GameObject;
+				produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 8], boxeUI.noteSpawnZone.transform );
 				produceObjet.GetComponent<BoxeBerserkManager>().Berserktime = boxeLD.berserkTimer;
 				produceObjet.GetComponent<BoxeBerserkManager>().speed = boxeLD.notesSpeed;
 				commonActivityUI.barUI.gameTimer.value = commonActivityUI.barUI.gameTimer.maxValue;
@@ -881,26 +881,26 @@ namespace Drarelin
 				// lane is free, nothing spawns and produceObjet stays null.
 				if ( ( goodPosDouble3 && proba < probaS / 2 ) || ( !goodPosDouble3 && goodPosDouble ) )
 				{
-					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 0], boxeUI.noteSpawnZone.transform ) as GameObject;
+					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 0], boxeUI.noteSpawnZone.transform );
 				}
 				else if ( goodPosDouble2 )
 				{
-					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 1], boxeUI.noteSpawnZone.transform ) as GameObject;
+					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 1], boxeUI.noteSpawnZone.transform );
 				}
 			}
 			else if ( goodPosDouble3 && proba < boxeLD.probaS + boxeLD.probaD )
 			{
-				produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 2], boxeUI.noteSpawnZone.transform ) as GameObject;
+				produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 2], boxeUI.noteSpawnZone.transform );
 			}
 			else if ( proba < probaL )
 			{
 				if ( ( goodPosDouble3 && proba - boxeLD.probaS - boxeLD.probaD < boxeLD.probaL / 2 ) || ( !goodPosDouble3 && goodPosDouble ) )
 				{
-					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 3], boxeUI.noteSpawnZone.transform ) as GameObject;
+					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 3], boxeUI.noteSpawnZone.transform );
 				}
 				else if ( goodPosDouble2 )
 				{
-					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 4], boxeUI.noteSpawnZone.transform ) as GameObject;
+					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 4], boxeUI.noteSpawnZone.transform );
 				}
 				float longNoteHeight = UnityEngine.Random.Range ( boxeLD.minNoteHeight, boxeLD.maxNoteHeight );
 				// Snaps the random height onto 394 + k * 170.6. For example, 700 gives (700 - 394)
@@ -914,11 +914,11 @@ namespace Drarelin
 			{
 				if ( ( goodPosDouble3 && proba - boxeLD.probaS - boxeLD.probaD - boxeLD.probaL < boxeLD.probaM / 2 ) || ( !goodPosDouble3 && goodPosDouble ) )
 				{
-					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 6], boxeUI.noteSpawnZone.transform ) as GameObject;
+					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 6], boxeUI.noteSpawnZone.transform );
 				}
 				else if ( goodPosDouble2 )
 				{
-					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 7], boxeUI.noteSpawnZone.transform ) as GameObject;
+					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 7], boxeUI.noteSpawnZone.transform );
 				}
 
 				float longNoteHeight = UnityEngine.Random.Range ( boxeLD.minNoteHeight, boxeLD.maxNoteHeight );
