@@ -818,9 +818,9 @@ namespace Drarelin
 
 		void createNote ()
 		{
-			bool goodPosDouble = true;
-			bool goodPosDouble2 = true;
-			bool goodPosDouble3 = true;
+			bool leftLaneFree = true;
+			bool rightLaneFree = true;
+			bool bothLanesFree = true;
 
 			if ( notesList.Count != 0 )
 			{
@@ -838,17 +838,17 @@ namespace Drarelin
 				// before it passes the same test. The distance is localPosition.y * 2 minus the
 				// parent height: a parent 1920 high and a note at y 800 give 1600 - 1920 = -320,
 				// which clears a notes[1] height of 320 or less.
-				goodPosDouble = ( noteHeight <= -( ( PunchingBallObject )activityManager.activityObject ).notes[ 1].transform.rectTransform().rect.height ||
+				leftLaneFree = ( noteHeight <= -( ( PunchingBallObject )activityManager.activityObject ).notes[ 1].transform.rectTransform().rect.height ||
 				( !notesList[ notesList.Count - 1].name.Contains ( "Left" ) && !notesList[ notesList.Count - 1].name.Contains ( "double" ) && !notesList[ notesList.Count - 1].name.Contains ( "berserk" ) ) ) &&
 				( notesList.Count <= 1 || !( notesList[ notesList.Count - 2].name.Contains ( "Left" ) || notesList[ notesList.Count - 2].name.Contains ( "double" ) || notesList[ notesList.Count - 2].name.Contains ( "berserk" ) ) || noteHeight2 <= -( ( PunchingBallObject )activityManager.activityObject ).notes[ 0].transform.rectTransform().rect.height );
 
-				// Same test for the right lane. Both results must hold for goodPosDouble3, which
+				// Same test for the right lane. Both results must hold for bothLanesFree, which
 				// gates double and berserk notes.
-				goodPosDouble2 = ( noteHeight <= -( ( PunchingBallObject )activityManager.activityObject ).notes[ 1].transform.rectTransform().rect.height ||
+				rightLaneFree = ( noteHeight <= -( ( PunchingBallObject )activityManager.activityObject ).notes[ 1].transform.rectTransform().rect.height ||
 				( !notesList[ notesList.Count - 1].name.Contains ( "Right" ) && !notesList[ notesList.Count - 1].name.Contains ( "double" ) && !notesList[ notesList.Count - 1].name.Contains ( "berserk" ) ) ) &&
 				( notesList.Count <= 1 || !( notesList[ notesList.Count - 2].name.Contains ( "Right" ) || notesList[ notesList.Count - 2].name.Contains ( "double" ) || notesList[ notesList.Count - 2].name.Contains ( "berserk" ) ) || noteHeight2 <= -( ( PunchingBallObject )activityManager.activityObject ).notes[ 0].transform.rectTransform().rect.height );
 
-				goodPosDouble3 = goodPosDouble && goodPosDouble2;
+				bothLanesFree = leftLaneFree && rightLaneFree;
 			}
 			int proba = UnityEngine.Random.Range ( 0, 100 );
 
@@ -858,13 +858,13 @@ namespace Drarelin
 			// share goes to the other types: a third to short, two thirds up to long, and all of
 			// it by mult. With S 40, D 15, L 20, M 25, short covers 0-44, long 45-69 and mult the
 			// rest.
-			int probaS = boxeLD.probaS + ( !goodPosDouble3 ? boxeLD.probaD / 3 : 0 );
-			int probaL = boxeLD.probaS + boxeLD.probaL + ( !goodPosDouble3 ? boxeLD.probaD * 2 / 3 : boxeLD.probaD );
-			int probaM = boxeLD.probaS + boxeLD.probaL + boxeLD.probaM + ( !goodPosDouble3 ? boxeLD.probaD : 0 );
+			int probaS = boxeLD.probaS + ( !bothLanesFree ? boxeLD.probaD / 3 : 0 );
+			int probaL = boxeLD.probaS + boxeLD.probaL + ( !bothLanesFree ? boxeLD.probaD * 2 / 3 : boxeLD.probaD );
+			int probaM = boxeLD.probaS + boxeLD.probaL + boxeLD.probaM + ( !bothLanesFree ? boxeLD.probaD : 0 );
 
 			// Spawns one berserk note per gauge fill. The timer must be at 0 and both lanes free.
 			// Filling the timer here is what later ends berserk mode in PlayUpdate.
-			if ( berserkMod && ( notesList.Count == 0 || !notesList[ 0].name.Contains ( "berserk" ) ) && commonActivityUI.barUI.gameTimer.value == 0 && ( goodPosDouble3 || notesList.Count == 0 ) )
+			if ( berserkMod && ( notesList.Count == 0 || !notesList[ 0].name.Contains ( "berserk" ) ) && commonActivityUI.barUI.gameTimer.value == 0 && ( bothLanesFree || notesList.Count == 0 ) )
 			{
 				produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 8], boxeUI.noteSpawnZone.transform );
 				produceObjet.GetComponent<BoxeBerserkManager>().Berserktime = boxeLD.berserkTimer;
@@ -879,26 +879,26 @@ namespace Drarelin
 				// With both lanes free, the lower half of the band picks left. With only the left
 				// lane free, it is left. Otherwise it is right if that lane is free. If neither
 				// lane is free, nothing spawns and produceObjet stays null.
-				if ( ( goodPosDouble3 && proba < probaS / 2 ) || ( !goodPosDouble3 && goodPosDouble ) )
+				if ( ( bothLanesFree && proba < probaS / 2 ) || ( !bothLanesFree && leftLaneFree ) )
 				{
 					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 0], boxeUI.noteSpawnZone.transform );
 				}
-				else if ( goodPosDouble2 )
+				else if ( rightLaneFree )
 				{
 					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 1], boxeUI.noteSpawnZone.transform );
 				}
 			}
-			else if ( goodPosDouble3 && proba < boxeLD.probaS + boxeLD.probaD )
+			else if ( bothLanesFree && proba < boxeLD.probaS + boxeLD.probaD )
 			{
 				produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 2], boxeUI.noteSpawnZone.transform );
 			}
 			else if ( proba < probaL )
 			{
-				if ( ( goodPosDouble3 && proba - boxeLD.probaS - boxeLD.probaD < boxeLD.probaL / 2 ) || ( !goodPosDouble3 && goodPosDouble ) )
+				if ( ( bothLanesFree && proba - boxeLD.probaS - boxeLD.probaD < boxeLD.probaL / 2 ) || ( !bothLanesFree && leftLaneFree ) )
 				{
 					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 3], boxeUI.noteSpawnZone.transform );
 				}
-				else if ( goodPosDouble2 )
+				else if ( rightLaneFree )
 				{
 					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 4], boxeUI.noteSpawnZone.transform );
 				}
@@ -912,11 +912,11 @@ namespace Drarelin
 			}
 			else
 			{
-				if ( ( goodPosDouble3 && proba - boxeLD.probaS - boxeLD.probaD - boxeLD.probaL < boxeLD.probaM / 2 ) || ( !goodPosDouble3 && goodPosDouble ) )
+				if ( ( bothLanesFree && proba - boxeLD.probaS - boxeLD.probaD - boxeLD.probaL < boxeLD.probaM / 2 ) || ( !bothLanesFree && leftLaneFree ) )
 				{
 					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 6], boxeUI.noteSpawnZone.transform );
 				}
-				else if ( goodPosDouble2 )
+				else if ( rightLaneFree )
 				{
 					produceObjet = Instantiate ( ( ( PunchingBallObject )activityManager.activityObject ).notes[ 7], boxeUI.noteSpawnZone.transform );
 				}
