@@ -346,10 +346,10 @@ public class RunBehaviour : ActivityBehaviour
 	{
 		GameObject go = activityManager.sharedProperties.sparkles;
 		
-		GameObject spty = GameObject.Instantiate(go);
-		spty.transform.SetParent(p.gameObject.transform.parent);
-		spty.transform.localPosition = p.gameObject.transform.localPosition;
-		spty.transform.localScale = Vector3.one * 0.2f;
+		GameObject sparkles = GameObject.Instantiate(go);
+		sparkles.transform.SetParent(p.gameObject.transform.parent);
+		sparkles.transform.localPosition = p.gameObject.transform.localPosition;
+		sparkles.transform.localScale = Vector3.one * 0.2f;
 		//popping big text of total cps
 		double reward = courseLD.getPapillonCaptureReward(p.bonus, runService.GetGlobalGPCMultiplier() <= 1 ? 1 : runService.GetGlobalGPCMultiplier());
 		this.PopBigText(p.gameObject, reward);
