@@ -147,8 +147,7 @@ namespace Drarelin
             var acSettings =
                 GameController.instance.gameSettings.unlockOrderedGameActivitySettings[activityIndex];
 
-            var povus = GameController.instance.povs.GetByActivity(acSettings.activityName);
-            pov = povus;
+            pov = GameController.instance.povs.GetByActivity(acSettings.activityName);
            
        
             // The card stays in this state and only swaps the POV, manager and service to the
