@@ -476,7 +476,7 @@ namespace Drarelin
             }
 
             subObject = new GameObject();
-            (subObject).name = name + " (SubObject)";
+            subObject.name = name + " (SubObject)";
             CameraUtils.MoveTransformTo2DPlane(
                 subObject.transform,
                 game.cameraControl.cam,

@@ -661,11 +661,11 @@ namespace Drarelin
 			// bound shrinks as entries go, so a large backlog may take several frames to drain.
 			for ( int i = 0; i < gainsList.Count; i++ )
 			{
-				if ( gainsTimeList[ ( 0 )] + 1f < Time.fixedTime )
+				if ( gainsTimeList[0] + 1f < Time.fixedTime )
 				{
-					coinsGetLastSec -= gainsList[ ( 0 )];
-					gainsList.Remove ( gainsList[ ( 0 )] );
-					gainsTimeList.Remove ( gainsTimeList[ ( 0 )] );
+					coinsGetLastSec -= gainsList[0];
+					gainsList.Remove ( gainsList[0] );
+					gainsTimeList.Remove ( gainsTimeList[0] );
 				}
 			}
 
