@@ -86,19 +86,19 @@ public class OrchestraLD : ActivityLD
     public OrchestraLevelDescription GetLevelDescriptionForDifficulty(float difficultyFactor)
     {
         OrderLevels();
-        OrchestraLevelDescription tmpOld = levels[0];
-        foreach (OrchestraLevelDescription old in levels)
+        OrchestraLevelDescription unlockedLevel = levels[0];
+        foreach (OrchestraLevelDescription level in levels)
         {
-            if(difficultyFactor < old.unlockDifficulty)
+            if(difficultyFactor < level.unlockDifficulty)
                 break;
 
-            tmpOld = old;
+            unlockedLevel = level;
             // Indexes associatedPatterns[0], so every unlocked level needs at least one pattern or
             // this throws.
-            Debug.Log("ORCHESTRA DIFF" + tmpOld.associatedPatterns[0]);
+            Debug.Log("ORCHESTRA DIFF" + unlockedLevel.associatedPatterns[0]);
         }
 
-        return tmpOld;
+        return unlockedLevel;
     }
 
  public override double getPPC()
