@@ -588,9 +588,7 @@ public class AudioManager : MonoBehaviour {
             s = this.soundLibrary[soundName];
         }
         
-        var si = PlaySound(s, playType);
-
-        return si;
+        return PlaySound(s, playType);
     }
 
     public SoundInstance PlaySound(SFXSoundName sfxName, SoundPlayType playType = SoundPlayType.UNDEFINED) {
