@@ -32,7 +32,7 @@ namespace Drarelin
 		{
             // The shop popup opens from the tutorial's callback, so it appears after this tutorial
             // step.
-            game.tutorial.TriggerTutorial(TutoElementType.ACT_PLAY_BUTTON, OnCamTweenComplete, 9);
+            game.tutorial.TriggerTutorial(TutoElementType.ACT_PLAY_BUTTON, OnCamTweenComplete, (int)ActivityName.Boutique);
 		}
 
 		private void OnCamTweenComplete()
