@@ -16,7 +16,7 @@ public class CoinTextPool : MonoBehaviour {
                 return p;
             }
         }
-        GameObject go = Instantiate(prefab.gameObject, transform, false) as GameObject;
+        GameObject go = Instantiate(prefab.gameObject, transform, false);
         CoinTextPop pop = go.GetComponent<CoinTextPop>();
         pool.Add(pop);
         return pop;

@@ -5,7 +5,7 @@ namespace Drarelin
 		/// <summary>
 		/// The balance is saved under its field name, with 0 as the default.
 		/// </summary>
-		[SaveableProperty(null, (object)0, SaveablePropertyDestination.ALL)]
+		[SaveableProperty(null, 0, SaveablePropertyDestination.ALL)]
 		public double COINS; 
 		// intended to be called like: if(OnCountUpdate!=null){ OnCountUpdate(COINS); }
 		public CoinServiceCoinCountDelegate OnCountUpdate;

@@ -41,7 +41,7 @@ namespace Drarelin {
 				ShopStockItem forSale = ShopStock.instance.stock.Find(s => s.staticData == desc && !s.IsBought());
 				listed.Add(desc.name);
 				bool locked = desc.unlockedBy != ShopItemNames.NONE && !ShopStock.instance.HasBought(desc.unlockedBy);
-				GameObject go = Instantiate(itemPrefab.gameObject, list, false) as GameObject;
+				GameObject go = Instantiate(itemPrefab.gameObject, list, false);
 				go.name = desc.name.ToString();
 				go.SetActive(true);
 				UIShopItem row = go.GetComponent<UIShopItem>();
