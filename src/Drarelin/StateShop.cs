@@ -86,15 +86,14 @@ namespace Drarelin
 			// Distance is midway between the orbit limits; for example, 10 and 30 give 20. The
 			// camera is tilted 45° and turned toward the object's bearing from the orbit center.
 			float dist = (game.cameraControl.maxDistance + game.cameraControl.minDistance) / 2f;
-			float targetAngleToRace = 45;
+			float tiltAngle = 45;
 			float rotationAngle = -(Mathf.Atan2(v3.x, v3.z) * Mathf.Rad2Deg);
 
-			Quaternion rot = Quaternion.AngleAxis(targetAngleToRace, Vector3.right) * Quaternion.AngleAxis (rotationAngle, Vector3.up);
+			Quaternion rot = Quaternion.AngleAxis(tiltAngle, Vector3.right) * Quaternion.AngleAxis (rotationAngle, Vector3.up);
 			Quaternion invRot = Quaternion.Inverse(rot);
 			Vector3 targetPos = invRot * (Vector3.forward * dist);
 
 			Vector3 cameraLookPosition = orbitCenter.transform.position + targetPos;
-			Quaternion targetLookDir = Quaternion.LookRotation(cameraLookPosition - ssi.refObject.gameObject.transform.position);
 
 			cp.position = cameraLookPosition;
 			cp.target	=  ssi.refObject.gameObject.transform.position;
