@@ -210,9 +210,9 @@ namespace Drarelin
             }
             else
             {
-                var iconTest = stockItem.staticData.variantData.gradients[currentVariant - 1].icon;
+                var variantIcon = stockItem.staticData.variantData.gradients[currentVariant - 1].icon;
                 // A gradient without its own icon falls back to the base icon.
-                pop.shopIcon.overrideSprite = iconTest == null ? stockItem.staticData.icon : iconTest;
+                pop.shopIcon.overrideSprite = variantIcon == null ? stockItem.staticData.icon : variantIcon;
             }
 
             pop.coinIcon.gameObject.SetActive(!canBuy);
