@@ -229,20 +229,20 @@ public class BaseActivityService : Service {
         // seconds.
         TimeSpan diff = this.lastWakeTime - this.lastSleepTime;
         double diffSeconds = diff.TotalSeconds;
-        double diffSeconds2 = Math.Floor (diffSeconds);
+        double secondsSlept = Math.Floor (diffSeconds);
 
         // A positive forced value replaces the measured time; the default -1 keeps it.
         if (forceSecondsSlept > 0) {
-            diffSeconds2 = forceSecondsSlept;
+            secondsSlept = forceSecondsSlept;
         }
 
-        if (diffSeconds2 < 0) {
-            Debug.LogWarning ("[Service] " + this.activityName + " seconds slept is negative ??? " + diffSeconds2);
+        if (secondsSlept < 0) {
+            Debug.LogWarning ("[Service] " + this.activityName + " seconds slept is negative ??? " + secondsSlept);
             // A clock moved back earns nothing, rather than taking coins away.
-            diffSeconds2 = 0;
+            secondsSlept = 0;
         }
 
-        double earnings = perSec * diffSeconds2;
+        double earnings = perSec * secondsSlept;
 
         this.coinService.AddCoins (this.activityName, earnings, CountUpdateType.FORCE_UPDATE);
         // Resetting the sleep time keeps the same interval from being credited twice.
