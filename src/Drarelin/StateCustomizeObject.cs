@@ -226,7 +226,7 @@ namespace Drarelin
             else
             {
 
-                bool c = stockItem.CanBuyWith(coinService.COINS, currentVariant, false);
+                bool canAfford = stockItem.CanBuyWith(coinService.COINS, currentVariant, false);
 
                 // Variant 0 always takes the owned branch, so this is true whenever it is reached.
                 if (currentVariant > 0)
@@ -235,7 +235,7 @@ namespace Drarelin
                         2);
                 }
 
-                if (c) /* true si  price <= coins) */
+                if (canAfford) /* true si  price <= coins) */
                 {
                     pop.price.color = pop.priceTextColor;
                     pop.buyButton.interactable = true;
