@@ -202,7 +202,7 @@ static class NumberFormat {
         // Only a single exponent-form match takes the scientific branch. Plain digit strings have
         // no "e" and are split at the dot.
         var matches = Regex.Matches(str, scientificPattern);
-		int scientificPart2 = 0;
+		int exponent = 0;
 
         if (matches.Count == 1) {
             var m = matches[0];
@@ -210,7 +210,7 @@ static class NumberFormat {
 
             str1 = groups[2].Value;
             str2 = groups[3].Value;
-            scientificPart2 = int.Parse(groups[4].Value);
+            exponent = int.Parse(groups[4].Value);
         } else {
             var split = str.IndexOf('.');
             if (split > -1) {
@@ -231,12 +231,12 @@ static class NumberFormat {
             var potentialShift = str1.Length-1;
             
             moveRight(ref str1, ref str2, potentialShift);
-            scientificPart2 += potentialShift;
+            exponent += potentialShift;
 		}
 
         int pointer = 0;
         int movement = 0;
-        string powerShortcat = string.Empty;
+        string powerSuffix = string.Empty;
         // Finds the named power at or below the exponent, taking consecutive array entries as a
         // range. Exponent 4 lies in 3..6, which gives "A" and a movement of 1, so "12345" ends as
         // "12,345 A".
@@ -244,12 +244,12 @@ static class NumberFormat {
         for (int i = 0; i < bigNumberPOTens.Length; i++) {
             int end = i + 1 < bigNumberPOTens.Length ? bigNumberPOTens[i + 1] : int.MaxValue;
 
-            if (scientificPart2 >= pointer && scientificPart2 < end) {
-                bigNumberNames.TryGetValue(pointer, out powerShortcat);
+            if (exponent >= pointer && exponent < end) {
+                bigNumberNames.TryGetValue(pointer, out powerSuffix);
 
-                movement = Math.Abs(pointer - scientificPart2);
+                movement = Math.Abs(pointer - exponent);
                 break;
-            } else if (scientificPart2 >= end) {
+            } else if (exponent >= end) {
                 pointer = end;
             }
         }
@@ -272,7 +272,7 @@ static class NumberFormat {
 		// a space.
 		resultString = (string.IsNullOrEmpty(prettyBigNum1Digit) ? "0" : prettyBigNum1Digit) 
 					+ (string.IsNullOrEmpty(prettyBigNum2Digit) ? string.Empty : "," + prettyBigNum2Digit) 
-					+ (string.IsNullOrEmpty(powerShortcat) ? string.Empty : " " + powerShortcat);
+					+ (string.IsNullOrEmpty(powerSuffix) ? string.Empty : " " + powerSuffix);
 	
 				return resultString;
 	}
