@@ -265,13 +265,10 @@ static class NumberFormat {
 			str2 = str2.Substring(1);
 		}
         
-        string prettyBigNum1Digit = str1;
-        string prettyBigNum2Digit = str2;
-
 		// An empty integer part shows as "0". The decimals follow a comma, and the suffix follows
 		// a space.
-		resultString = (string.IsNullOrEmpty(prettyBigNum1Digit) ? "0" : prettyBigNum1Digit) 
-					+ (string.IsNullOrEmpty(prettyBigNum2Digit) ? string.Empty : "," + prettyBigNum2Digit) 
+		resultString = (string.IsNullOrEmpty(str1) ? "0" : str1) 
+					+ (string.IsNullOrEmpty(str2) ? string.Empty : "," + str2) 
 					+ (string.IsNullOrEmpty(powerSuffix) ? string.Empty : " " + powerSuffix);
 	
 				return resultString;
