@@ -127,8 +127,6 @@ namespace Drarelin
 				return;
 			}
 
-			Vector3 clickPos = game.camera.ScreenToWorldPoint(new Vector3(gesture.position.x, gesture.position.y, -game.camera.transform.position.z));
-
             CameraController cc = game.cameraControl;
 
             // Only colliders on activityHitBoxesMask are hit.
