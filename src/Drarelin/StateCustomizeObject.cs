@@ -210,9 +210,9 @@ namespace Drarelin
             }
             else
             {
-                var iconTest = stockItem.staticData.variantData.gradients[currentVariant - 1].icon;
+                var variantIcon = stockItem.staticData.variantData.gradients[currentVariant - 1].icon;
                 // A gradient without its own icon falls back to the base icon.
-                pop.shopIcon.overrideSprite = iconTest == null ? stockItem.staticData.icon : iconTest;
+                pop.shopIcon.overrideSprite = variantIcon == null ? stockItem.staticData.icon : variantIcon;
             }
 
             pop.coinIcon.gameObject.SetActive(!canBuy);
@@ -226,7 +226,7 @@ namespace Drarelin
             else
             {
 
-                bool c = stockItem.CanBuyWith(coinService.COINS, currentVariant, false);
+                bool canAfford = stockItem.CanBuyWith(coinService.COINS, currentVariant, false);
 
                 // Variant 0 always takes the owned branch, so this is true whenever it is reached.
                 if (currentVariant > 0)
@@ -235,7 +235,7 @@ namespace Drarelin
                         2);
                 }
 
-                if (c) /* true si  price <= coins) */
+                if (canAfford) /* true si  price <= coins) */
                 {
                     pop.price.color = pop.priceTextColor;
                     pop.buyButton.interactable = true;
