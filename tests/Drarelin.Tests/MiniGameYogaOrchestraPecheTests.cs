@@ -111,7 +111,8 @@ namespace Drarelin.Tests
                 Player.Until(game, () =>
                 {
                     var due = o.musicPlayer.inputWaiters.FirstOrDefault(w => w.timeDistanceNormalized >= 0.45f);
-                    if (due != null)
+                    if (Gc.uiManager.popupManager.hasActivePopup) Program.Click("btn1"); // a meeting may come
+                    else if (due != null)
                     {
                         Do("tap Blob" + due.stepValue);
                         if (++notes * o.ld.maxPointsAccuracySolo < o.ld.maxPointsJauge) Assert.Equal(notes * o.ld.maxPointsAccuracySolo, jauge.value, 3);
